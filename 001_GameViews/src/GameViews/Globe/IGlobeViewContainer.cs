@@ -1,0 +1,11 @@
+using System;
+using Utils;
+
+namespace GameViews.Globe {
+	/// <summary>
+	/// Serializable so Unity can store a reference to an IGlobeView in the inspector.
+	/// </summary>
+	[Serializable]
+	public class IGlobeViewContainer : IUnifiedContainer<IGlobeView> {
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a drag begins.
+/// </summary>
+public delegate void OnStartDraggingEvent();

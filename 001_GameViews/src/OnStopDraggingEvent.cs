@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a drag ends.
+/// </summary>
+public delegate void OnStopDraggingEvent();
