@@ -1,5 +1,5 @@
 using GameViews.Converse;
-using Utils;
+using static Utils;
 using UnityEngine;
 using GameData.Characters;
 using GameResources;

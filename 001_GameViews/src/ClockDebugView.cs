@@ -1,4 +1,4 @@
-using Utils;
+using static Utils;
 using GameData;
 
 public class ClockDebugView : DebugViewTextBase 

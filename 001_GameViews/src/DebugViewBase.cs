@@ -4,12 +4,13 @@ public abstract class DebugViewBase : MonoBehaviour, Utils.Debug.Views.IDebugVie
 {
     #region IDebugView implementation
     /// <summary>
-    /// Setting this also toggles enabled, so OnGUI stops being called while the view is hidden.
+    /// Showing enables the view; OnGUI disables it once it has seen the view hidden, so OnGUI stops
+    /// being called while the view is hidden.
     /// </summary>
     public bool isShown
     {
         get { return _isShown; }
-        set { _isShown = value; enabled = value; }
+        set { _isShown = value; if (value) enabled = true; }
     }
 
     public abstract string viewName { get; }
@@ -44,6 +45,7 @@ public abstract class DebugViewBase : MonoBehaviour, Utils.Debug.Views.IDebugVie
         {
             OnViewShownValueChanged ();
             _wasShown = isShown;
+            enabled = isShown;
         }
         if (isShown) 
         {

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Utils;
-using Utils.Debug.Views;
+using static Utils;
+using static Utils.Debug.Views;
 using Debug = UnityEngine.Debug;
+using GameObject = UnityEngine.GameObject;
 
 /// <summary>
 /// Base script for scene-wide debug UI.

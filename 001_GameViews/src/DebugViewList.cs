@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Utils.Debug.Views;
+using static Utils.Debug.Views;
 
 public class DebugViewList : DebugViewTextBase {
 	public DebugViewList() : base() {

@@ -1,6 +1,6 @@
 using NUnit.Framework;
 
-using Utils;
+using static Utils;
 
 public class FloatFeedSmoother_Tests : Testomatic.Test
 {

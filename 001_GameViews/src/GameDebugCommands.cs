@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using System.Collections;
 using System;
 using Game;
@@ -10,8 +11,9 @@ using GameResources;
 using Opencoding.CommandHandlerSystem;
 using Opencoding.Console;
 
-using Utils;
-using Utils.Debug.Views;
+using static Utils;
+using Debug = UnityEngine.Debug;
+using static Utils.Debug.Views;
 using Teltedor;
 using Game.Player;
 using GameResources.MapData;
@@ -94,7 +96,7 @@ public class GameDebugCommands : MonoBehaviour
             Utils.Log("Debug Console: RELOADING GAME!");
             // Unlike ResetGame this has no null check on game, so running it with no game data
             // loaded will throw.
-            game.Reload();
+            game.Reload(0);
         }
     }
     
@@ -114,7 +116,7 @@ public class GameDebugCommands : MonoBehaviour
             Utils.Log("Debug Console: REVERTING TO PREVIOUS SAVE!");
             game.RevertSave();
             // The revert has already replaced the save, so a plain reload loads the older state.
-            game.Reload(); //Don't need a flag because save has already been reverted
+            game.Reload(0); //Don't need a flag because save has already been reverted
         }
     }
 
@@ -648,11 +650,11 @@ public class GameDebugCommands : MonoBehaviour
     }
 
     /// <summary>
-    /// GetStoreStatInt has no debug-build check, unlike the stat setters. The value stays 0 if
-    /// GetStat leaves the out parameter unchanged.
+    /// The value stays 0 if GetStat leaves the out parameter unchanged.
     /// </summary>
     [CommandHandler]public void GetStoreStatInt(string statName)
     {
+        if(!Debug.isDebugBuild) return;
         if(!string.IsNullOrEmpty(statName))
         {
             int statValue = 0;
@@ -687,6 +689,7 @@ public class GameDebugCommands : MonoBehaviour
 
     [CommandHandler]public void GetStoreStatFloat(string statName)
     {
+        if(!Debug.isDebugBuild) return;
         if(!string.IsNullOrEmpty(statName))
         {
             float statValue = 0.0f;

@@ -171,7 +171,6 @@ public static class GlobeMaths
 		
 		if (t0 > t1)
 		{
-			Utils.Swap(ref t0, ref t1);
 			float tmp0 = t0;
 			t0 = t1;
 			t1 = tmp0;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using GameData.Clues;
 using GameResources.MapData;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Queries about cities and the routes between them.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GameData.Clues;
 using GameResources.Conversation;
 using GameResources.MapData;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Builds clues for a speaker and checks them against clues that already exist.

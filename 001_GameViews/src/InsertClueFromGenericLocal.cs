@@ -93,7 +93,7 @@ public class InsertClueFromGenericLocal : Teltedor.IStoryCustomContent {
 		}
 		set {
 			// Either field may be absent, matching the getter that writes only non-null fields.
-			_generatedClue = value.ChildAsObject<Clue> ("_generatedClue");
+			_generatedClue = value ["_generatedClue"] != null ? new Clue (value ["_generatedClue"]) : null;
 			_generatedText = value.ChildAsObject<string> ("generatedText");
 		}
 	}

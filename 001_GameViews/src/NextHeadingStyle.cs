@@ -15,6 +15,13 @@ public class NextHeadingStyle : Teltedor.IStoryCustomContent {
 		// Null when the key is missing or not a string.
 		this.styleName = styleNameObject as string;
 	}
+
+	/// <summary>
+	/// Restores from saved data.
+	/// </summary>
+	public NextHeadingStyle (JToken data) {
+		this.tokenOfData = data;
+	}
 	
 	public string styleName;
 

@@ -3,10 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Utils;
-using Utils.Random;
-using Utils.Random.Generators;
-using Utils.Random.Impl;
+using static Utils;
+using static Utils.Random;
+using static Utils.Random.Generators;
+using static Utils.Random.Impl;
 
 public partial class Random_Tests : Testomatic.Test
 {

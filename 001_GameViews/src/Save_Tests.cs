@@ -2,7 +2,7 @@ using NUnit.Framework;
 using System;
 using System.Collections.Generic;
 
-using Utils;
+using static Utils;
 
 public class Save_Tests : Testomatic.Test
 {

@@ -46,7 +46,7 @@ public class TextGeneration_Test : Test
         {
             Utils.UserData.debugTestModeEnabled = true;
 
-            var allItems = Static.itemData.items;
+            var allItems = GameResources.Static.itemData.items;
             
             // The expected text depends on the loaded item data as well as on the debug test mode
             // flag.
@@ -210,20 +210,20 @@ public class TextGeneration_Test : Test
 
     void ArrivalDayTest()
     {
-        Assert.AreEqual("arrives today", TextGen.Calendar.ArrivalDay(0, Constants.Weekday.Sunday));
-        Assert.AreEqual("arrives today", TextGen.Calendar.ArrivalDay(0, Constants.Weekday.Monday));
-        Assert.AreEqual("arrives tomorrow", TextGen.Calendar.ArrivalDay(1, Constants.Weekday.Sunday));
-        Assert.AreEqual("arrives tomorrow", TextGen.Calendar.ArrivalDay(1, Constants.Weekday.Sunday));
+        Assert.AreEqual("arrives today", TextGen.Calendar.ArrivalDay(0, GameData.Constants.Weekday.Sunday));
+        Assert.AreEqual("arrives today", TextGen.Calendar.ArrivalDay(0, GameData.Constants.Weekday.Monday));
+        Assert.AreEqual("arrives tomorrow", TextGen.Calendar.ArrivalDay(1, GameData.Constants.Weekday.Sunday));
+        Assert.AreEqual("arrives tomorrow", TextGen.Calendar.ArrivalDay(1, GameData.Constants.Weekday.Sunday));
         // Two days on from Sunday is Tuesday, and from Monday it is Wednesday. So the weekday is
         // the start day plus the offset.
-        Assert.AreEqual("arrives Tuesday", TextGen.Calendar.ArrivalDay(2, Constants.Weekday.Sunday));
-        Assert.AreEqual("arrives Wednesday", TextGen.Calendar.ArrivalDay(2, Constants.Weekday.Monday));
+        Assert.AreEqual("arrives Tuesday", TextGen.Calendar.ArrivalDay(2, GameData.Constants.Weekday.Sunday));
+        Assert.AreEqual("arrives Wednesday", TextGen.Calendar.ArrivalDay(2, GameData.Constants.Weekday.Monday));
         // Nine days from Sunday lands on the Tuesday of the following week, so "next" is added.
-        Assert.AreEqual("arrives next Tuesday", TextGen.Calendar.ArrivalDay(9, Constants.Weekday.Sunday));
-        Assert.AreEqual("arrives next Wednesday", TextGen.Calendar.ArrivalDay(9, Constants.Weekday.Monday));
+        Assert.AreEqual("arrives next Tuesday", TextGen.Calendar.ArrivalDay(9, GameData.Constants.Weekday.Sunday));
+        Assert.AreEqual("arrives next Wednesday", TextGen.Calendar.ArrivalDay(9, GameData.Constants.Weekday.Monday));
         // Past the range covered by weekday names, the result is just the number of days in words,
         // without "arrives".
-        Assert.AreEqual("seventeen days", TextGen.Calendar.ArrivalDay(17, Constants.Weekday.Monday));
+        Assert.AreEqual("seventeen days", TextGen.Calendar.ArrivalDay(17, GameData.Constants.Weekday.Monday));
     }
     
     void PriceInPoundsTest()

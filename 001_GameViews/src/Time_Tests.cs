@@ -1,7 +1,7 @@
 using System;
 using Testomatic;
-using Utils;
-using Constants;
+using static Utils;
+using static Constants;
 using NUnit.Framework;
 
 public class Time_Tests : Test {

@@ -3,7 +3,7 @@ using U3D.Threading;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Each test turns on debugTestModeEnabled and turns it off in finally, so a failed assert doesn't

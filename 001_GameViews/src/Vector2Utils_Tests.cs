@@ -1,6 +1,6 @@
 using NUnit.Framework;
 using UnityEngine;
-using Utils;
+using static Utils;
 
 public class Vector2Utils_Tests : Testomatic.Test
 {

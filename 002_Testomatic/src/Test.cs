@@ -204,6 +204,11 @@ public class Test : MonoBehaviour, iTestable
 
 	private void HandleAutomaticTimeout()
 	{
+		if (testState != TestState.Running)
+		{
+			return;
+		}
+
 		if (timeout.enabled)
 		{
 			if (timeout.GetHasTimedOut(m_currTestDurationInSeconds))
@@ -252,6 +257,11 @@ public class Test : MonoBehaviour, iTestable
 		// Short traces fall back to the last frame. With no frames the index is -1, but it is
 		// never used.
 		bestFrameIndex = System.Math.Min(bestFrameIndex, frames.Length - 1);
+		// Frames without debug symbols (the assertion library's own) are passed over to the first one with a file.
+		while (bestFrameIndex < frames.Length - 1 && frames[bestFrameIndex].GetFileName() == null)
+		{
+			bestFrameIndex++;
+		}
 
 		if (frames.Length > 0)
 		{

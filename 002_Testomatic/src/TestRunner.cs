@@ -24,14 +24,6 @@ public class TestRunner : ScriptableObject
 	{
 		hideFlags = HideFlags.HideAndDontSave;
 
-		if (ms_initialActions != null)
-		{
-			foreach (System.Action initialAction in ms_initialActions)
-			{
-				initialAction();
-			}
-		}
-
 		// Only one runner may exist. GetOrCreate asserts that this constructor registered the new
 		// instance.
 		InternalAssert.Assert(ms_instance == null);
@@ -89,6 +81,17 @@ public class TestRunner : ScriptableObject
 		m_isRunningTests = true;
 		// Each run replaces the results of earlier runs.
 		m_testResult = TestSceneResult.Create(inTest);
+
+		// Tests that woke before the run now find their results; the list is taken first, as they may queue again.
+		List<Action> initialActions = ms_initialActions;
+		ms_initialActions = null;
+		if (initialActions != null)
+		{
+			foreach (System.Action initialAction in initialActions)
+			{
+				initialAction();
+			}
+		}
 	}
 
 	public void CancelTests()
@@ -125,7 +128,7 @@ public class TestRunner : ScriptableObject
 	}
 
 	/**
-	 * Add an action which should be taken when a TestRunner singleton is instantiated, but before any test MonoBehaviour awake methods are called (too late for callbacks).
+	 * Add an action which should be taken when a test run starts, for tests whose awake methods were called before it (too late for callbacks).
 	 */
 	public static void AddInitialAction(Action initialAction)
 	{

@@ -374,9 +374,9 @@ namespace Game {
         }
 
         /// <summary>
-        /// Lists who can be talked to now. A character is hidden by an unset lock flag, by being
-        /// past untilDay or before fromDay, or by a departure city off this route. Returns null
-        /// rather than an empty dictionary.
+        /// Lists who can be talked to on the given day of the journey. A character is hidden by an
+        /// unset lock flag, by the day being past untilDay or before fromDay, or by a departure
+        /// city off this route. Returns null rather than an empty dictionary.
         /// </summary>
         public IDictionary<string, ICastMember> ConverseCharacterDataOnDay(int dayNumber)
         {
@@ -390,11 +390,11 @@ namespace Game {
                     showCharacter = false;
 
                 var untilDay = character.untilDay;
-                if (showCharacter && (untilDay > 0) && (journeyStorySectionsTold >= untilDay))
+                if (showCharacter && (untilDay > 0) && (dayNumber >= untilDay))
                     showCharacter = false;
 
                 var fromDay = character.fromDay;
-                if (showCharacter && (fromDay > 0) && (journeyStorySectionsTold < fromDay))
+                if (showCharacter && (fromDay > 0) && (dayNumber < fromDay))
                     showCharacter = false;
                 
                 var startCity = character.departsAtCity;

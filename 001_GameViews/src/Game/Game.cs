@@ -3,8 +3,6 @@ using GameData;
 using GameData.Journeys;
 using Game.Player;
 using Game;
-using HandyAttributes;
-using Templates;
 using UnityEngine;
 using U3D.Threading;
 using U3D.Threading.Tasks;
@@ -16,17 +14,10 @@ using GameData.Multiplayer;
 using Parse;
 using GameData.Multiplayer.Parse;
 using Game.Multiplayer.Parse;
-using GameData.Platforms;
 using GameViews.Globe;
-using GameData.Weather;
-using GameData.Places;
-using Services;
-using Services.Tutorial;
 using Game.Audio;
 using Newtonsoft.Json.Linq;
-using Game.UI;
 using System.Net;
-using GameData.Multiplayer.Analytics;
 
 namespace Game
 {
@@ -288,6 +279,7 @@ namespace Game
 			prologueActive = false;
 			epilogueActive = false;
 			hasBegunGameAndVisitedMarketAndZoomedOut = false;
+			hasBegunGameAndVisitedMarketAndZoomedOutAndFinishedDisplayingRoutes = false;
             // Story reset happens before the DEBUG variable is forced off in release builds,
             // otherwise the reset would restore it.
             story.ResetAll();
@@ -390,10 +382,9 @@ namespace Game
         }
 
         /// <summary>
-        /// The dot before bson is unescaped and matches any character; only entries of this shape
-        /// count as saves in the history.
+        /// Only entries of this shape count as saves in the history.
         /// </summary>
-        static Regex saveGamesRegex = new Regex(@"^Saves/Save([0-9]+).bson$");
+        static Regex saveGamesRegex = new Regex(@"^Saves/Save([0-9]+)\.bson$");
     
         #endregion Game State
 
@@ -421,6 +412,9 @@ namespace Game
                 Utils.UserData.WriteInt(numberOfWinsUserDataLocation, numberOfWins);
                 Utils.UserData.WriteInt(lastCompletionSeedUserDataLocation, currentSeed);
                 Utils.UserData.ResumeAutoFlush();
+
+                // The completed trip is kept as a local ghost, indexed by this completion.
+                SavePlayerGhost();
 
                 // Update our Store
                 store.CompletedWorldwideTrip();
@@ -548,6 +542,7 @@ namespace Game
 			// Order of keys matches between save and load because each call both writes and reads
 			// the same key.
 			Utils.Save.DoSaveOrLoadFor(ref journeyManagerRef, saveData, "customJourneys", operation);
+			journeyManager.customJourneyManagerMutable = journeyManagerRef;
 			Utils.Save.DoSaveOrLoadFor(ref _player, saveData, "player", operation);
             gameSeed = Utils.Save.DoSaveOrLoadFor(gameSeed, saveData, "gameSeed", operation);
 
@@ -740,9 +735,8 @@ namespace Game
                 if (numberOfSavestoKeep > 0)
                 {
                     // Keeps the newest saves only. Example: release keeps 4, latest index 10, so
-                    // saves below 6 are removed, leaving 6 to 10 (five entries, counting the one
-                    // just written).
-                    var lastSaveRemoved = latestSaveIndex - numberOfSavestoKeep;
+                    // saves below 7 are removed, leaving 7 to 10.
+                    var lastSaveRemoved = latestSaveIndex - numberOfSavestoKeep + 1;
                     RemoveSavesBefore(lastSaveRemoved);
                 }
 
@@ -977,7 +971,7 @@ namespace Game
             {
                 ParseObject.GetQuery(uploadObjectClassName).GetAsync(saveRefId).ContinueWith(task1 =>
                 {
-                    if(task1.IsCompleted)
+                    if(task1.IsCompletedSuccessfully)
                     {
                         var result = task1.Result;
                         if(result != null)
@@ -1172,7 +1166,7 @@ namespace Game
                && GameData.Multiplayer.Constants.kEnableSaveToParse 
                && multiplayerData.isLoggedIn)
             {
-				_parseSaveUploadTrigger = gameObject.AddComponent<ParseSaveUploadTrigger>();
+				_parseSaveUploadTrigger = new GameObject("ParseSaveUploadTrigger").AddComponent<ParseSaveUploadTrigger>();
 				_parseSaveUploadTrigger.transform.SetParentKeepingLocalTransform(gameObject.transform);
                 
                 // Carries a disabled state set earlier, for example by loading a save, onto a
@@ -1203,7 +1197,7 @@ namespace Game
             {
                 // The old player is destroyed before the replacement is made, and the story
                 // variable observer is pointed at the new one.
-                UnityEngine.Object.Destroy(_player);
+                UnityEngine.Object.Destroy(_player.gameObject);
             }
             
             _player = UnityEngine.Object.Instantiate(playerPrefab).GetComponent<Player.Player>();
@@ -1227,7 +1221,7 @@ namespace Game
             // Would be nice to chain on the above, but we can't currently use C#5 due to .NET 3.5 (Unity)
             fileSavedTask.ContinueWith(task =>
             {
-                if(task.IsCompleted)
+                if(task.IsCompletedSuccessfully)
                 {
                     Utils.Log("Uploading load failure report to Parse for analysis...");
 
@@ -1237,7 +1231,7 @@ namespace Game
                     result["SaveData"] = file;
                     result.SaveAsync().ContinueWith(task2 =>
                     {
-                        if(task2.IsCompleted)
+                        if(task2.IsCompletedSuccessfully)
                         {
                             Utils.Log("Finished uploading load failure report to Parse.");
                         }

@@ -458,7 +458,7 @@ namespace Game
 		}
 		
 		
-		public void ShowGradientNamed (string gradientName, float fadeTime)
+		public void ShowGradientNamed (string gradientName = null, float fadeTime = 1.0f)
 		{
 			// All external gradient requests share one layer usage, so each new gradient replaces
 			// the previous one.
@@ -907,9 +907,9 @@ namespace Game
 				// Otherwise just make sure the active journey is progressing
 				var activeJourney = p.activeJourney;
 
-				// Indexes the main journey map directly, so the active journey must be one of the
-				// main journeys.
-				var currJourney = globeView.journeyManager.mutableJourneys[activeJourney.journey];
+				// A diverted journey is a custom journey, kept outside the main journey map.
+				var mainJourneys = globeView.journeyManager.mutableJourneys;
+				var currJourney = mainJourneys.ContainsKey(activeJourney.journey) ? mainJourneys[activeJourney.journey] : game.customJourneys.customJourneysMutable[activeJourney.journey];
 				currJourney.travelledDistance = activeJourney.distanceCovered;
 				currJourney.discoveredDistance = currJourney.journeyInfo.surfaceDistance;
 				currJourney.isPartOfProjectedJourney = false;

@@ -1,6 +1,6 @@
 using GameData.Journeys;
 using GameResources.MapData;
-using Utils;
+using static Utils;
 
 namespace Game
 {

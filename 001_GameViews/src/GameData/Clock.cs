@@ -1,8 +1,11 @@
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using Utils;
-using Utils.Save;
+using System.Linq;
+using static Utils;
+using static Utils.Save;
+using Time = Utils.Time;
+using LogType = Utils.LogType;
 
 namespace GameData
 {
@@ -276,7 +279,7 @@ namespace GameData
 				Time originalTime = currentTime;
 				Time fullDeltaTime = originalTime;
 				
-				fullDeltaTime += Time.ForHours(hoursPerSecond).secondsFloat * Time.deltaTime;
+				fullDeltaTime += Time.ForHours(hoursPerSecond).secondsFloat * deltaTime;
 				
 				float consumedProportionOfDeltaTime = 1.0f;
 				
@@ -294,7 +297,7 @@ namespace GameData
 						fullDeltaTime = element.completeAtTime;
 					}
 					
-					if (originalTime.secondsFloat > realCompleteTime.secondsFloat)
+					if (originalTime.secondsFloat != realCompleteTime.secondsFloat)
 					{
 						consumedProportionOfDeltaTime = Maths.ConvertBetweenRanges(fullDeltaTime.secondsFloat, originalTime.secondsFloat, realCompleteTime.secondsFloat, 0.0f, 1.0f);
 						consumedProportionOfDeltaTime = Mathf.Clamp(consumedProportionOfDeltaTime, 0.0f, 1.0f);

@@ -41,8 +41,8 @@ namespace GameData
         }
 
         /// <summary>
-        /// Day number 0 falls on this weekday; GameData.DayOfWeekFromDayNumber hardcodes the same
-        /// start, so both must change together.
+        /// Day number 1, the game's first day, falls on this weekday; GameData.DayOfWeekFromDayNumber
+        /// hardcodes the same start, so both must change together.
         /// </summary>
         public static Weekday firstDayWeekday
         {

@@ -26,6 +26,28 @@ namespace GameData
     }
 
     /// <summary>
+    /// Every city's market stock and the prices of goods and suitcases in them, fixed per seed.
+    /// </summary>
+    public interface IMarkets
+    {
+        Utils.ReadOnlyDictionary<ICityInfo, ReadOnlyCollection<IItem>> marketsByCity { get; }
+        /// <summary>
+        /// Null when the item has no sale market.
+        /// </summary>
+        ICityInfo SaleMarketForItem(IItem item);
+        bool SuitcasesForSaleInMarket(ICityInfo city);
+        MoneyValue PriceOfSuitcaseInMarket(ICityInfo city);
+        MoneyValue SalePriceOfItemInCity(IItem item, ICityInfo city);
+        /// <summary>
+        /// When buying, -£1 marks an item not for sale in the city.
+        /// </summary>
+        MoneyValue MarketPriceOfItemInCity(IItem item, ICityInfo currentLocation, bool selling);
+        bool IsConsideredProfitableBuyingAndSellingItemAtPrice(IItem item, MoneyValue purchasePrice, MoneyValue salePrice, GenerousCriteria generousCriteria);
+        ICityInfo PremiumMarketForItemFromCity(IItem item, ICityInfo purchaseCity);
+        IMarket MarketForCity(ICityInfo city);
+    }
+
+    /// <summary>
     /// For dependency injection and persistence safety.
     /// </summary>
     [System.Serializable]
@@ -136,7 +158,7 @@ namespace GameData
                 // The && binds tighter than ||, so anything already bought in the current city is
                 // always hidden, while unique and support items are hidden only when the player
                 // already carries at least one.
-                bool isNotForSale = (item.uniqueItem || item.type == Items.ItemType.SUPPORT) && p.CarriedQuantityOfItem(item) > 0 || p.HaveBoughtItemInCurrentCity(item);
+                bool isNotForSale = (item.uniqueItem || item.type == ItemType.SUPPORT) && p.CarriedQuantityOfItem(item) > 0 || p.HaveBoughtItemInCurrentCity(item);
                 if(!isNotForSale)
                     new_items.Add(market_item);
             }

@@ -462,7 +462,7 @@ namespace GameData
                     numberOfItemsInThisMarket += kLondonBonusBoost;
                 }
 
-                int marketSizeSoFar = marketItems.SumOfSizesOf();
+                int marketSizeSoFar = ItemsUtils.SumOfSizesOf(marketItems);
                 // Before filling, a non-London list holds only a reserved precious item, so any
                 // size means one is present.
                 bool marketContainsPrecious = marketSizeSoFar > 0;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Utils;
+using static Utils;
 
 namespace GameData
 {

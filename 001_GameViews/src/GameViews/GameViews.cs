@@ -16,7 +16,7 @@ using GameViews.UIBackground;
 using GameViews.CameraControls;
 using GameViews.Tooltip;
 using GameViews.Screenshot;
-using Utils.Debug.Views;
+using static Utils.Debug.Views;
 
 using UnityEngine;
 

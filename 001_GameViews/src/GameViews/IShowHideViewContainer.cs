@@ -1,5 +1,4 @@
 using System;
-using GameUI;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -206,8 +206,7 @@ namespace Teltedor{
                 chunk.ShouldBreakForDivert = true;
                 chunk.SetStitch(stitch.FirstStitch);
             } else {
-                // An unknown destination clears the stitch, and no break flag is set.
-                chunk.SetStitch(null);
+                // An unknown destination leaves the chunk at its stitch, and no break flag is set.
                 UnityEngine.Debug.LogError("Divert stitch not found: " + this.destinationPath);
             }
         }

@@ -52,14 +52,13 @@ namespace Teltedor
 			get {
 				Dictionary<string, object> allVariables = new Dictionary<string, object>();
 
-				// Walks from the nearest knot up to the root. Dictionary.Add throws on a duplicate
-				// key, so a name declared at two levels fails rather than letting the inner scope
-				// win.
+				// Walks from the nearest knot up to the root, so a name declared at two levels keeps
+				// the inner scope's value.
 				for( Knot p = parent; p != null; p = p.parent )
 				{
 					foreach( KeyValuePair<string, object> kvp in p.variableDeclarations )
 					{
-						allVariables.Add( kvp.Key, kvp.Value );
+						allVariables.TryAdd( kvp.Key, kvp.Value );
 					}
 				}
 				

@@ -161,12 +161,12 @@ namespace Teltedor
             initialLogicContext = new LogicContext ();
             initialLogicContext.MergeWithVariablesFromDictionary (variables);
 
-            // Keeps old pairs whose key and value don't both appear in the new variables. For
-            // example, old {a:1,b:2} and new {a:1,b:3} give {b:2}. Keys that exist only in the new
+            // Keeps new pairs whose key and value don't both appear in the old variables. For
+            // example, old {a:1,b:2} and new {a:1,b:3} give {b:3}. Keys that exist only in the old
             // variables are not reported.
             IDictionary<string, object> preservedVariables = 
-                oldContext.variables
-                    .Except (variables)
+                variables
+                    .Except (oldContext.variables)
                     .ToDictionary (p => p.Key, p => p.Value);
 
             NotifyObserverOfUpdatedVariables (preservedVariables);

@@ -270,9 +270,9 @@ namespace Teltedor
 			foreach( Newtonsoft.Json.Linq.JToken subtoken in contentArray )
 			{
 				// A string element is restored as text. An object element is restored as custom
-				// content by creating its saved class name with a parameterless constructor. Other
-				// shapes are dropped.
-				if( subtoken.ToObject<string>() != null) 
+				// content by creating its saved class name with its constructor that takes the saved
+				// data. Other shapes are dropped.
+				if( subtoken.Type == Newtonsoft.Json.Linq.JTokenType.String ) 
 				{
 					evaluatedContentObjects.Add( subtoken.ToObject<string>() );
 				} 
@@ -287,7 +287,7 @@ namespace Teltedor
 						System.Type type = System.Type.GetType(storyCustomContent.ChildAsObject<string>("className"));
 						Newtonsoft.Json.Linq.JToken typeToken = storyCustomContent["data"];
 
-						IStoryCustomContent contentObject = (IStoryCustomContent)System.Activator.CreateInstance(type);						
+						IStoryCustomContent contentObject = (IStoryCustomContent)System.Activator.CreateInstance(type, typeToken);						
 						
 						contentObject.tokenOfData = typeToken;
 

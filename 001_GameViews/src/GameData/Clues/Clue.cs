@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using GameData.Ext.Singletons;
-using GameData.Ext.Strings;
-using Utils;
+using static Utils;
 using GameResources.MapData;
 using GameResources.Items;
 using Newtonsoft.Json.Linq;
@@ -341,8 +339,8 @@ namespace GameData.Clues
 
 		#region Various
 
-		static IMapData mapData { get { return Static.mapData; } }
-		static IItemData itemData { get { return Static.itemData; } }
+		static IMapData mapData { get { return GameResources.Static.mapData; } }
+		static IItemData itemData { get { return GameResources.Static.itemData; } }
 
 		/// <summary>
 		/// True when this clue covers the other clue's journey,

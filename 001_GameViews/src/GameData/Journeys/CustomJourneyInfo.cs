@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GameData.Utils;
 using GameResources.MapData;
 using Newtonsoft.Json;
 

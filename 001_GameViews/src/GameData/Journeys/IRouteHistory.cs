@@ -100,6 +100,16 @@ namespace GameData.Journeys
         /// if the time falls between two items.
         /// </summary>
         IRouteHistoryItem HistoryItemAtTime(Utils.Time time);
+
+        /// <summary>
+        /// The history as plain dictionaries and lists, for uploading.
+        /// </summary>
+        object parseData {get;}
+
+        /// <summary>
+        /// Null when every item is sound, else what is wrong.
+        /// </summary>
+        string Validate();
     }
 
     /// <summary>

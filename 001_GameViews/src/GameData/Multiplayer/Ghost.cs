@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Parse;
 using GameData.Journeys;
 using GameData.Multiplayer.Model;
@@ -11,8 +12,8 @@ namespace GameData.Multiplayer
 {
 
 	/// <summary>
-	/// Serialized opt-in: only fields marked JsonProperty are written to and read from disk, so the
-	/// cached censored name and the Parse object are rebuilt or lost on load.
+	/// Serialized opt-in: only fields marked JsonProperty are written to and read from disk; the
+	/// censored name is worked out again on load and the Parse object is lost.
 	/// </summary>
 	[JsonObject(MemberSerialization.OptIn)]
 	public class Ghost
@@ -42,7 +43,7 @@ namespace GameData.Multiplayer
 		/// Matched as lowercase substrings of the lowercased name, so short entries also reject
 		/// longer names that merely contain them.
 		/// </summary>
-		static readonly IList<string> _bannedWords = new List<string>() { "anal","anus","arse","ass","balls","bastard","bitch","b1tch","biatch","bloody","blowjob","blow job","bl0w","bollock","b0llock","boll0ck","b0ll0ck","bollok","b0llok","boll0k","b0ll0k","boner","b0ner","boob","b0ob","bo0b","b00b","bugger","bum","butt","clitoris","cl1toris","clitor1s","cl1tor1s","clit0ris","cl1t0ris","clit0r1s","cl1t0r1s","cock","c0ck","coon","crap","cunt","damn","dick","d1ck","dildo","d1ldo","dyke","fag","feck","fellate","fellatio","fellat1o","felching","fuck","f u c k","f_u_c_k","fudgepacker","fudge packer","fudge_packer","flange","f1ange","Goddamn","God damn","hell","homo","h0mo","hom0","h0m0","jerk","jizz","j1zz","knob","kn0b","labia","lab1a","lmao","lma0","lmfao","lmfa0","muff","nigger","n1gger","nigga","n1gga","nob","penis","pen1s","piss","p1ss","poop","p0op","po0p","p00p","prick","pr1ck","pube","pussy","queer","scrotum","scr0tum","sex","shit","s hit","s h1t","s_hit","s_h1t","sh1t","slut","s1ut","smegma","spunk","tit","t1t","tosser","t0sser","turd","twat","vagina","vag1na","wank","whore","wh0re","wtf" };
+		static readonly IList<string> _bannedWords = new List<string>() { "anal","anus","arse","ass","balls","bastard","bitch","b1tch","biatch","bloody","blowjob","blow job","bl0w","bollock","b0llock","boll0ck","b0ll0ck","bollok","b0llok","boll0k","b0ll0k","boner","b0ner","boob","b0ob","bo0b","b00b","bugger","bum","butt","clitoris","cl1toris","clitor1s","cl1tor1s","clit0ris","cl1t0ris","clit0r1s","cl1t0r1s","cock","c0ck","coon","crap","cunt","damn","dick","d1ck","dildo","d1ldo","dyke","fag","feck","fellate","fellatio","fellat1o","felching","fuck","f u c k","f_u_c_k","fudgepacker","fudge packer","fudge_packer","flange","f1ange","goddamn","god damn","hell","homo","h0mo","hom0","h0m0","jerk","jizz","j1zz","knob","kn0b","labia","lab1a","lmao","lma0","lmfao","lmfa0","muff","nigger","n1gger","nigga","n1gga","nob","penis","pen1s","piss","p1ss","poop","p0op","po0p","p00p","prick","pr1ck","pube","pussy","queer","scrotum","scr0tum","sex","shit","s hit","s h1t","s_hit","s_h1t","sh1t","slut","s1ut","smegma","spunk","tit","t1t","tosser","t0sser","turd","twat","vagina","vag1na","wank","whore","wh0re","wtf" };
 
 		/// <summary>
 		/// A DateTime of zero ticks marks "never downloaded"; LastUpdatedString maps it to null and
@@ -219,10 +220,15 @@ namespace GameData.Multiplayer
 			}
 			set {
 				_playerName = value;
-				// The censored copy is only computed here, and it is not serialized; a Ghost
-				// loaded from JSON has it empty until playerName is assigned again.
+				// The censored copy is not serialized; OnDeserialized works it out again.
 				_censoredPlayerName = CensorPlayerName(value);
 			}
+		}
+
+		[System.Runtime.Serialization.OnDeserialized]
+		void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			_censoredPlayerName = CensorPlayerName(_playerName);
 		}
 
 		public string uncensoredName {

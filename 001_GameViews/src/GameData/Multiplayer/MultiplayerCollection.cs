@@ -216,7 +216,10 @@ namespace GameData.Multiplayer
 		/// </summary>
 		public void AddGhost(Ghost ghost)
 		{
-			// Throws if called before the first refresh has loaded _offlineGhosts.
+			// Saved ghosts are read first if no refresh has loaded them yet.
+			if (_offlineGhosts == null) {
+				_offlineGhosts = LoadAvailableGhosts();
+			}
 			_offlineGhosts.Add(ghost);
 			this.SaveGhost(ghost);
 
@@ -289,9 +292,9 @@ namespace GameData.Multiplayer
 
 		public IList<Ghost> LoadAvailableGhosts()
 		{
-			// Only local completion files are loaded, and the pattern accepts only the digits 0 to
-			// 7 in the index. Remote ghost files saved under their Parse id are not read here.
-			var savedGhostsPaths = Utils.UserData.EntriesMatching("^" + ghostsUserDataDir + "completion[0-7]+[.]bson$");
+			// Only local completion files are loaded. Remote ghost files saved under their Parse id
+			// are not read here.
+			var savedGhostsPaths = Utils.UserData.EntriesMatching("^" + ghostsUserDataDir + "completion[0-9]+[.]bson$");
 			var ghosts = savedGhostsPaths.Select((ghostPath) => {
 				Ghost loadedGhost = null;
 

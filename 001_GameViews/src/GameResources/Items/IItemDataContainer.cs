@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utils;
+using static Utils;
 
 namespace GameResources.Items
 {

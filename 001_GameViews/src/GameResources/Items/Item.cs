@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json.Linq;
 using GameResources.MapData;
-using Utils;
+using static Utils;
 
 namespace GameResources.Items
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Utils;
-using Utils.Profiling;
+using static Utils;
+using static Utils.Profiling;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using GameResources.MapData;
@@ -37,7 +37,7 @@ namespace GameResources.Items
 
     public void Awake()
     {
-      Timer timer = new Timer();
+      var timer = new Utils.Profiling.Timer();
       TextAsset textAsset = Resources.Load<TextAsset>(kItemDataResourceLocation);
       JToken jsonData = JSON.Deserialise( textAsset.text );
       // Goods must be read before sets, because each set collects its goods from the already

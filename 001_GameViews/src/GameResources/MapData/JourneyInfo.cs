@@ -5,7 +5,7 @@ using System.Linq;
 using GameData;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using Utils;
+using static Utils;
 
 namespace GameResources.MapData
 {
@@ -278,7 +278,7 @@ namespace GameResources.MapData
         public bool unspecificallyNamed { get { return _unspecificRouteName && !notClued; } }
         public bool notClued { get { return unlockVariable != null || !existsInPlaythrough; } }
         public int numCompletionsNeededToUnlock { get { return _numCompletionsNeededToUnlock; } }
-        public bool existsInPlaythrough { get { return numCompletionsNeededToUnlock <= Static.gameData.game.numberOfCompletions; } }
+        public bool existsInPlaythrough { get { return numCompletionsNeededToUnlock <= GameData.Static.gameData.game.numberOfCompletions; } }
         public string unlockVariable { get { return _unlockVariable; } }
         public string lockVariable { get { return _lockVariable; } }
         public string listedInTimetableVariable { get { return _listedInTimetableVariable; } }
@@ -318,7 +318,7 @@ namespace GameResources.MapData
         {
             get
             {
-                int healthEffectPerDay = Static.journeyData.HealthEffectPerDayOfJourney(this);
+                int healthEffectPerDay = GameData.Static.journeyData.HealthEffectPerDayOfJourney(this);
                 return (-1 * healthEffectPerDay) >= kHealthCostPerDayOfRoughJourney;
             }
         }
@@ -327,7 +327,7 @@ namespace GameResources.MapData
 
         public MoneyValue pricePerDay
         {
-            get { return Static.journeyData.CostOfTicketForJourney(this) / info.numberOfDays; }
+            get { return GameData.Static.journeyData.CostOfTicketForJourney(this) / info.numberOfDays; }
         }
 
         public bool isCheap
@@ -364,7 +364,7 @@ namespace GameResources.MapData
             }
         }
 
-        public ReadOnlyDictionary<string, ICityInfo> cities { get { return mapData.cities; } }
+        public Utils.ReadOnlyDictionary<string, ICityInfo> cities { get { return mapData.cities; } }
 
         /// <summary>
         /// Maps a journey distance to the leg containing it and the distance along that leg, e.g.

@@ -1,5 +1,5 @@
 using GameData;
-using Utils;
+using static Utils;
 
 namespace GameResources.MapData
 {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using Utils;
+using static Utils;
 
 namespace GameResources.MapData
 {

@@ -3,10 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json.Linq;
-using Utils;
-using Utils.Profiling;
+using static Utils;
+using static Utils.Profiling;
 using GameData;
-using GameData.RouteFinder;
 
 namespace GameResources.MapData
 {
@@ -32,14 +31,14 @@ namespace GameResources.MapData
 
         public ITags tags { get { return _tags; } }
 
-        public ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportCategories { get { return _transportCategories.AsReadOnly(); } }
-        public ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportMediums { get { return _transportMediums.AsReadOnly(); } }
-        public ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportSizes { get { return _transportSizes.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportCategories { get { return _transportCategories.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportMediums { get { return _transportMediums.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, ReadOnlyCollection<string>> transportSizes { get { return _transportSizes.AsReadOnly(); } }
 
-        public ReadOnlyDictionary<string, IJourneyTypeInfo> journeyTypes { get { return _journeyTypes.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, IJourneyTypeInfo> journeyTypes { get { return _journeyTypes.AsReadOnly(); } }
 
-        public ReadOnlyDictionary<string, ICityInfo> cities { get { return _cities.AsReadOnly(); } }
-        public ReadOnlyDictionary<string, IJourneyInfo> journeys { get { return _journeys.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, ICityInfo> cities { get { return _cities.AsReadOnly(); } }
+        public Utils.ReadOnlyDictionary<string, IJourneyInfo> journeys { get { return _journeys.AsReadOnly(); } }
         public ReadOnlyCollection<IJourneyInfo> allJourneys { get { return _allJourneys.AsReadOnly(); } }
 
         public IJourneyTypeInfo JourneyTypeForCondition(string condition) { return journeyTypes.GetOrDefault(condition); }
@@ -116,7 +115,7 @@ namespace GameResources.MapData
         /// </summary>
         public void Awake()
         {
-            Timer timer = new Timer();
+            var timer = new Utils.Profiling.Timer();
 
             // Load the data
             TextAsset mapDataFile = Resources.Load<TextAsset>(mapDataResourceLocation);
@@ -150,7 +149,7 @@ namespace GameResources.MapData
 
         }
 
-        private RouteGenerator CreateRouteGenerator(ReadOnlyDictionary<string, ICityInfo> cities)
+        private RouteGenerator CreateRouteGenerator(Utils.ReadOnlyDictionary<string, ICityInfo> cities)
         {
             TextAsset routeDataFile = Resources.Load<TextAsset>(routeDataResourceLocation);
             JToken routeDataRoot = JSON.Deserialise(routeDataFile.text);
@@ -192,7 +191,7 @@ namespace GameResources.MapData
             return cities;
         }
 
-        private Dictionary<string, IJourneyInfo> ReadJourneys(JToken journeysData, ReadOnlyDictionary<string, ICityInfo> cities)
+        private Dictionary<string, IJourneyInfo> ReadJourneys(JToken journeysData, Utils.ReadOnlyDictionary<string, ICityInfo> cities)
         {
             var journeysObject = (journeysData as JObject);
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameData;
-using GameData.MapData;
-using GameData.RouteFinder;
 using UnityEngine;
 
 namespace GameResources.MapData

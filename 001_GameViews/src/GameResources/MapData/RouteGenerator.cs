@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 
 using UnityEngine;
 using Newtonsoft.Json.Linq;
-using Utils;
+using static Utils;
 
 namespace GameResources.MapData
 {
@@ -81,8 +81,8 @@ namespace GameResources.MapData
 					System.Text.RegularExpressions.Match regexMatch = System.Text.RegularExpressions.Regex.Match( currPointString, @"^\{([0-9.]+),[ \t]*([0-9.]+)\}$" );
 					string xString = regexMatch.Groups[1].Value;
 					string yString = regexMatch.Groups[2].Value;
-					float x = float.Parse(xString);
-					float y = float.Parse(yString);
+					float x = float.Parse(xString, System.Globalization.CultureInfo.InvariantCulture);
+					float y = float.Parse(yString, System.Globalization.CultureInfo.InvariantCulture);
 					
 					pointArray.Add(new Vector2(x, y));
 				}

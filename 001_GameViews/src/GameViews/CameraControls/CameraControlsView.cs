@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DynamicEvent2;
 
 namespace GameViews.CameraControls
 {
@@ -69,7 +68,7 @@ public class CameraControlsView : ShowHideViewUsingAnimatorBase, ICameraControls
 			float pressedTime = Time.unscaledTime - _zoomInPressedTime;
 			if (pressedTime <= maxHoldTimeForClick)
 			{
-				DynamicEvent2.DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", zoomClickOffset}});
+				DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", zoomClickOffset}});
 			}
 		}
 		// Cleared even when zooming is now disallowed, so a hold cannot stay stuck after canZoomIn
@@ -95,7 +94,7 @@ public class CameraControlsView : ShowHideViewUsingAnimatorBase, ICameraControls
 			float pressedTime = Time.unscaledTime - _zoomOutPressedTime;
 			if (pressedTime <= maxHoldTimeForClick)
 			{
-				DynamicEvent2.DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", -zoomClickOffset}});
+				DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", -zoomClickOffset}});
 			}
 		}
 		_zoomOutPressedTime = kInvalidZoomButtonPressedTime;
@@ -136,12 +135,12 @@ public class CameraControlsView : ShowHideViewUsingAnimatorBase, ICameraControls
 			float zoomSpeed = PressedTimeToZoomSpeed(_zoomInPressedTime);
 			// Scaled by unscaledDeltaTime so held zoom keeps the same rate when game time is
 			// paused or sped up.
-			DynamicEvent2.DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", zoomSpeed * Time.unscaledDeltaTime}});
+			DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", zoomSpeed * Time.unscaledDeltaTime}});
 		}
 		if (isZoomOutHeld)
 		{
 			float zoomSpeed = PressedTimeToZoomSpeed(_zoomOutPressedTime);
-			DynamicEvent2.DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", -zoomSpeed * Time.unscaledDeltaTime}});
+			DynamicEvent.Raise("Zoom", new System.Collections.Generic.Dictionary<string, object>{{"zoom", -zoomSpeed * Time.unscaledDeltaTime}});
 		}
 	}
 	

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UX;
 using Game;
 using GameViews.Globe;
 
@@ -169,7 +168,7 @@ public class Cloud : ShowHideViewBase
 		
 		_rectTransform.localScale = new Vector3(scale, scale, scale);
 
-		if (_lifeRemaining < 0)
+		if (_lifeRemaining <= 0)
 		{
 			isShown = false;
 			_image.enabled = false;

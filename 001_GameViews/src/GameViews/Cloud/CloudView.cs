@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UX;
 using Game;
 using Game.Player;
 using GameViews.Globe;
-using DynamicEvent2;
 using GameData;
 
 namespace GameViews.Cloud
@@ -136,8 +134,7 @@ public class CloudView : ShowHideViewBase, ICloudView
 		MenuMode menuMode = MenuMode.Hidden;
 
 		GameObject cameraTargetObject = game.globeCameraControls.targetObject;
-		// cameraTargetObject is dereferenced here before the null check on the next line.
-		bool cameraTargetIsPlayer = ( cameraTargetObject.GetComponentWhichImplements<Globe.PlayerDot>() != null );
+		bool cameraTargetIsPlayer = ( cameraTargetObject != null && cameraTargetObject.GetComponentWhichImplements<Globe.PlayerDot>() != null );
 		Globe.ICity cameraTargetCity = (cameraTargetObject != null) ? cameraTargetObject.GetComponentWhichImplements<Globe.ICity>() : null;
 		bool cameraTargetIsCity = cameraTargetCity != null;
 

@@ -5,7 +5,6 @@ using GameResources.MapData;
 using GameViews.Departure.SubViews;
 using UnityEngine;
 using UnityEngine.UI;
-using Avernus;
 using Game.Player;
 using GameData;
 

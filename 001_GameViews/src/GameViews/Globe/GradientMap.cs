@@ -22,9 +22,8 @@ namespace GameViews.Globe {
             public float dyingFadeTime = 0.0f;
             
             /// <summary>
-            /// Returns true while opacity is still moving, so the composite is rebuilt. The lerp
-            /// eases out exponentially and only reaches the target through float rounding; the
-            /// reduced fadeTime is a local copy and is lost.
+            /// Returns true while opacity is still moving, so the composite is rebuilt. The fade
+            /// time left counts down, so the opacity reaches its target as it runs out.
             /// </summary>
             public bool Update(float deltaTime) {
                 float desiredOpacity = isDying ? 0.0f : userLayerInfo.desiredOpacity;
@@ -37,6 +36,7 @@ namespace GameViews.Globe {
                         // than the fade time snaps straight to the target.
                         currentOpacity = Mathf.Lerp(currentOpacity, desiredOpacity, Mathf.Clamp(deltaTime / fadeTime, 0.0f, 1.0f));
                         fadeTime = Mathf.Max(0.0f, fadeTime - deltaTime);
+                        if(isDying) dyingFadeTime = fadeTime; else userLayerInfo.desiredOpacityBlendTime = fadeTime;
                     } else {
                         currentOpacity = desiredOpacity;
                     }

@@ -1,5 +1,5 @@
 using System;
-using Utils;
+using static Utils;
 
 namespace GameViews.Globe {
 	/// <summary>

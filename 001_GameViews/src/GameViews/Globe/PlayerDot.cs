@@ -4,7 +4,8 @@ using Game;
 using Game.Player;
 using GameData;
 using GameResources.MapData;
-using Utils;
+using static Utils;
+using Texture = UnityEngine.Texture;
 
 using Vector3 = UnityEngine.Vector3;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utils;
+using static Utils;
 using GameData;
 using Game;
 using GameResources;
@@ -9,7 +9,7 @@ using GameResources;
 namespace GameViews.Globe
 {
 	using UnityEngine;
-	using Utils;
+	using static Utils;
 	using GameResources;
 	using GameResources.MapData;
 

@@ -1,7 +1,9 @@
 using Game;
 using GameData.Multiplayer;
 using UnityEngine;
-using Utils;
+using static Utils;
+using Vector3 = UnityEngine.Vector3;
+using Time = UnityEngine.Time;
 
 namespace GameViews.Globe {
     /// <summary>

@@ -9,7 +9,7 @@ namespace GameViews.Globe
 {
     using UnityEngine;
     using UnityEngine.UI;
-	using Utils;
+	using static Utils;
 
 	using Vector3 = UnityEngine.Vector3;
 	

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 using GameData;
 using GameData.Clues;
-using Utils;
+using static Utils;
+using Text = UnityEngine.UI.Text;
 
 using UnityEngine.UI;
 

@@ -132,6 +132,6 @@ namespace GameViews.InfoCard
 		}
 		
 		static IClock clock { get { return GameData.Static.clock; } }
-		static IGlobeView globeView { get { return GameViews.Globe.Static.globeView; } }
+		static IGlobeView globeView { get { return Static.globeView; } }
 	}
 }

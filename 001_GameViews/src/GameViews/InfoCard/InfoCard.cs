@@ -2,7 +2,6 @@ using GameData;
 using GameData.Clues;
 using GameData.Multiplayer;
 using GameResources.MapData;
-using IUnified;
 using UnityEngine.UI;
 
 namespace GameViews.InfoCard {

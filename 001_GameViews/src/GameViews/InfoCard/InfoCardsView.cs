@@ -5,12 +5,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GameData;
-using GameData.Story;
 using GameData.Journeys;
-using GameData.Story.Beats.EndOfJourney;
 using Game;
 
-using Utils;
+using static Utils;
+using Text = UnityEngine.UI.Text;
 
 namespace GameViews.InfoCard 
 {

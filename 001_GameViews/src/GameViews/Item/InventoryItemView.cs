@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
-using GameViews.Animation;
-using GameViews.Utility;
-using Things;
 using UnityEngine;
 using UnityEngine.UI;
 using GameViews.Item;
 using GameViews;
-using GameViews.Animation.Configurators.ViewAnimation;
 using GameViews.Market;
 using GameViews.Luggage;
 
-using Game.Entities;
 using GameResources.Items;
-using Game.Travel;
 using Game.Luggage;
 
 namespace GameViews.Item
@@ -37,13 +31,13 @@ namespace GameViews.Item
 
         InventoryItemDescriptionView itemDescriptionView {
             get {
-                return itemDescView as InventoryItemDescriptionView;
+                return itemDescription as InventoryItemDescriptionView;
             }
         }
 
         InventoryItemSaleLabelView itemSaleLabelView {
             get {
-                return itemSalesView as InventoryItemSaleLabelView;
+                return itemSaleLabel as InventoryItemSaleLabelView;
             }
         }
 
@@ -147,7 +141,7 @@ namespace GameViews.Item
             marketAndLuggageView.InventoryChanged();
             // In market mode an item that the current city's market lists returns there as a
             // market item, otherwise its view is destroyed.
-            if ( marketAndLuggageView.mode == MarketAndLuggageView.Mode.Market && MarketItemExistsForItem ( item ) ) {
+            if ( marketAndLuggageView.mode == MarketAndLuggageViewMode.MarketAndLuggage && MarketItemExistsForItem ( item ) ) {
                 ConvertToMarketItemView();
             }
             else {

@@ -125,7 +125,7 @@ namespace GameViews.Item
 			
 			// The description stays hidden while any item is held, and for the item that was last
 			// held until the pointer leaves it.
-			itemDescription.Showing = hovering && hoverDelayTimer.timerState == Timer.TimerState.eExpired
+			itemDescription.Showing = hovering && hoverDelayTimer.timerState == TimerState.Stopped
 				&& !marketAndLuggageView.IsHoldingItemView
 				&& marketAndLuggageView.lastHeldStillHoveringItem != item;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Utils;
 using GameResources.Items;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using GameResources.Items;
-using Types;
 using UnityEngine;
 using UnityEngine.UI;
 

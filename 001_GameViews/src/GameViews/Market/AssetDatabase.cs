@@ -1,19 +1,11 @@
-using GameViews.Animation;
 using UnityEngine;
 using GameResources.Items;
 using GameViews;
-using GameViews.Animation.Stereotypes;
 
-using GameViews.Utility;
 using GameViews.Market;
 using GameViews.Luggage;
 
-using GameViews.Animation.Parameters;
 using GameViews.Item;
-using GameViews.Animation.Configurators.ViewAnimation;
-using GameViews.Items;
-using GameViews.Animation.Configurators.StatAnimation;
-using GameViews.Travel;
 using Game.Luggage;
 
 namespace GameViews.Market

@@ -117,7 +117,7 @@ namespace GameViews.Market
 
             // The ghost is only offered in market mode at a market that sells cases, and it is
             // created last so it sits at the end of the row.
-            if (marketAndLuggageView.mode == MarketAndLuggageView.Mode.Market && player.marketForCurrentCity.sellsCases) {
+            if (marketAndLuggageView.mode == MarketAndLuggageViewMode.MarketAndLuggage && player.marketForCurrentCity.sellsCases) {
                 CreateGhostSuitcase();
             }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.Player;
-using IO.Missions;
 using GameResources.Items;
 
 namespace GameViews.Market {

@@ -1,4 +1,3 @@
-using U3D;
 using GameData;
 
 using UnityEngine;

@@ -4,14 +4,8 @@ using Parse;
 using GameData.Journeys;
 using GameResources.MapData;
 using static Utils;
-using GameData.GhostData;
 using U3D.Threading.Tasks;
-using GameData.GhostData.Parse;
-using GameData.IncidentsData;
-using GameData.IncidentsData.Parse;
-using GameData.IncidentsData.ParseCode;
 using System;
-using GameData.GhostData.ParseCode;
 
 namespace GameData.Multiplayer.Parse
 {
@@ -60,14 +54,14 @@ namespace GameData.Multiplayer.Parse
 
         /// <summary>
         /// Fetches one feed of incidents and playthroughs through the "refreshFeed" cloud function
-        /// and hands both lists to resultHandler together. isRefreshing is cleared only on the
-        /// success path, so a failed call or an exception leaves it true and resultHandler is never
-        /// invoked.
+        /// and hands both lists to resultHandler together, on the main thread. A failed call or an
+        /// exception clears isRefreshing without invoking resultHandler, so a later refresh can
+        /// run.
         /// </summary>
         public void AsyncFetchPlaythroughsAndIncidents(
             int playthroughCount,
             int incidentCount,
-            Action<IList<GameData.GhostData.Ghost>, IList<GameData.IncidentsData.IIncident>> resultHandler)
+            Action<IList<Ghost>, IList<IIncident>> resultHandler)
         {
             isRefreshing = true;
 
@@ -107,6 +101,7 @@ namespace GameData.Multiplayer.Parse
                         {
                             ParseHelpers.LogParseResponseErrors(parseResponse);
                             Log(LogType.Warning, "Parse: RefreshFeed failed.");
+                            isRefreshing = false;
                             return;
                         }
                         
@@ -145,8 +140,8 @@ namespace GameData.Multiplayer.Parse
                             });
                         
                         // Both sources are set on the success path, so this runs once both lists
-                        // are ready, on a worker thread rather than the main thread.
-                        Task.WhenAll(new Task[] { incidentResultSource.Task, playthroughResultSource.Task }).ContinueWith(task =>
+                        // are ready, on the main thread, where the listeners of the feed live.
+                        Task.WhenAll(new Task[] { incidentResultSource.Task, playthroughResultSource.Task }).ContinueInMainThreadWith(task =>
                             {
                                 var incidentResults = incidentResultSource.Task.Result;
                                 var playthroughResults = playthroughResultSource.Task.Result;
@@ -160,6 +155,7 @@ namespace GameData.Multiplayer.Parse
                     catch (Exception e)
                     {
                         Utils.Log(LogType.Error, "ParseMultiplayerDataProvider: Exception thrown refreshing feed: " + e);
+                        isRefreshing = false;
                     }
 
                 });
@@ -181,9 +177,6 @@ namespace GameData.Multiplayer.Parse
                 var tcs = new TaskCompletionSource<bool>();
                 task.ContinueWith((task2) =>
                     {
-                        // If AsyncFetchIncidentsForGhost returns null because the ghost has no
-                        // playthrough ID, this call throws inside the continuation, tcs is never
-                        // set, and the chain stalls.
                         LoadIncidentsForGhost(currPlaythroughCopyRef).ContinueWith((prevTask) =>
                             {
                                 tcs.SetResult(true);
@@ -229,9 +222,9 @@ namespace GameData.Multiplayer.Parse
         }
 
         /// <summary>
-        /// Returns null when the ghost has no playthrough ID, and resultHandler is then never
-        /// called. An exception inside the continuation is swallowed and also leaves resultHandler
-        /// uncalled.
+        /// Returns a completed task when the ghost has no playthrough ID, and resultHandler is then
+        /// never called. An exception inside the continuation is swallowed and also leaves
+        /// resultHandler uncalled.
         /// </summary>
         public System.Threading.Tasks.Task AsyncFetchIncidentsForGhost(Ghost ghost, Action<IList<IIncident>> resultHandler)
         {
@@ -267,7 +260,7 @@ namespace GameData.Multiplayer.Parse
                         
                     });
             }
-            return null;
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         public void AsyncFetchGhostForPlaythroughId(string playthroughId, Action<Ghost> resultHandler)
@@ -321,7 +314,7 @@ namespace GameData.Multiplayer.Parse
                         {
                             try
                             {
-                                IIncident incident = GameData.IncidentsData.ParseCode.ParseIncident.IncidentWithParseObject(currParseObjectCopyRef);
+                                IIncident incident = ParseIncident.IncidentWithParseObject(currParseObjectCopyRef);
                                 if (incident != null)
                                 {
                                     incidents.Add(incident);

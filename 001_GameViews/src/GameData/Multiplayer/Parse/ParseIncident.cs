@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameData.Multiplayer.Parse;
+using GameData.Multiplayer.Model;
 using Parse;
 
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Parse;
-using GameData.GhostData;
-using GameData.IncidentsData;
 using static Utils;
 using System.Threading.Tasks;
 

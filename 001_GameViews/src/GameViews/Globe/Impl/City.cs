@@ -2,14 +2,13 @@ using UnityEngine;
 using GameResources.MapData;
 using Game;
 using Game.Player;
-using Utils;
-using OVRSceneSampleFW;
+using static Utils;
+using Vector3 = UnityEngine.Vector3;
+using Time = UnityEngine.Time;
 using System;
 using GameData;
-using UI;
 using GameViews.Globe.Impl;
-using GameData.Tutorial;
-using TextGen;
+using static TextGen;
 
 namespace GameViews.Globe.Impl
 {
@@ -549,7 +548,7 @@ namespace GameViews.Globe.Impl
 				showMilesInfoTimer = new Timer(showMilesInfoTime);
 				showMilesInfoTimer.Start();
 			}
-			else if (showMilesInfoTimer.timerState == Timer.State.Running)
+			else if (showMilesInfoTimer.timerState == TimerState.Playing)
 			{
 				
 				float milesAway = GlobeMaths.SurfaceDistanceInMiles( GlobeMaths.SurfaceDistanceBetweenCoordinates( player.coordinates, cityInfo.location));
@@ -588,11 +587,11 @@ namespace GameViews.Globe.Impl
 
 			ICityInfo currentCity = player != null ? player.currentCity : null;
 
-			RouteFinder.ComputedRoute hoverRoute = player != null ? (player.hoverRouteFinder != null ? player.hoverRouteFinder.bestRoute : null) : null;
+			GameResources.MapData.RouteFinder.ComputedRoute hoverRoute = player != null ? (player.hoverRouteFinder != null ? player.hoverRouteFinder.bestRoute : null) : null;
 			ICityInfo hoverCity = globeController != null && globeController.hoverCity != null ? globeController.hoverCity.cityInfo : null;
 			
 			ICityInfo selectedCity = globeController != null && globeController.selectedCity != null ? globeController.selectedCity.cityInfo : null;
-			RouteFinder.ComputedRoute selectedCityRoute = player != null ? (player.routeFinder != null ? player.routeFinder.bestRoute : null) : null;
+			GameResources.MapData.RouteFinder.ComputedRoute selectedCityRoute = player != null ? (player.routeFinder != null ? player.routeFinder.bestRoute : null) : null;
 			
 			if( selectedCity != null && selectedCity != currentCity)
 			{

@@ -2,11 +2,9 @@ using UnityEngine;
 using GameResources.MapData;
 using Game;
 using Game.Player;
-using Utils;
+using static Utils;
+using Vector3 = UnityEngine.Vector3;
 using GameData;
-using UI;
-using Game.Maps;
-using GameData.Tutorial;
 
 namespace GameViews.Globe.Impl
 {

@@ -1,9 +1,10 @@
 using UnityEngine;
 using GameViews.Globe.Impl;
 using GameData;
-using UI;
 using UnityEngine.UI;
-using Utils;
+using static Utils;
+using Vector3 = UnityEngine.Vector3;
+using Text = UnityEngine.UI.Text;
 
 namespace GameViews.Globe.Impl
 {

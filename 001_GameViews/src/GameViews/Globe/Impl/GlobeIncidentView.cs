@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Utils;
+using static Utils;
+using Text = UnityEngine.UI.Text;
 using Game;
 using GameData.Multiplayer;
 using GameResources;

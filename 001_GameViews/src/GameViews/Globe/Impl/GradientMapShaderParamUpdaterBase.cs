@@ -3,7 +3,8 @@ using Game.Player;
 using GameData;
 using GameViews.Globe;
 using GameResources.MapData;
-using Utils;
+using static Utils;
+using Vector3 = UnityEngine.Vector3;
 using UnityEngine;
 
 namespace GameViews.Globe.Impl

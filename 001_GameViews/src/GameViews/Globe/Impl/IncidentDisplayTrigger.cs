@@ -9,7 +9,7 @@ using GameData;
 using GameData.Multiplayer;
 using GameResources;
 using GameResources.MapData;
-using Utils;
+using static Utils;
 
 using Time = Utils.Time;
 using Random = Utils.Random;

@@ -146,7 +146,7 @@ namespace GameViews.Globe.Impl
 			IJourneyInfo journeyInfo = targetCity != null ? player.CurrentAvailableJourneyFor(targetCity) : null;
 			if (journeyInfo != null)
 			{
-				var cost = journeys != null ? journeyData.CostOfTicketForJourney(journeyInfo) : MoneyValue.zero;
+				var cost = journeyData != null ? journeyData.CostOfTicketForJourney(journeyInfo) : MoneyValue.zero;
 				if (cost > MoneyValue.zero)
 				{
 					// Anchors the label halfway along the route's surface distance, e.g. a 0.8

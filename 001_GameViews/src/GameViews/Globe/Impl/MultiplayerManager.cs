@@ -56,7 +56,7 @@ namespace GameViews.Globe.Impl
                     var group = _ghostsView.ghostGrouping.GetGroupForGhost(_selectedGhost);
 
                      // If the group we are selecting is different from the previous group...
-                    groupChanged = (group != _selectedGhost);
+                    groupChanged = (group != _selectedGhostGroup);
                     _selectedGhostGroup = _ghostsView.ghostGrouping.GetGroupForGhost(_selectedGhost);
                 }
                 // If the ghost was deselected, mark that we need to update the selected ghost group too...

@@ -1,12 +1,5 @@
-using GameData.Clock;
-using GameData.Map;
-using GameData.Map.CostOfTransport;
-using GameData.Story;
-using GameData.Story.Beats.ForMap;
-using GameData.Story.Beats.Interaction;
 using GameResources.MapData;
 using UnityEngine;
-using Utils.Map;
 
 namespace GameViews.Globe.Test
 {

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Game.UserInput
+{
+    /// <summary>
+    /// Turns the mouse into the Constants events: a move, a press of any button, the release of the
+    /// left button, and a click (a release near where it was pressed), two clicks in quick
+    /// succession also making a double click.
+    /// </summary>
+    public class UserInput : MonoBehaviour
+    {
+        public float maxClickMovement = 10f;
+        public float doubleClickTime = 0.3f;
+
+        Vector2 _lastPosition;
+        Vector2 _pressPosition;
+        float _lastClickTime = float.MinValue;
+
+        void Update()
+        {
+            Vector2 position = UnityEngine.Input.mousePosition;
+            var data = new Dictionary<string, object> { { "isUI", Utils.Input.IsMouseOverUI() }, { "screenPos", position } };
+
+            if (position != _lastPosition)
+            {
+                _lastPosition = position;
+                DynamicEvent.Raise(Constants.kEvent_UserMovedMouse, data);
+            }
+
+            if (UnityEngine.Input.GetMouseButtonDown(0) || UnityEngine.Input.GetMouseButtonDown(1) || UnityEngine.Input.GetMouseButtonDown(2))
+            {
+                _pressPosition = position;
+                DynamicEvent.Raise(Constants.kEvent_UserAnyHeldMouse_Begin, data);
+            }
+
+            if (UnityEngine.Input.GetMouseButtonUp(0))
+            {
+                DynamicEvent.Raise(Constants.kEvent_UserHeldMouse_End, data);
+
+                // A release far from the press is a drag, not a click.
+                if ((position - _pressPosition).magnitude <= maxClickMovement)
+                {
+                    DynamicEvent.Raise(Constants.kEvent_UserClickedMouse, data);
+
+                    bool isDoubleClick = UnityEngine.Time.unscaledTime - _lastClickTime <= doubleClickTime;
+                    _lastClickTime = isDoubleClick ? float.MinValue : UnityEngine.Time.unscaledTime;
+                    if (isDoubleClick)
+                    {
+                        DynamicEvent.Raise(Constants.kEvent_UserDoubleClickedMouse, data);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameResources
+{
+  /// <summary>
+  /// The short musical stings; nothing reads them yet.
+  /// </summary>
+  public interface IAudioStingData
+  {
+  }
+}

@@ -1,0 +1,10 @@
+namespace GameResources
+{
+  /// <summary>
+  /// Placement data of the landmark pictures, by name.
+  /// </summary>
+  public interface IImagePlacements
+  {
+    LandmarkImageData GetLandmarkPlacement( string name );
+  }
+}

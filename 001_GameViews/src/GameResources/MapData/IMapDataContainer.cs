@@ -1,0 +1,8 @@
+namespace GameResources.MapData
+{
+    /// <summary>
+    /// Serializable holder of an IMapData reference for inspector fields.
+    /// </summary>
+    [System.Serializable]
+    public class IMapDataContainer : IUnifiedContainer<IMapData> { }
+}

@@ -1,0 +1,16 @@
+namespace GameResources.MapData
+{
+    /// <summary>
+    /// A city a journey passes through, and the day and hour it is reached (-1 when unscheduled).
+    /// </summary>
+    public interface IViaCityInfo
+    {
+        ICityInfo viaCity { get; }
+        int onDay { get; }
+        int hourOfDay { get; }
+        /// <summary>
+        /// Distance from the start of the journey to this city.
+        /// </summary>
+        float surfaceDistance { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GameViews.BottomNav
+{
+	public interface IBottomNavView : IShowHideView
+	{
+		IFoggPanelView foggPanelView { get; set; }
+	}
+}

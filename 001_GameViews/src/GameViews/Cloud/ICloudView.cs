@@ -1,0 +1,6 @@
+namespace GameViews.Cloud
+{
+	public interface ICloudView : IShowHideView
+	{
+	}
+}

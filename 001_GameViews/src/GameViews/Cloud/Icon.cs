@@ -1,0 +1,172 @@
+using System.Collections;
+using System.Linq;
+using Game.Player;
+using GameData;
+using GameResources.MapData;
+using UnityEngine;
+using UnityEngine.UI;
+using Time = Utils.Time;
+
+namespace GameViews.Cloud
+{
+	/// <summary>
+	/// One choice of the cloud menu, made by CloudViewIcons: its kind ("market", "bank",
+	/// "explore", "hotel", "depart", "wait", "converse" ...) names what a click on it does. An icon
+	/// that is not available, or not enabled, is shown greyed and takes no click.
+	/// </summary>
+	public class Icon : MonoBehaviour
+	{
+		private Button _button;
+		private Text _titleText;
+		private Text _subtitleText;
+		private bool _available = true;
+
+		public string kind { get; private set; }
+
+		public bool available
+		{
+			get { return _available; }
+			set { _available = value; UpdateInteractable(); }
+		}
+
+		public void SetKind(string kind, string subtitle)
+		{
+			this.kind = kind;
+			_titleText.text = kind.ToUpper();
+			_subtitleText.text = subtitle ?? string.Empty;
+		}
+
+		void Awake()
+		{
+			_button = GetComponent<Button>();
+			_titleText = gameObject.FindChildWithName("TitleText").GetComponent<Text>();
+			_subtitleText = gameObject.FindChildWithName("SubtitleText").GetComponent<Text>();
+		}
+
+		void OnEnable()
+		{
+			UpdateInteractable();
+		}
+
+		void OnDisable()
+		{
+			UpdateInteractable();
+		}
+
+		void UpdateInteractable()
+		{
+			_button.interactable = _available && enabled;
+		}
+
+		public void OnClicked()
+		{
+			if (!_available || !isActiveAndEnabled)
+				return;
+
+			Utils.Log("Cloud menu icon clicked: " + kind);
+			game.gameAudio.sfxController.PlayUIClickSFX();
+			switch (kind)
+			{
+				case "market":
+				case "pack":
+					Static.marketAndLuggageView.ShowMarketAndLuggageViews();
+					break;
+				case "bank":
+					PassTime(Time.ForHours(1L));
+					break;
+				case "beg":
+					PassTime(Time.ForHours(3L));
+					break;
+				case "explore":
+				case "begin":
+					Explore();
+					break;
+				case "hotel":
+				case "sleep":
+					StartCoroutine(PassNight());
+					break;
+				case "plan":
+				case "depart":
+					PlanOrDepart();
+					break;
+				case "wait":
+					WaitForNextPartOfJourney();
+					break;
+				case "converse":
+					Static.converseView.Show();
+					break;
+				case "fogg":
+					player.activeJourney.haveTalkedToFogg = true;
+					break;
+				case "return":
+					Static.overviewView.OpenInGameCompleteMode();
+					break;
+			}
+		}
+
+		static void PassTime(Time period)
+		{
+			clock.PassTimeForPeriod(period, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
+		}
+
+		/// <summary>
+		/// As the debug console's ExploreCity does for the current city, and the time passes.
+		/// </summary>
+		static void Explore()
+		{
+			var explored = player.exploredCityNames;
+			explored.Add(player.currentCity.name);
+			player.exploredCityNames = explored;
+			player.storyContentSeenForExplore = true;
+			DynamicEvent.Raise("PlayerExploredCurrentCity");
+			PassTime(Time.ForHours(2L));
+		}
+
+		/// <summary>
+		/// The night passes until the morning.
+		/// </summary>
+		IEnumerator PassNight()
+		{
+			DynamicEvent.Raise("PlayerPassingNightInCity");
+			clock.PassTimeUntilTimeOfDay(Game.Player.Constants.kPlayerMorningTime, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
+			while (clock.IsLayerActive(ClockLayer.ClockTapSkip))
+				yield return null;
+			DynamicEvent.Raise("PlayerFinishedNightInCity");
+		}
+
+		/// <summary>
+		/// Shows the journeys and destinations open to the player over the whole globe; a journey
+		/// that leaves now (to the selected city, if one does) opens in the departure view.
+		/// </summary>
+		static void PlanOrDepart()
+		{
+			game.globeController.HighlightAvailableJourneysAndDestinations();
+			var selectedCity = game.globeController.selectedCity;
+			var leavingNow = player.journeysAvailableToLeaveNow;
+			IJourneyInfo journey = leavingNow.FirstOrDefault(j => selectedCity != null && j.destinationCity == selectedCity.cityInfo) ?? leavingNow.FirstOrDefault();
+			if (journey != null)
+			{
+				Static.departureView.journey = journey;
+				Static.departureView.Show();
+			}
+			else
+			{
+				game.globeCameraControls.SetLookAtCoordinates(player.coordinates, game.globeCameraControls.globeDistance, true);
+			}
+		}
+
+		/// <summary>
+		/// The journey hurries on to its next story point, or to its arrival.
+		/// </summary>
+		static void WaitForNextPartOfJourney()
+		{
+			var journey = player.activeJourney;
+			Time until = journey.timeOfNextStoryChunk != Time.maxValue ? journey.timeOfNextStoryChunk : journey.arrivalTime;
+			clock.PassTimeUntilGameTime(until, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
+		}
+
+		static Game.IGame game { get { return GameData.Static.game; } }
+		static IPlayer player { get { return GameData.Static.player; } }
+		static IMutableClock clock { get { return GameData.Static.clock; } }
+	}
+}

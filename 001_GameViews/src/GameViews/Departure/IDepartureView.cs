@@ -1,0 +1,9 @@
+using GameResources.MapData;
+
+namespace GameViews.Departure
+{
+	public interface IDepartureView : IShowHideView
+	{
+		IJourneyInfo journey { get; set; }
+	}
+}

@@ -1,0 +1,14 @@
+using GameResources.MapData;
+using UnityEngine;
+
+namespace GameViews.Globe
+{
+	/// <summary>
+	/// A city on the globe (as City is).
+	/// </summary>
+	public interface ICity
+	{
+		ICityInfo cityInfo { get; }
+		GameObject GetGameObject();
+	}
+}

@@ -1,0 +1,12 @@
+namespace GameViews.Globe
+{
+	/// <summary>
+	/// The globe's colour gradients, in layers by usage (as GradientMap has them).
+	/// </summary>
+	public interface IGradientMap
+	{
+		string GradientNameForUsage(string layerUsageName);
+		bool AddLayer(GradientLayerInfo layerInfo);
+		bool RemoveLayerWithUsage(string layerUsageName, float fadeTime);
+	}
+}

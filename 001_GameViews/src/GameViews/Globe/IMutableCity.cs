@@ -1,0 +1,15 @@
+namespace GameViews.Globe
+{
+	/// <summary>
+	/// A city on the globe whose look the globe controller sets.
+	/// </summary>
+	public interface IMutableCity : ICity
+	{
+		bool showCity { get; set; }
+		bool isSelected { get; set; }
+		bool isHovered { get; set; }
+		bool isCurrentLocation { get; set; }
+		bool isAvailableDestination { get; set; }
+		bool hasClue { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace GameViews.Market
+{
+	public interface IMarketAndLuggageView : IShowHideView
+	{
+		void ShowMarketAndLuggageViews();
+		void ShowLuggageView();
+	}
+}

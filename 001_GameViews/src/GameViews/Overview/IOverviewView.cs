@@ -1,0 +1,9 @@
+namespace GameViews.Overview
+{
+	public interface IOverviewView : IShowHideView
+	{
+		bool showOverviewButton { get; set; }
+		void OpenInShareMode();
+		void OpenInGameCompleteMode();
+	}
+}

@@ -1,0 +1,7 @@
+namespace GameViews.Screenshot
+{
+	public interface IScreenshotView : IShowHideView
+	{
+		bool showScreenshotButton { get; set; }
+	}
+}

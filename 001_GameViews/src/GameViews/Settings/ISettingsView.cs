@@ -1,0 +1,7 @@
+namespace GameViews.Settings
+{
+	public interface ISettingsView : IShowHideView
+	{
+		bool showSettingsCog { get; set; }
+	}
+}

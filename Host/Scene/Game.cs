@@ -1,0 +1,68 @@
+// Host: builds the Game object: the session (Game, Story), the globe's controller, controls and journey
+// reveals, the flow between screens, the store, the user's input, the globe camera and the audio.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class SceneBuilder
+    {
+        static GameObject flowPrefabs;
+
+        static partial void BuildGame(GameObject game)
+        {
+            var camera = NewChild(game, "GlobeCamera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<Game.GlobeCameraControls>();
+
+            var audio = NewChild(game, "Audio");
+            audio.AddComponent<Game.Audio.GameAudio>();
+            var sfx = NewChild(audio, "SFX");
+            sfx.AddComponent<AudioSource>();
+            sfx.AddComponent<Game.Audio.SFXController>();
+            var music = NewChild(audio, "Music");
+            music.AddComponent<AudioSource>();
+            music.AddComponent<Game.Audio.MusicController>();
+
+            AddStory(game);
+            var session = game.AddComponent<Game.Game>();
+            session.playerPrefab = BuildPlayerPrefab().transform;
+            gameDataRoot.GetComponent<GameData.GameData>()._game.Result = session;
+
+            var globeController = game.AddComponent<Game.GlobeController>();
+            Transform globeView = viewsRoot.transform.Find("GlobeView");
+            globeController._globeView = new GameViews.Globe.IGlobeViewContainer();
+            globeController._globeView.Result = globeView.GetComponent<GameViews.Globe.GlobeView>();
+            globeController.globe = globeView.Find("3D/Earth").gameObject;
+            globeController.cursorPrefab = BuildCursorPrefab();
+
+            game.AddComponent<Game.JourneyRevealController>();
+            game.AddComponent<Game.GlobeControls>();
+            game.AddComponent<StoreWrapper>();
+            game.AddComponent<Game.UserInput.UserInput>();
+            game.AddComponent<Game.GameController>();
+        }
+
+        /// <summary>
+        /// A prefab the game instantiates: an active object under an inactive holder, so that it
+        /// never runs itself while its copies do.
+        /// </summary>
+        static GameObject FlowPrefab(string name)
+        {
+            if (flowPrefabs == null)
+                flowPrefabs = NewInactive("FlowPrefabs");
+            return NewChild(flowPrefabs, name);
+        }
+
+        /// <summary>The ring around the selected city.</summary>
+        static CursorRing BuildCursorPrefab()
+        {
+            var cursor = FlowPrefab("CursorRing");
+            NewChild(cursor, "Ring").AddComponent<SpriteRenderer>();
+            var ring = cursor.AddComponent<CursorRing>();
+            ring.normalColor = Color.white;
+            ring.hoveredColor = Color.yellow;
+            return ring;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.Behaviour: a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set
+			{
+				if (_enabled == value)
+					return;
+				_enabled = value;
+				Lifecycle.EnabledChanged(this);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return _enabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
+
+		internal void SetEnabledSilently(bool value)
+		{
+			_enabled = value;
+		}
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine.TextAsset: a text or binary file from Resources.
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] _bytes;
+
+		public TextAsset(string text)
+		{
+			_bytes = Encoding.UTF8.GetBytes(text);
+		}
+
+		internal TextAsset(byte[] bytes)
+		{
+			_bytes = bytes;
+		}
+
+		/// <summary>The file as UTF-8 text (a byte order mark is dropped).</summary>
+		public string text
+		{
+			get
+			{
+				int skip = _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
+			}
+		}
+
+		public byte[] bytes
+		{
+			get { return _bytes; }
+		}
+
+		public override string ToString()
+		{
+			return text;
+		}
+	}
+}
