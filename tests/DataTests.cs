@@ -89,7 +89,7 @@ namespace Tests
             Run("SkipDay");
             EngineLoop.RunFor(2f);
             Assert.AreEqual(5, clock.currentTime.days);
-            Assert.IsTrue(clock.isPaused);
+            Assert.AreEqual(ClockLayer.DebugPause, clock.currentDominantLayer);
 
             Run("ResumeTime");
             EngineLoop.RunFor(2f);
@@ -141,11 +141,11 @@ namespace Tests
             JToken saved = new JObject();
             ((Utils.Save.ICustomSave)customJourneys).OnSaveOrLoad(ref saved, Utils.Save.Operation.Save);
             customJourneys.Reset();
-            Assert.AreEqual(0, customJourneys.customJourneys.Count);
+            Assert.AreEqual(0, customJourneys.customJourneysMutable.Count);
             JToken loaded = JToken.Parse(saved.ToString());
             ((Utils.Save.ICustomSave)customJourneys).OnSaveOrLoad(ref loaded, Utils.Save.Operation.Load);
 
-            IJourneyInfo restored = customJourneys.customJourneys.Keys.Single();
+            IJourneyInfo restored = customJourneys.customJourneysMutable.Keys.Single();
             Assert.AreEqual("Custom Paris diverted to HongKong", restored.name);
             Assert.AreEqual(City("HongKong"), restored.destinationCity);
             Assert.AreEqual(distance, restored.surfaceDistance, 1e-5f);
@@ -240,11 +240,9 @@ namespace Tests
             GameScene.Start();
             IGameData gameData = GameData.Static.gameData;
             Assert.AreEqual(GameData.Constants.firstDayWeekday, gameData.DayOfWeekFromDayNumber(1));
-            Assert.AreEqual(GameData.Constants.Weekday.Tuesday, gameData.DayOfWeekFromDayNumber(8));
             Assert.AreEqual(GameData.Constants.Weekday.Monday, gameData.DayOfWeekFromDayNumber(7));
-            Assert.AreEqual(4, gameData.DayNumberForRelativeWeekday(1, GameData.Constants.Weekday.Friday, 0));
-            Assert.AreEqual(8, gameData.DayNumberForRelativeWeekday(1, GameData.Constants.Weekday.Tuesday, 1));
-            Assert.AreEqual(3, GameData.Constants.DaysBetweenWeekdays(GameData.Constants.Weekday.Friday, GameData.Constants.Weekday.Monday));
+            Assert.AreEqual(GameData.Constants.Weekday.Tuesday, gameData.DayOfWeekFromDayNumber(8));
+            Assert.AreEqual(GameData.Constants.firstDayWeekday, GameData.Static.player.dayOfWeek);
         }
 
         [Test]

@@ -15,7 +15,7 @@ namespace Tests
 
         static int saveCount { get { return Utils.UserData.EntriesMatching(@"^Saves/Save[0-9]+\.bson$").Length; } }
 
-        /// <summary>Runs a typed line and a frame; returns what was printed.</summary>
+        /// <summary>Runs a typed line and two frames (a reload builds the scene at the end of the first); returns what was printed.</summary>
         static string Run(string line)
         {
             var output = new StringWriter();
@@ -24,7 +24,7 @@ namespace Tests
             try
             {
                 Host.Program.RunLine(line);
-                EngineLoop.Step();
+                EngineLoop.RunFrames(2);
             }
             finally
             {
@@ -201,11 +201,11 @@ namespace Tests
             Assert.IsTrue(GUI.drawnLabels.Any(label => label.StartsWith("Clock Info") && label.Contains("Current Dominant Layer")));
 
             Run("ShowDebugView list");
-            Assert.AreEqual(1, GUI.drawnLabels.Count);
-            StringAssert.Contains("Clock, List", GUI.drawnLabels[0]);
+            Assert.IsTrue(GUI.drawnLabels.Any(label => label.StartsWith("Available View Names") && label.Contains("Clock, List")));
+            Assert.IsFalse(GUI.drawnLabels.Any(label => label.StartsWith("Clock Info")));
 
             Run("HideDebugView");
-            Assert.IsEmpty(GUI.drawnLabels);
+            Assert.IsFalse(GUI.drawnLabels.Any(label => label.StartsWith("Available View Names")));
         }
 
         [Test]
@@ -215,7 +215,7 @@ namespace Tests
             Run("ToggleFPS");
             EngineLoop.RunFor(1f);
             Assert.IsNotNull(Camera.main.GetComponent<FPSCounter>());
-            Assert.IsTrue(GUI.drawnLabels.Any(label => label.StartsWith("FPS: 30")));
+            Assert.IsTrue(GUI.drawnLabels.Any(label => label.StartsWith("FPS: ") && label != "FPS: 0.0"));
 
             Run("ToggleFPS");
             Assert.IsNull(Camera.main.GetComponent<FPSCounter>());

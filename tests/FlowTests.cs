@@ -27,7 +27,7 @@ namespace Tests
         }
 
         /// <summary>Takes the first journey to the city that leaves on one of the next days, and travels to its end.</summary>
-        static void TravelTo(string cityName)
+        internal static void TravelTo(string cityName)
         {
             IPlayer player = game.player;
             for (int day = 0; day < 14 && player.state == PlayerState.City; day++)
@@ -175,7 +175,9 @@ namespace Tests
             StartTrip();
             Host.Program.RunLine("TeleportTo Paris");
             Host.Program.RunLine("SaveGame");
-            Utils.UserData.WriteBytes("Saves/Save1.bson", new byte[] { 1, 2, 3, 4, 5 });
+            var save = Utils.Save.DoLoadFromUserData<Newtonsoft.Json.Linq.JObject>("Saves/Save1.bson");
+            save["player"] = "broken";
+            Utils.Save.DoSaveToUserData("Saves/Save1.bson", save);
 
             // The release build's path: a debug build passes the exception on.
             Debug.isDebugBuild = false;

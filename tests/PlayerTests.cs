@@ -161,7 +161,8 @@ namespace Tests
             Assert.AreEqual(money, player.money);
             Assert.AreEqual(55, player.health);
             Assert.AreEqual(time, clock.currentTime);
-            Assert.AreEqual(marketItem.item.stats.baseQuantity, player.CarriedQuantityOfItem(marketItem.item));
+            var item = GameResources.Static.itemData.items[marketItem.item.name];
+            Assert.AreEqual(item.stats.baseQuantity, player.CarriedQuantityOfItem(item));
             CollectionAssert.Contains(player.exploredCityNames, "Paris");
         }
 

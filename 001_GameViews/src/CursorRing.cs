@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Math;
 using GameResources;
 using GameViews.Globe;
 

@@ -46,7 +46,7 @@ public class DepartureViewAutoResizer : MonoBehaviour {
 	void Update()
 	{
 		float desiredHeight = CalculateDesiredHeight();
-		float newHeight = Utils.Maths.MoveTowards(ourTransform.sizeDelta.y, desiredHeight, moveSpeed * Time.unscaledTime);
+		float newHeight = Utils.Maths.MoveTowards(ourTransform.sizeDelta.y, desiredHeight, moveSpeed * Time.unscaledDeltaTime);
 		UpdateHeightTo(newHeight);
 	}
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-public delegate void CameraListenerCallHandler(Camera camera);
-
 /// <summary>
 /// Concrete, non-generic, Serializable subclass of IUnifiedContainer for ICameraListener.
 /// </summary>

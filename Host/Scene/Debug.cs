@@ -37,6 +37,7 @@ namespace Host
             var character = NewChild(testers, "CharacterTester");
             character.AddComponent<CharacterTester>();
             var characterImage = NewChild(character, "Character");
+            characterImage.AddComponent<RectTransform>();
             characterImage.AddComponent<Image>();
             characterImage.AddComponent<GameViews.Converse.ConversationCharacter>();
 

@@ -61,7 +61,7 @@ namespace Host
             NewChild(cursor, "Ring").AddComponent<SpriteRenderer>();
             var ring = cursor.AddComponent<CursorRing>();
             ring.normalColor = Color.white;
-            ring.hoveredColor = Color.yellow;
+            ring.hoveredColor = new Color(1f, 1f, 0f);
             return ring;
         }
     }

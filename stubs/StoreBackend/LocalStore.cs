@@ -78,11 +78,16 @@ namespace StoreBackend
 			return Change(() => _data.achievements[id] = achieved);
 		}
 
-		/// <summary>False for a stat that was never set: the store holds no value for it.</summary>
+		/// <summary>A stat that was never set reads 0, as the stats a store declares start; false before Initialise.</summary>
 		public bool GetStat(string id, out double value)
 		{
 			value = 0;
-			return isInitialised && _data.stats.TryGetValue(id, out value);
+			if (!isInitialised)
+			{
+				return false;
+			}
+			_data.stats.TryGetValue(id, out value);
+			return true;
 		}
 
 		public bool SetStat(string id, double value)

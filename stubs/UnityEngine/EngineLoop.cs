@@ -61,9 +61,14 @@ namespace UnityEngine
 			SendToStarted("OnGUI");
 			RunCoroutines(true);
 
-			foreach (Object obj in pendingDestroys.ToArray())
-				Lifecycle.DestroyNow(obj);
-			pendingDestroys.Clear();
+			// What an OnDestroy destroys goes too.
+			while (pendingDestroys.Count > 0)
+			{
+				Object[] destroys = pendingDestroys.ToArray();
+				pendingDestroys.Clear();
+				foreach (Object obj in destroys)
+					Lifecycle.DestroyNow(obj);
+			}
 			Lifecycle.Purge();
 			coroutines.RemoveAll(c => c.finished);
 			Input.EndFrame();

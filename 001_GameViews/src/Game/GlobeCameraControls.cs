@@ -119,7 +119,7 @@ namespace Game
                 float scroll = Input.GetAxis("Mouse ScrollWheel");
                 if (scroll != 0f)
                 {
-                    Zoom(invertCameraZoom ? -scroll : scroll);
+                    Zoom((invertCameraZoom ? -scroll : scroll) * GameViews.Settings.PlayerPrefsReader.scrollSensitivity);
                 }
 
                 // Dragging turns the globe under the camera: the surface follows the mouse.

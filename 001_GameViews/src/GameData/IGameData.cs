@@ -10,7 +10,6 @@ namespace GameData
     {
         Game.IGame game { get; }
         Game.Player.IPlayer player { get; }
-        Teltedor.Story story { get; }
         IMutableClock clock { get; }
         IMutableMoney money { get; }
         IMarkets markets { get; }
@@ -23,9 +22,5 @@ namespace GameData
         IVersionNumber appVersionNumber { get; }
         GameResources.IGameResources resources { get; }
         Constants.Weekday DayOfWeekFromDayNumber(int dayNumber);
-        /// <summary>
-        /// The first day on or after the start day, moved by whole weeks, that falls on the weekday.
-        /// </summary>
-        int DayNumberForRelativeWeekday(int startDayNumber, Constants.Weekday desiredWeekday, int numWeeksOffset);
     }
 }

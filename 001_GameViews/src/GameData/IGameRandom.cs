@@ -21,8 +21,9 @@ namespace GameData
         float TweakValueForString(string sourceString);
         int TweakIndexForArrayWithSeedString(int numElementsInArray, string seedString);
         T TweakElementFromArrayWithSeedString<T>(IList<T> array, string seedString);
-        T PickViableElementFromArray<T>(ICollection<T> inputElements, float expectedNumberOfRejections = 1.0f);
-        T PickViableElementFromArray<T>(ICollection<T> inputElements, Func<T, bool> includeRule, float expectedNumberOfRejections = 1.0f);
+        /// <summary>
+        /// An element counts when the rule gives non-null; unseeded.
+        /// </summary>
         U PickViableElementFromArray<T, U>(ICollection<T> inputElements, Func<T, U> rule, float expectedNumberOfRejections = 1.0f);
     }
 }

@@ -9,7 +9,6 @@ namespace GameData
     /// </summary>
     public interface IItems
     {
-        ICollection<IItem> heldItems { get; }
         ICollection<IItem> HeldItemsInItemSet(IItemSet itemSet);
         /// <summary>
         /// Null when no set has any power for the purpose on the journey.

@@ -1,6 +1,4 @@
 using System.Collections.ObjectModel;
-using GameResources.Items;
-using GameResources.MapData;
 
 namespace GameData
 {
@@ -9,7 +7,6 @@ namespace GameData
     /// </summary>
     public interface IMarket
     {
-        ICityInfo city { get; }
         ReadOnlyCollection<MarketItem> items { get; }
         string displayName { get; }
         string displayDescription { get; }
@@ -18,6 +15,5 @@ namespace GameData
         /// The suitcase price, as text.
         /// </summary>
         string casePrice { get; }
-        bool SellsItem(IItem item);
     }
 }

@@ -10,7 +10,6 @@ namespace GameData
         void PassTimeAtSpeed(float realSecondsPerHour, ClockLayer layer);
         void PassTimeUntilTimeOfDay(Utils.Time targetTimeOfDay, float realSecondsPerHour, ClockLayer layer);
         void PassTimeUntilGameTime(Utils.Time targetTime, float realSecondsPerHour, ClockLayer layer);
-        void PassTimeUntilGameTime(Utils.Time targetTime, float maximumClockSecondsPerHour, Utils.Time minimumRealTimeToPass, Utils.Time maximumRealTimeToPass, ClockLayer layer);
         void PassTimeForPeriod(Utils.Time period, float realSecondsPerHour, ClockLayer layer);
         /// <summary>
         /// False when the layer had no command.

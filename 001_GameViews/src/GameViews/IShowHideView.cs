@@ -8,6 +8,10 @@ namespace GameViews
 	public interface IShowHideView
 	{
 		bool isShown { get; set; }
+		/// <summary>
+		/// True unless fully hidden.
+		/// </summary>
+		bool isVisible { get; }
 		void Show();
 		void Hide();
 		/// <summary>

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using GameResources.MapData;
 
 namespace GameData.Journeys
@@ -12,6 +11,5 @@ namespace GameData.Journeys
         /// Null when no custom journey has the name.
         /// </summary>
         IJourneyInfo GetJourneyWithName(string name);
-        IDictionary<string, IJourneyInfo> customJourneys { get; }
     }
 }

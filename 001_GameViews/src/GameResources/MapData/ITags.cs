@@ -1,13 +1,9 @@
-using System.Collections.ObjectModel;
-
 namespace GameResources.MapData
 {
     /// <summary>
-    /// The transport types and continents the map data names.
+    /// The transport types and continents the map data names; nothing reads them yet.
     /// </summary>
     public interface ITags
     {
-        ReadOnlyCollection<string> transportTypes { get; }
-        ReadOnlyCollection<string> continents { get; }
     }
 }

@@ -8,9 +8,5 @@ namespace GameResources.MapData
         ICityInfo viaCity { get; }
         int onDay { get; }
         int hourOfDay { get; }
-        /// <summary>
-        /// Distance from the start of the journey to this city.
-        /// </summary>
-        float surfaceDistance { get; }
     }
 }

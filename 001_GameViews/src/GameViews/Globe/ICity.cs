@@ -9,6 +9,8 @@ namespace GameViews.Globe
 	public interface ICity
 	{
 		ICityInfo cityInfo { get; }
+		bool isSelected { get; }
+		bool isHovered { get; }
 		GameObject GetGameObject();
 	}
 }

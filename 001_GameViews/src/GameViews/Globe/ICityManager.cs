@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GameResources.MapData;
+using UnityEngine;
 
 namespace GameViews.Globe
 {
@@ -10,6 +11,8 @@ namespace GameViews.Globe
 	{
 		IMutableCity GetCity(ICityInfo cityInfo);
 		IMutableCity GetCityWithName(string name);
+		IMutableCity FindCityAtLocation(Vector2 location);
+		bool showCities { get; set; }
 		IDictionary<string, ICity> cities { get; }
 		IDictionary<string, IMutableCity> mutableCities { get; }
 	}

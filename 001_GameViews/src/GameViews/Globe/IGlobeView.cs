@@ -13,6 +13,14 @@ namespace GameViews.Globe
 		IMultiplayerManager multiplayerManager { get; }
 		IGradientMap gradientMap { get; }
 		PlayerDot player { get; }
+		SphereCollider earthSphere { get; }
+		Canvas uiCanvas { get; }
 		bool show2DLayer { get; set; }
+		bool showMultiplayerLayer { get; set; }
+		bool showMultiplayerGhosts { get; set; }
+		bool showLocalPlayerIncidentBreadcrumbTrail { get; set; }
+		Vector3 WorldPositionToUIPosition(Vector3 worldPosition);
+		bool ShouldShowOverlayWithEarthNormal(Vector3 testNormal);
+		bool IsNormalOnThisSideOfWorld(Vector3 testNormal);
 	}
 }

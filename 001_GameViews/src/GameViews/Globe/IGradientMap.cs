@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace GameViews.Globe
 {
 	/// <summary>
@@ -5,6 +7,7 @@ namespace GameViews.Globe
 	/// </summary>
 	public interface IGradientMap
 	{
+		Texture currentGradient { get; }
 		string GradientNameForUsage(string layerUsageName);
 		bool AddLayer(GradientLayerInfo layerInfo);
 		bool RemoveLayerWithUsage(string layerUsageName, float fadeTime);

@@ -10,5 +10,6 @@ namespace GameViews.Globe
 		Ghost selectedGhost { get; set; }
 		IGhostGroup selectedGhostGroup { get; set; }
 		Ghost previousRouteGhost { get; set; }
+		bool showLocalPlayerIncidentBreadcrumbTrail { get; set; }
 	}
 }

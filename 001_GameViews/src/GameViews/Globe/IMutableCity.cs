@@ -6,8 +6,8 @@ namespace GameViews.Globe
 	public interface IMutableCity : ICity
 	{
 		bool showCity { get; set; }
-		bool isSelected { get; set; }
-		bool isHovered { get; set; }
+		new bool isSelected { get; set; }
+		new bool isHovered { get; set; }
 		bool isCurrentLocation { get; set; }
 		bool isAvailableDestination { get; set; }
 		bool hasClue { get; set; }

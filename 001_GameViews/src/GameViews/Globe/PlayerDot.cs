@@ -106,6 +106,8 @@ namespace GameViews.Globe
             _eventHelper.AddListener("PlayerChangedTransport", (object source, DynamicEvent.Args args) => PlayerChangedTransport());
             _eventHelper.AddListener("PlayerJourneyStoryPoint", (object source, DynamicEvent.Args args) => PlayerJourneyStoryPoint());
             _eventHelper.AddListener("PlayerArrivedAtCity", (object source, DynamicEvent.Args args) => PlayerArrivedAtCity());
+            _eventHelper.AddListener(Game.Constants.kEvent_PlayerCreated, (object source, DynamicEvent.Args args) => player = GameData.Static.player);
+            player = GameData.Static.player;
 
             UpdateVisualState();
         }

@@ -160,7 +160,7 @@ namespace GameViews.Globe
         {
             get
             {
-                return Static.globeView;
+                return global::GameViews.Static.globeView;
             }
         }
     }

@@ -94,7 +94,8 @@ namespace GameViews.InfoCard
 			base.OnFullyHiddenEnd ();
 			// Snaps instantly while hidden, so the row already rests on the best card when it is
 			// shown again.
-			TweenToCardView(GetBestTargetCard(), 0.0f);
+			if(infoCardViews.Count > 0)
+				TweenToCardView(GetBestTargetCard(), 0.0f);
 		}
 
 		// Use this for initialization

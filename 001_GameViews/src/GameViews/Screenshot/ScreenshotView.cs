@@ -163,7 +163,7 @@ namespace GameViews.Screenshot
 		{
 			ScreenshotExportSettings exportSettings = null;
 
-			string imgPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/80 Days Screenshots";
+			string imgPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.DoNotVerify) + "/80 Days Screenshots";
 
 			string imgName = string.Empty;
 

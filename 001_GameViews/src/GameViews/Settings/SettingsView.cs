@@ -11,12 +11,8 @@ using GameData;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Mux.Async;
-using Mux.Collections;
 
 using Parse;
-
-using MuxUnity.MonoDispatcher;
 
 using FullScreenQuestionView = GameViews.FullScreenQuestion.IFullScreenQuestionView;
 using GameViews.Settings.Impl;
@@ -41,10 +37,10 @@ namespace GameViews.Settings
 
         private string seedStringInfoString
         {
-            get { return "This playthrough's seed:\n" + Static.random.currentSeedString; }
+            get { return "This playthrough's seed:\n" + GameData.Static.random.currentSeedString; }
         }
 
-        private static IMutableClock clock { get { return Static.clock; } }
+        private static IMutableClock clock { get { return GameData.Static.clock; } }
 
         private static FullScreenQuestionView fullScreenQuestionView
         {
@@ -54,11 +50,11 @@ namespace GameViews.Settings
         private static Credits.ICreditsView creditsView { get { return Static.creditsView; } }
         private static IShowHideView fadeOutView { get { return Static.fadeOutView; } }
 
-        private static IGame game { get { return Static.game; } }
+        private static IGame game { get { return GameData.Static.game; } }
 
         private static GameController gameController { get { return game != null ? game.gameController : null; } }
 
-        private static IVersionNumber appVersionNumber { get { return Static.appVersionNumber; } }
+        private static IVersionNumber appVersionNumber { get { return GameData.Static.appVersionNumber; } }
 
         #region ISettingsView
 

@@ -75,7 +75,6 @@ namespace GameViews.Story {
 			if (Input.GetKeyDown (KeyCode.Space) ||
 				Input.GetKeyDown (KeyCode.KeypadEnter) ||
 				Input.GetKeyDown (KeyCode.Return) ||
-				Input.GetKeyDown (KeyCode.Return) ||
 				InputX.GetNumberKey () != -1)	{
 					OnClicked ();
 				}

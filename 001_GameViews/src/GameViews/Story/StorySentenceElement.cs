@@ -126,8 +126,8 @@ namespace GameViews.Story {
 		
 		public string _text;
 		
-		private List<Text> _wordTextComponents;
-		private List<CanvasGroup> _wordCanvasGroups;
+		private List<Text> _wordTextComponents = new List<Text> ();
+		private List<CanvasGroup> _wordCanvasGroups = new List<CanvasGroup> ();
 		private float _fadeWordIndexOffset;
 		
 		private int _fontSize;

@@ -125,6 +125,7 @@ namespace GameViews.Story {
 
 		private StorySentenceElement AddSentence (StorySentenceElement sentence, string text) {
 			sentence.transform.SetParent (transform, false);
+			sentence.fadeInHorizontalSpeed *= PlayerPrefs.GetFloat (Settings.Impl.TextSpeedSlider.kTextSpeedPlayerPrefName, 1f);
 			if (_debugFastMode) {
 				sentence.fadeInHorizontalSpeed = debugFastModeSpeed;
 			}

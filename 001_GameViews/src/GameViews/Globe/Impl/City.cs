@@ -6,6 +6,7 @@ using static Utils;
 using Vector3 = UnityEngine.Vector3;
 using Time = UnityEngine.Time;
 using System;
+using System.Linq;
 using GameData;
 using GameViews.Globe.Impl;
 using static TextGen;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using GameData;
-using EasyThreading;
 
 namespace GameViews.Settings.Impl
 {
@@ -59,8 +58,8 @@ namespace GameViews.Settings.Impl
 		{
 			Utils.Log ("Applying Graphics Settings Changes");
 
-			if (Static.game != null) {
-				Static.game.gameAudio.sfxController.PlayUICommitSFX ();
+			if (GameData.Static.game != null) {
+				GameData.Static.game.gameAudio.sfxController.PlayUICommitSFX ();
 			}
 
 			// Seeded with the current state so containers only override what they change and the

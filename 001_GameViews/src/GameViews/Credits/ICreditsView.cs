@@ -1,0 +1,6 @@
+namespace GameViews.Credits
+{
+	public interface ICreditsView : IShowHideViewUsingAnimatorBase
+	{
+	}
+}

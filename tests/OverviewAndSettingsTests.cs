@@ -1,0 +1,277 @@
+// Tests of the overview and its share link, the settings (clock pause, restart and exit, graphics, kept settings,
+// analytics opt-out), the credits and screenshots, clicked as the player would.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Game;
+using GameViews.Settings;
+using NUnit.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tests
+{
+    public class OverviewAndSettingsTests
+    {
+        static IGame game { get { return GameData.Static.game; } }
+
+        static bool paused { get { return GameData.Static.clock.IsLayerActive(GameData.ClockLayer.ExternalPause); } }
+
+        static void Click(string path)
+        {
+            Host.Program.Click(path);
+            EngineLoop.RunFor(0.5f);
+        }
+
+        static string TextAt(string path)
+        {
+            return GameObject.Find(path).GetComponent<Text>().text;
+        }
+
+        static void OpenSettingsSubview()
+        {
+            Click("GameViews/SettingsView/SettingsCog");
+            Click("SettingsView/SettingsButton");
+        }
+
+        /// <summary>Runs the action and gives what was written to the console meanwhile.</summary>
+        static string Output(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter previous = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(previous);
+            }
+            return output.ToString();
+        }
+
+        [TearDown]
+        public void RestoreScreen()
+        {
+            Screen.SetResolution(1280, 720, false);
+            QualitySettings.vSyncCount = 0;
+        }
+
+        [Test]
+        public void TheOverviewShowsTheTripsStatisticsAndCloses()
+        {
+            FlowTests.StartTrip();
+            Click("GameViews/OverviewView/OverviewButton");
+
+            Assert.IsTrue(GameViews.Static.overviewView.isShown);
+            Assert.AreEqual("AROUND THE WORLD IN", TextAt("Header/Around the world in"));
+            Assert.AreEqual("1 DAY", TextAt("Header/In X Days"));
+            Assert.AreEqual("VISITED 1 OF " + GameData.Static.cities.visibleCities.Count + " CITIES", TextAt("Stats/OverviewStatistic(Clone)/Text"));
+            Assert.IsTrue(paused);
+
+            Click("OverviewViewView/CancelButton");
+            Assert.IsFalse(GameViews.Static.overviewView.isShown);
+            Assert.IsFalse(paused);
+        }
+
+        [Test]
+        public void InShareModeTheShareLinkOfTheUploadedTripOpens()
+        {
+            FlowTests.StartTrip();
+            FlowTests.TravelTo("Paris");
+            EngineLoop.RunFor(1f);
+            string id = game.currentPlaythroughId;
+            Assert.IsNotNull(id);
+
+            Click("GameViews/OverviewView/OverviewButton");
+            Click("OverviewViewView/ShareButton");
+            string log = Output(() => Click("Contents/Okay_Response"));
+            StringAssert.Contains("OpenURL: " + Utils.WWW.EscapeURL("http://www.journeys.example/80days/journeys/?id=" + id), log);
+        }
+
+        [Test]
+        public void TheCogOpensTheSettingsWhichPauseTheClock()
+        {
+            FlowTests.StartTrip();
+            Click("GameViews/SettingsView/SettingsCog");
+            Assert.IsTrue(GameViews.Static.settingsView.isShown);
+            Assert.IsTrue(paused);
+
+            Click("SettingsView/CloseButton");
+            Assert.IsFalse(GameViews.Static.settingsView.isShown);
+            Assert.IsFalse(paused);
+        }
+
+        [Test]
+        public void RestartAndExitAskFirstThenAct()
+        {
+            FlowTests.StartTrip();
+            Click("GameViews/SettingsView/SettingsCog");
+            Click("SettingsView/RestartButton");
+            Assert.IsTrue(GameViews.Static.fullScreenQuestionView.isShown);
+            Click("Contents/Cancel_Response");
+            Assert.IsFalse(game.prologueActive);
+
+            Click("SettingsView/RestartButton");
+            Click("Contents/Restart_Response");
+            EngineLoop.RunFor(2f);
+            Assert.IsTrue(game.prologueActive);
+
+            EngineLoop.RunFor(game.gameController.introTime + 3f);
+            Click("GameViews/SettingsView/SettingsCog");
+            Click("SettingsView/ExitButton");
+            Assert.IsFalse(EngineLoop.quitRequested);
+            Click("Contents/Yes_Response");
+            EngineLoop.RunFor(1f);
+            Assert.IsTrue(EngineLoop.quitRequested);
+        }
+
+        [Test]
+        public void AppliedGraphicsSettingsTakeEffectAndTheVSyncIsKept()
+        {
+            FlowTests.StartTrip();
+            OpenSettingsSubview();
+            Click("FullScreen/Toggle");
+            Click("Resolution/RightArrowButton");
+            Click("VSync/RightArrowButton");
+            Click("Contents/ApplyButton");
+
+            Assert.IsTrue(Screen.fullScreen);
+            Assert.AreEqual(1366, Screen.width);
+            Assert.AreEqual(1, QualitySettings.vSyncCount);
+            StringAssert.Contains("(CURRENT)", TextAt("Resolution/Text"));
+
+            QualitySettings.vSyncCount = 0;
+            GameScene.Restart();
+            Assert.AreEqual(1, QualitySettings.vSyncCount);
+        }
+
+        [Test]
+        public void ZoomScrollVolumeAndTextSpeedAreKeptAndAppliedOnTheNextStart()
+        {
+            FlowTests.StartTrip();
+            OpenSettingsSubview();
+            Click("InvertCameraZoom/Toggle");
+            GameObject.Find("ScrollSensitivity/Slider").GetComponent<Slider>().value = 2.5f;
+            GameObject.Find("Volume/Slider").GetComponent<Slider>().value = 0.4f;
+            GameObject.Find("TextSpeed/Slider").GetComponent<Slider>().value = 2f;
+            Assert.IsTrue(game.globeCameraControls.invertCameraZoom);
+
+            GameScene.Restart();
+            Assert.IsTrue(game.globeCameraControls.invertCameraZoom);
+            Assert.AreEqual(0.4f, game.gameAudio.settingsVolumeSlider);
+            OpenSettingsSubview();
+            Assert.AreEqual(2.5f, PlayerPrefs.GetFloat("Mouse Scroll Sensitivity"));
+            Assert.AreEqual("2.5", TextAt("ScrollSensitivity/ValueText"));
+            Assert.AreEqual(0.4f, GameObject.Find("Volume/Slider").GetComponent<Slider>().value);
+            Assert.AreEqual(2f, GameObject.Find("TextSpeed/Slider").GetComponent<Slider>().value);
+        }
+
+        [Test]
+        public void TheCreditsScrollAndClose()
+        {
+            FlowTests.StartTrip();
+            Click("GameViews/SettingsView/SettingsCog");
+            Click("SettingsView/CreditsButton");
+            var scrollRect = GameObject.Find("CreditsView/ScrollView").GetComponent<ScrollRect>();
+            Assert.AreEqual(1f, scrollRect.verticalNormalizedPosition, 0.01f);
+
+            EngineLoop.RunFor(5f);
+            Assert.Less(scrollRect.verticalNormalizedPosition, 0.95f);
+            Click("CreditsView/CloseButton");
+            Assert.IsFalse(GameViews.Static.creditsView.isShown);
+        }
+
+        [Test]
+        public void F2OrTheButtonSavesTheScreenshotAsAPng()
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            string testHome = Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("HOME", testHome);
+            try
+            {
+                FlowTests.StartTrip();
+                Input.SimulateKeyPress(KeyCode.F2);
+                EngineLoop.RunFor(1f);
+                Click("ScreenshotView/CloseButton");
+                Click("GameViews/ScreenshotView/ScreenshotButton");
+
+                string folder = Path.Combine(testHome, "Desktop", "80 Days Screenshots");
+                CollectionAssert.AreEquivalent(new[] { "game_postcard_1.png", "game_postcard_2.png" },
+                    Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName));
+                byte[] png = File.ReadAllBytes(Path.Combine(folder, "game_postcard_1.png"));
+                CollectionAssert.AreEqual(new byte[] { 137, 80, 78, 71 }, new ArraySegment<byte>(png, 0, 4));
+                Assert.AreEqual("Saved to " + Path.Combine(folder, "game_postcard_2.png"), TextAt("ScreenshotView/PathText"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", home);
+            }
+        }
+
+        [Test]
+        public void TheAnalyticsOptOutIsKept()
+        {
+            string log = Output(() =>
+            {
+                FlowTests.StartTrip();
+                OpenSettingsSubview();
+                Click("Analytics/Toggle");
+                GameScene.Restart();
+            });
+            Assert.IsFalse(GoogleAnalyticsHelper.analyticsEnabled);
+            Assert.AreEqual(1, log.Split("Analytics: screen \"Game Startup\"").Length - 1);
+        }
+
+        [Test]
+        public void UnappliedGraphicsChangesAreDiscarded()
+        {
+            FlowTests.StartTrip();
+            OpenSettingsSubview();
+            Click("FullScreen/Toggle");
+            Click("Resolution/RightArrowButton");
+            Assert.AreEqual("RESOLUTION\n1366x768", TextAt("Resolution/Text"));
+
+            Click("SettingsSubview/CloseButton");
+            Click("SettingsView/SettingsButton");
+            Assert.IsFalse(GameObject.Find("FullScreen/Toggle").GetComponent<Toggle>().isOn);
+            Assert.AreEqual("RESOLUTION\n1280x720 (CURRENT)", TextAt("Resolution/Text"));
+            Assert.IsFalse(GameObject.Find("Contents/ApplyButton").GetComponent<Button>().interactable);
+            Assert.IsFalse(Screen.fullScreen);
+            Assert.AreEqual(1280, Screen.width);
+        }
+
+        [Test]
+        public void AfterACompletedTripTheOverviewShowsItsStatistics()
+        {
+            FlowTests.StartTrip();
+            FlowTests.TravelTo("Lisbon");
+            FlowTests.TravelTo("London");
+            EngineLoop.RunFor(2f);
+            var player = game.player;
+
+            Assert.IsTrue(GameViews.Static.overviewView.isShown);
+            Assert.IsFalse(GameObject.Find("OverviewViewView/CancelButton"));
+            Assert.IsTrue(GameObject.Find("OverviewViewView/ContinueButton"));
+            Assert.AreEqual(player.dayNumberAdjustedForDateLine + " DAYS", TextAt("Header/In X Days"));
+            Assert.AreEqual(string.Empty, TextAt("Header/And counting"));
+
+            var statistics = new List<string>();
+            for (int i = 0; i < 12; i++)
+            {
+                statistics.Add(TextAt("Stats/OverviewStatistic(Clone)/Text"));
+                Click("Stats/OverviewStatistic(Clone)");
+            }
+            float miles = Mathf.Round(GlobeMaths.SurfaceDistanceInMiles(player.routeHistory.surfaceDistance));
+            CollectionAssert.Contains(statistics, "VISITED 2 OF " + GameData.Static.cities.visibleCities.Count + " CITIES");
+            CollectionAssert.Contains(statistics, "TRAVELLED " + miles + " MILES");
+            CollectionAssert.Contains(statistics, "TOTAL AMOUNT SPENT: " + player.amountSpentOnTrip.ToStringWithCommas());
+            Assert.IsTrue(statistics.Exists(s => s.StartsWith("FINISHING BALANCE: £")));
+
+            Click("OverviewViewView/ContinueButton");
+            EngineLoop.RunFor(2f);
+            Assert.IsTrue(game.prologueActive);
+        }
+    }
+}
