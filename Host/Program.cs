@@ -55,6 +55,7 @@ namespace Host
         {
             Application.sceneBuilders["Game"] = SceneBuilder.BuildGameScene;
             Application.sceneBuilders["UnitTests"] = SceneBuilder.BuildUnitTestScene;
+            Application.sceneBuilders["GameTests"] = SceneBuilder.BuildGameTestScene;
         }
 
         /// <summary>Runs one typed line; false when it asks to quit.</summary>
@@ -78,6 +79,18 @@ namespace Host
                 case "click":
                     Click(rest);
                     return true;
+                case "press":
+                    GameObject pressed = Mouse(rest, true);
+                    if (pressed != null)
+                        PointerInput.Execute<IPointerDownHandler>(pressed, h => h.OnPointerDown(new PointerEventData(EventSystem.current) { position = Input.mousePosition }));
+                    return true;
+                case "release":
+                    if (Mouse(rest, true) != null)
+                    {
+                        EngineLoop.RunFor(0.5f);
+                        Input.SimulateMouse(Input.mousePosition, 0, false);
+                    }
+                    return true;
                 case "show":
                     Show();
                     return true;
@@ -87,17 +100,42 @@ namespace Host
             }
         }
 
-        /// <summary>Delivers a click to the active object at the given path, as the mouse would.</summary>
+        /// <summary>
+        /// Delivers a click to the active object at the given path, as the mouse would: the mouse goes to where the
+        /// object stands on the screen and its button goes down and up there for a frame (the game's own input sees
+        /// it, e.g. a click on the globe), then the object's pointer handlers get the click.
+        /// </summary>
         public static void Click(string path)
+        {
+            GameObject target = Mouse(path, true);
+            if (target == null)
+                return;
+            Input.SimulateMouse(Input.mousePosition, 0, false);
+            EngineLoop.Step();
+            if (!PointerInput.Click(target))
+                Console.WriteLine("Nothing takes a click at " + path);
+        }
+
+        /// <summary>
+        /// Moves the mouse to where the active object at the given path stands on the screen, pressing or releasing
+        /// its button there (a press also goes to the object's pointer-down handlers); the object, or null.
+        /// </summary>
+        public static GameObject Mouse(string path, bool down)
         {
             GameObject target = GameObject.Find(path);
             if (target == null)
             {
                 Console.WriteLine("No active object at " + path);
-                return;
+                return null;
             }
-            if (!PointerInput.Click(target))
-                Console.WriteLine("Nothing takes a click at " + path);
+            Canvas canvas = target.GetComponentInParent<Canvas>();
+            Vector3 position = target.transform.position;
+            if (canvas == null)
+                position = Camera.main.WorldToScreenPoint(position);
+            else if (canvas.renderMode == RenderMode.ScreenSpaceCamera && canvas.worldCamera != null)
+                position = canvas.worldCamera.WorldToScreenPoint(position);
+            Input.SimulateMouse(position, 0, down);
+            return target;
         }
 
         /// <summary>Prints the active views and the texts they show.</summary>

@@ -5,10 +5,13 @@ using System.Linq;
 using Game.Luggage;
 using Game.Player;
 using GameData;
+using GameData.Clues;
+using GameData.Multiplayer;
 using GameResources.Items;
 using GameResources.MapData;
 using GameViews.BottomNav;
 using GameViews.FullScreenQuestion;
+using GameViews.Globe.Impl;
 using GameViews.InfoCard;
 using GameViews.Item;
 using GameViews.Luggage;
@@ -141,8 +144,7 @@ namespace Tests
 
         /// <summary>
         /// Takes the item (the press on it) while the mouse is held at the place it goes to (on a screen overlay,
-        /// world units are pixels), lets it follow the mouse there and lets go. The mouse does not move while
-        /// held, which the globe would take for a turn of the camera.
+        /// world units are pixels), lets it follow the mouse there and lets go.
         /// </summary>
         static void Drag(ItemView item, Vector2 to)
         {
@@ -230,7 +232,7 @@ namespace Tests
         public void AnItemThisMarketDoesNotSellIsSoldAndLeavesTheScreen()
         {
             StartInParis();
-            IItem item = GameResources.Static.itemData.items.Values.First(candidate => !player.marketForCurrentCity.SellsItem(candidate));
+            IItem item = GameResources.Static.itemData.items.Values.First(candidate => player.marketForCurrentCity.items.All(sold => sold.item != candidate));
             player.suitcases[0].AddItem(item, 1);
             OpenMarket();
             InventoryItemView carried = ItemViews<InventoryItemView>().Single();
@@ -256,7 +258,7 @@ namespace Tests
         }
 
         [Test]
-        public void TheCardsOfACityShowItsCluesAndDeparturesAndATapDoesWhatItNames()
+        public void TheCardsOfACityShowItsDeparturesAndEmbarkOpensTheDepartureView()
         {
             FlowTests.StartTrip();
             IJourneyInfo journey = JourneyLeavingNow();
@@ -264,12 +266,44 @@ namespace Tests
             EngineLoop.RunFor(1f);
             Assert.IsTrue(infoCards.isShown);
             Assert.AreEqual(journey.destinationCity.displayName, infoCards.title);
-            Assert.AreEqual(player.CluesForCity(journey.destinationCity).Count, Cards<ClueCardView>().Length);
 
             EmbarkCardView embark = Cards<EmbarkCardView>().Single(card => card.infoCard.journey == journey);
+            Assert.AreEqual("x" + journey.info.luggage.luggageSlots, embark.transform.Find("EmbarkButton/LuggageText").GetComponent<Text>().text);
             Click(embark.transform.Find("EmbarkButton"));
             Assert.IsTrue(GameViews.Static.departureView.isShown);
             Assert.AreEqual(journey, GameViews.Static.departureView.journey);
+        }
+
+        /// <summary>
+        /// The ghost comes from the route just travelled, and its group is selected as a click on it on the globe
+        /// does. Nothing in the game hands the player clues yet, so the clue's card is put in the row here.
+        /// </summary>
+        [Test]
+        public void ATapOnAGhostOrAClueCardSelectsWhatItShows()
+        {
+            FlowTests.StartTrip();
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
+            PlayerTests.RunUntil(() => player.state == PlayerState.City, 200f);
+            var ghost = new Ghost(player.routeHistory);
+            GameData.Static.multiplayerData.AddGhost(ghost);
+            EngineLoop.RunFor(1f);
+            GameData.Static.game.globeController.selectedGhostGroup = Object.FindObjectsOfType<GhostView>().Single().ghostGroup;
+            EngineLoop.RunFor(1f);
+            GhostCardView card = Cards<GhostCardView>().Single();
+            Assert.AreSame(ghost, card.infoCard.ghost);
+            Assert.AreEqual("£" + ghost.latestMoney.pounds, card.transform.Find("MoneyText").GetComponent<Text>().text);
+
+            GameData.Static.game.globeController.selectedGhostGroup = null;
+            Click(card);
+            Assert.AreSame(ghost, GameData.Static.game.globeController.selectedGhost);
+
+            ICityInfo lisbon = GameResources.Static.mapData.cities["Lisbon"];
+            Clue clue = Clue.CreateFactClueAboutCity(lisbon, "Lisbon's packet sails twice a week.", "The Lisbon packet sails twice a week.");
+            infoCards.infoCards = new List<InfoCard> { InfoCard.CreateInfoCardWithClue(clue) };
+            EngineLoop.RunFor(1f);
+            Assert.AreEqual(clue.text, Cards<ClueCardView>().Single().GetComponentInChildren<Text>().text);
+            Click(Cards<ClueCardView>().Single());
+            Assert.AreEqual(lisbon, GameData.Static.game.globeController.selectedCity.cityInfo);
         }
 
         #endregion
@@ -279,6 +313,11 @@ namespace Tests
         static FoggSpeechBubbleView[] Bubbles()
         {
             return Object.FindObjectsOfType<FoggSpeechBubbleView>().Where(bubble => bubble.isShown).ToArray();
+        }
+
+        static FoggSpeechBubbleView Bubble()
+        {
+            return Bubbles().Single();
         }
 
         static void Say(string text)
@@ -293,12 +332,74 @@ namespace Tests
             Say("First");
             Say("Second");
             EngineLoop.RunFor(1f);
-            Assert.AreEqual("First", Bubbles().Single().GetComponentInChildren<Text>().text);
+            Assert.AreEqual("First", Bubble().GetComponentInChildren<Text>().text);
 
-            Click(Bubbles().Single());
-            Assert.AreEqual("Second", Bubbles().Single().GetComponentInChildren<Text>().text);
-            Click(Bubbles().Single());
+            Click(Bubble());
+            Assert.AreEqual("Second", Bubble().GetComponentInChildren<Text>().text);
+            Click(Bubble());
             Assert.AreEqual(0, Bubbles().Length);
+        }
+
+        /// <summary>Passes days until a journey from London sails two or more days later, and selects its destination.</summary>
+        static IJourneyInfo SelectJourneyToBribe()
+        {
+            FlowTests.StartTrip();
+            for (int day = 0; day < 7 && !player.journeysAvailableToLeaveLater.Any(journey => player.DaysUntilNextSailingOf(journey) > 1); day++)
+            {
+                Host.Program.RunLine("PassTimeToDay " + (GameData.Static.clock.currentTime.days + 1));
+                EngineLoop.RunFor(1f);
+            }
+            IJourneyInfo later = player.journeysAvailableToLeaveLater.First(journey => player.DaysUntilNextSailingOf(journey) > 1);
+            GameData.Static.game.globeController.SelectCity(later.destinationCity);
+            EngineLoop.RunFor(1f);
+            return later;
+        }
+
+        /// <summary>Answers Fogg's suggestion to negotiate.</summary>
+        static void Negotiate()
+        {
+            Assert.AreEqual(TextGen.NegotiateSuggestion(), Bubble().GetComponentInChildren<Text>().text);
+            Click(Bubble().GetComponentInChildren<FoggSpeechBubbleButtonView>());
+        }
+
+        [Test]
+        public void ABribeIsOfferedAndChosenForAJourney()
+        {
+            IJourneyInfo journey = SelectJourneyToBribe();
+            int days = player.DaysUntilNextSailingOf(journey);
+            IList<Game.BribeChoice> choices = player.BribeChoicesForJourney(journey);
+            Negotiate();
+            FoggSpeechBubbleBribeButtonView[] buttons = Bubble().GetComponentsInChildren<FoggSpeechBubbleBribeButtonView>();
+            Assert.AreEqual(choices.Count, buttons.Length);
+
+            MoneyValue money = player.money;
+            Click(buttons[1]);
+            Assert.AreEqual(money - choices[1].price, player.money);
+            Assert.AreEqual(days - 2, player.DaysUntilNextSailingOf(journey));
+            Assert.AreEqual(0, Bubbles().Length);
+        }
+
+        [Test]
+        public void EachBribeChoiceNamesItsPriceAndDayAndNoneIsOfferedWithoutMoneyForTheTicketToo()
+        {
+            IJourneyInfo journey = SelectJourneyToBribe();
+            IList<Game.BribeChoice> choices = player.BribeChoicesForJourney(journey);
+            Negotiate();
+            FoggSpeechBubbleBribeButtonView[] buttons = Bubble().GetComponentsInChildren<FoggSpeechBubbleBribeButtonView>();
+            for (int i = 0; i < choices.Count; i++)
+            {
+                Assert.AreEqual(i + 1, buttons[i].days);
+                Assert.AreEqual("£" + choices[i].price.pounds, buttons[i].buttonText.text);
+                Assert.AreEqual(choices[i].departureDayString, buttons[i].departureText.text);
+            }
+
+            Host.Program.RunLine("SetMoney " + GameData.Static.journeyData.CostOfTicketForJourney(journey).pounds);
+            GameData.Static.game.globeController.DeselectCity();
+            GameData.Static.game.globeController.SelectCity(journey.destinationCity);
+            EngineLoop.RunFor(1f);
+            Negotiate();
+            StringAssert.Contains("too little to afford the ticket", Bubble().GetComponentInChildren<Text>().text);
+            Assert.AreEqual(0, Bubble().GetComponentsInChildren<FoggSpeechBubbleBribeButtonView>().Length);
         }
 
         #endregion

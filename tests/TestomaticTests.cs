@@ -1,4 +1,4 @@
-// Runs the first-commit in-game tests (Testomatic components) of the unit-test scene through Host's test driver.
+// Runs the first-commit in-game tests (Testomatic components) of the unit-test and game-test scenes through Host's test driver.
 using System;
 using System.IO;
 using System.Linq;
@@ -29,6 +29,25 @@ namespace Tests
             Assert.That(tests.Where(test => !test.Value.StartsWith("Passed")), Is.Empty);
             Assert.That(exitCode, Is.EqualTo(0));
             Assert.That(File.Exists(xml) && File.Exists(nUnit));
+        }
+
+        [Test]
+        public void GameTestSceneComponentsAllPass()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "testomatic-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(folder, "data"));
+            EngineLoop.Reset();
+            Host.Program.RegisterScenes();
+            string json = Path.Combine(folder, "results.json");
+
+            int? exitCode = Host.TestDriver.TryRun(new[] { "-runtests", "-scene", "GameTests", "-jsonResults", json,
+                "-xmlResults", Path.Combine(folder, "results.xml"), "-nUnitResults", Path.Combine(folder, "results.nunit.xml"), "-testRunTimeout", "60", "-exit" });
+
+            var tests = JObject.Parse(File.ReadAllText(json)).SelectTokens("$..tests[*]")
+                .ToDictionary(test => (string)test["name"], test => (string)test["state"] + ": " + (string)test["reason"] + " " + (string)test["location"]);
+            Assert.That(tests.Keys, Is.EquivalentTo(new[] { "GlobeView_Tests", "Teltedor.Test.Teltedor_Test" }));
+            Assert.That(tests.Where(test => !test.Value.StartsWith("Passed")), Is.Empty);
+            Assert.That(exitCode, Is.EqualTo(0));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Host
             BuildTesters(NewChild(tools, "Testers"));
 
             // The console's creator stands at the root, which it keeps across scene loads.
-            var console = FlowPrefab("DebugConsole");
+            var console = NewPrefab("DebugConsole");
             console.AddComponent<Opencoding.Console.DebugConsole>();
             var creator = NewInactive("DebugConsoleCreator");
             creator.AddComponent<DebugConsoleCreator>().debugConsolePrefab = console;

@@ -6,8 +6,6 @@ namespace Host
 {
     public static partial class SceneBuilder
     {
-        static GameObject flowPrefabs;
-
         static partial void BuildGame(GameObject game)
         {
             var camera = NewChild(game, "GlobeCamera");
@@ -40,24 +38,14 @@ namespace Host
             game.AddComponent<Game.GlobeControls>();
             game.AddComponent<StoreWrapper>();
             game.AddComponent<Game.UserInput.UserInput>();
+            NewChild(game, "EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             game.AddComponent<Game.GameController>();
-        }
-
-        /// <summary>
-        /// A prefab the game instantiates: an active object under an inactive holder, so that it
-        /// never runs itself while its copies do.
-        /// </summary>
-        static GameObject FlowPrefab(string name)
-        {
-            if (flowPrefabs == null)
-                flowPrefabs = NewInactive("FlowPrefabs");
-            return NewChild(flowPrefabs, name);
         }
 
         /// <summary>The ring around the selected city.</summary>
         static CursorRing BuildCursorPrefab()
         {
-            var cursor = FlowPrefab("CursorRing");
+            var cursor = NewPrefab("CursorRing");
             NewChild(cursor, "Ring").AddComponent<SpriteRenderer>();
             var ring = cursor.AddComponent<CursorRing>();
             ring.normalColor = Color.white;

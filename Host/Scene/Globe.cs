@@ -18,8 +18,6 @@ namespace Host
 {
     public static partial class SceneBuilder
     {
-        static GameObject globePrefabs;
-
         static partial void BuildGlobe(GameObject game, GameObject views)
         {
             if (views.GetComponent<GameViews.GameViews>() == null)
@@ -37,7 +35,7 @@ namespace Host
             root.AddComponent<GlobeView>();
 
             // The labels' canvas: its camera puts the canvas in front of it, where the cities' labels face it.
-            var uiCanvasObject = GlobeStretch(root, "UICanvas");
+            var uiCanvasObject = NewStretch(root, "UICanvas");
             var uiCanvas = uiCanvasObject.AddComponent<Canvas>();
             uiCanvasObject.AddComponent<Animator>();
             var uiCamera = NewChild(root, "Globe UI Camera").AddComponent<Camera>();
@@ -74,7 +72,7 @@ namespace Host
             journeyManager.gradientMap = gradientMap;
             journeyManager.gameClock = clock;
             journeyManager.earthTransform = earth.transform;
-            journeyManager.journeyPrefab = GlobePrefab("Journey").AddComponent<Journey>().transform;
+            journeyManager.journeyPrefab = NewPrefab("Journey").AddComponent<Journey>().transform;
             journeyManager.journeyCostIconPrefab = GlobeCostIconPrefab();
 
             var multiplayer = NewChild(threeD, "Multiplayer");
@@ -103,7 +101,7 @@ namespace Host
         /// <summary>A city: its dot, its landmark picture, and the label prefab it puts on the globe's canvas.</summary>
         static City GlobeCityPrefab()
         {
-            var prefab = GlobePrefab("City");
+            var prefab = NewPrefab("City");
             var city = prefab.AddComponent<City>();
 
             var dot = NewChild(prefab, "Dot");
@@ -128,7 +126,7 @@ namespace Host
             pivotOffset.AddComponent<CityImagePivotOffsetUpdater>();
             NewChild(pivotOffset, "WithCustomOffset").AddComponent<SpriteRenderer>();
 
-            var text = GlobeUIPrefab("CityText", 200, 60);
+            var text = NewUIPrefab("CityText", 200, 60);
             text.AddComponent<CityText>();
             GlobeText(text, "NameText", 0, 10, 200, 24);
             GlobeText(text, "InfoText", 0, -10, 200, 24);
@@ -138,7 +136,7 @@ namespace Host
 
         static JourneyCostIcon GlobeCostIconPrefab()
         {
-            var prefab = GlobeUIPrefab("JourneyCostIcon", 80, 30);
+            var prefab = NewUIPrefab("JourneyCostIcon", 80, 30);
             GlobeImage(prefab, "Background", 0, 0, 80, 30);
             GlobeText(prefab, "CostText", 0, 0, 80, 30);
             return prefab.AddComponent<JourneyCostIcon>();
@@ -147,7 +145,7 @@ namespace Host
         /// <summary>A note of another player's incident: it shows for the length of its animation.</summary>
         static GlobeIncidentView GlobeIncidentPrefab()
         {
-            var prefab = GlobeUIPrefab("GlobeIncidentView", 240, 80);
+            var prefab = NewUIPrefab("GlobeIncidentView", 240, 80);
             prefab.AddComponent<Animator>().clipLength = 5f;
             prefab.AddComponent<CanvasGroup>();
             GlobeImage(prefab, "TransportImage", -100, 0, 40, 40);
@@ -159,10 +157,10 @@ namespace Host
         /// <summary>The marker of a group of ghosts: a stalk down to them, an icon, and the button that selects them.</summary>
         static GhostView GlobeGhostPrefab()
         {
-            var prefab = GlobeUIPrefab("GhostView", 60, 60);
+            var prefab = NewUIPrefab("GhostView", 60, 60);
             prefab.AddComponent<CanvasGroup>();
-            GlobeRect(prefab, "StalkLine", 0, 0, 60, 60).AddComponent<LineRendererUI>();
-            var icon = GlobeRect(prefab, "MainIcon", 0, 0, 60, 60);
+            NewRect(prefab, "StalkLine", 0, 0, 60, 60).AddComponent<LineRendererUI>();
+            var icon = NewRect(prefab, "MainIcon", 0, 0, 60, 60);
             icon.AddComponent<Animator>();
             GlobeImage(icon, "Background", 0, 0, 60, 60);
             GlobeImage(icon, "TransportIcon", 0, 0, 40, 40);
@@ -174,15 +172,15 @@ namespace Host
             view.savedSelectedColor = Color.white;
             view.otherNormalColor = new Color(0f, 1f, 1f);
             view.otherSelectedColor = Color.white;
-            GlobeButtonOn(GlobeRect(prefab, "Button", 0, 0, 60, 60), view.OnClick);
+            GlobeButtonOn(NewRect(prefab, "Button", 0, 0, 60, 60), view.OnClick);
             return view;
         }
 
         static TransportIcon GlobeTransportIconPrefab()
         {
-            var prefab = GlobeUIPrefab("TransportIcon", 50, 50);
+            var prefab = NewUIPrefab("TransportIcon", 50, 50);
             prefab.AddComponent<Animator>();
-            prefab.AddComponent<CanvasGroup>();
+            prefab.AddComponent<CanvasGroup>().alpha = 0f;
             GlobeImage(prefab, "TransportImage", 0, 0, 50, 50);
             var icon = prefab.AddComponent<TransportIcon>();
             GlobeButtonOn(prefab, icon.OnClicked);
@@ -198,19 +196,19 @@ namespace Host
             var root = NewChild(views, "CloudView");
             root.AddComponent<CloudView>();
 
-            var cloudsCanvas = GlobeCanvas(root, "CloudsCanvas");
-            var clouds = GlobeRect(cloudsCanvas, "Clouds", 0, 200, 800, 300).AddComponent<Clouds>();
-            var cloud = GlobeUIPrefab("Cloud", 200, 100);
+            var cloudsCanvas = NewCanvas(root, "CloudsCanvas");
+            var clouds = NewRect(cloudsCanvas, "Clouds", 0, 200, 800, 300).AddComponent<Clouds>();
+            var cloud = NewUIPrefab("Cloud", 200, 100);
             cloud.AddComponent<Image>().raycastTarget = false;
             clouds.cloudPrefab = cloud.AddComponent<Cloud>();
-            var transportImage = GlobeRect(cloudsCanvas, "TransportImage", 0, 200, 200, 100).AddComponent<TransportImage>();
+            var transportImage = NewRect(cloudsCanvas, "TransportImage", 0, 200, 200, 100).AddComponent<TransportImage>();
             transportImage._transportImage = GlobeImage(transportImage.gameObject, "Image", 0, 0, 200, 100);
 
-            var iconsCanvas = GlobeCanvas(root, "IconsCanvas");
-            var icons = GlobeRect(iconsCanvas, "Icons", 0, 150, 800, 120);
+            var iconsCanvas = NewCanvas(root, "IconsCanvas");
+            var icons = NewRect(iconsCanvas, "Icons", 0, 150, 800, 120);
             icons.AddComponent<CanvasGroup>();
             var menu = icons.AddComponent<CloudViewIcons>();
-            var iconPrefab = GlobeUIPrefab("Icon", 100, 100);
+            var iconPrefab = NewUIPrefab("Icon", 100, 100);
             var icon = iconPrefab.AddComponent<Icon>();
             GlobeButtonOn(iconPrefab, icon.OnClicked);
             GlobeText(iconPrefab, "TitleText", 0, -30, 100, 24);
@@ -226,9 +224,9 @@ namespace Host
         {
             var root = NewChild(views, "CameraControlsView");
             var view = root.AddComponent<CameraControlsView>();
-            var animated = GlobeRect(GlobeCanvas(root, "CameraControlsViewCanvas"), "CameraControlsView", 0, 0, 100, 200);
+            var animated = NewRect(NewCanvas(root, "CameraControlsViewCanvas"), "CameraControlsView", 580, 0, 100, 200);
             animated.AddComponent<Animator>();
-            var panel = GlobeRect(GlobeRect(animated, "CameraControlsPanelContainer", 0, 0, 100, 200), "CameraControlsPanel", 0, 0, 100, 200);
+            var panel = NewRect(NewRect(animated, "CameraControlsPanelContainer", 0, 0, 100, 200), "CameraControlsPanel", 0, 0, 100, 200);
 
             var zoomIn = GlobeButton(panel, "Zoom In Button", null, 0, 60, 50, 50);
             GlobePointerEvent(zoomIn.gameObject, EventTriggerType.PointerDown, view.ZoomInPressed);
@@ -256,53 +254,11 @@ namespace Host
         /// A prefab the globe's views copy: an active object under an inactive holder, so that it never
         /// runs itself while its copies do.
         /// </summary>
-        static GameObject GlobePrefab(string name)
-        {
-            if (globePrefabs == null)
-                globePrefabs = NewInactive("GlobePrefabs");
-            return NewChild(globePrefabs, name);
-        }
-
-        static GameObject GlobeUIPrefab(string name, float width, float height)
-        {
-            var prefab = GlobePrefab(name);
-            prefab.AddComponent<RectTransform>().sizeDelta = new Vector2(width, height);
-            return prefab;
-        }
-
-        /// <summary>A screen-overlay canvas.</summary>
-        static GameObject GlobeCanvas(GameObject parent, string name)
-        {
-            var canvas = GlobeStretch(parent, name);
-            canvas.AddComponent<Canvas>();
-            return canvas;
-        }
-
-        /// <summary>A rectangle that fills its parent's.</summary>
-        static GameObject GlobeStretch(GameObject parent, string name)
-        {
-            var obj = NewChild(parent, name);
-            var rect = obj.AddComponent<RectTransform>();
-            rect.anchorMin = Vector2.zero;
-            rect.anchorMax = Vector2.one;
-            rect.sizeDelta = Vector2.zero;
-            return obj;
-        }
-
-        /// <summary>A rectangle of the given size, its centre at (x, y) from its parent's centre.</summary>
-        static GameObject GlobeRect(GameObject parent, string name, float x, float y, float width, float height)
-        {
-            var obj = NewChild(parent, name);
-            var rect = obj.AddComponent<RectTransform>();
-            rect.sizeDelta = new Vector2(width, height);
-            rect.localPosition = new Vector3(x, y, 0f);
-            return obj;
-        }
 
         /// <summary>A label: it takes no clicks, so they reach the globe or the button under it.</summary>
         static Text GlobeText(GameObject parent, string name, float x, float y, float width, float height)
         {
-            var text = GlobeRect(parent, name, x, y, width, height).AddComponent<Text>();
+            var text = NewRect(parent, name, x, y, width, height).AddComponent<Text>();
             text.raycastTarget = false;
             return text;
         }
@@ -310,14 +266,14 @@ namespace Host
         /// <summary>A picture: it takes no clicks, unless it is a button's.</summary>
         static Image GlobeImage(GameObject parent, string name, float x, float y, float width, float height)
         {
-            var image = GlobeRect(parent, name, x, y, width, height).AddComponent<Image>();
+            var image = NewRect(parent, name, x, y, width, height).AddComponent<Image>();
             image.raycastTarget = false;
             return image;
         }
 
         static Button GlobeButton(GameObject parent, string name, UnityAction onClick, float x, float y, float width, float height)
         {
-            return GlobeButtonOn(GlobeRect(parent, name, x, y, width, height), onClick);
+            return GlobeButtonOn(NewRect(parent, name, x, y, width, height), onClick);
         }
 
         /// <summary>Makes the object a button that calls onClick (if any), as the scene wires it.</summary>

@@ -11,7 +11,7 @@ namespace Host
             var multiplayer = NewChild(gameData, "Multiplayer");
             multiplayer.AddComponent<InitThreadingDispatcher>();
             var parse = multiplayer.AddComponent<ParseInitialiser>();
-            parse.parseInitPrefab = FlowPrefab("Parse").AddComponent<Parse.ParseInitializeBehaviour>();
+            parse.parseInitPrefab = NewPrefab("Parse").AddComponent<Parse.ParseInitializeBehaviour>();
             multiplayer.AddComponent<GameData.Multiplayer.MultiplayerData>();
         }
     }

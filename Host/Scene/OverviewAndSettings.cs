@@ -51,19 +51,19 @@ namespace Host
 
             var view = NewChild(root, "OverviewView").AddComponent<OverviewView>();
             view.overviewButton = button;
-            var panel = PanelsAnimated(PanelsCanvas(view.gameObject, "OverviewViewCanvas"), "OverviewViewView", 0, 0, 900, 600);
+            var panel = PanelsAnimated(NewCanvas(view.gameObject, "OverviewViewCanvas"), "OverviewViewView", 0, 0, 900, 600);
             panel.AddComponent<CanvasGroup>();
-            var header = PanelsRect(panel, "Header", 0, 200, 900, 150);
+            var header = NewRect(panel, "Header", 0, 200, 900, 150);
             PanelsText(header, "Around the world in", 0, 50, 900, 40);
             PanelsText(header, "In X Days", 0, 0, 900, 60);
             PanelsText(header, "And counting", 0, -50, 900, 40);
-            PanelsRect(PanelsRect(panel, "Footer", 0, -150, 900, 150), "Stats", 0, 0, 900, 80);
+            NewRect(NewRect(panel, "Footer", 0, -150, 900, 150), "Stats", 0, 0, 900, 80);
             view.cancelButton = PanelsButton(panel, "CancelButton", view.OnClickCancelButton, -250, -260, 200, 50).gameObject;
             view.shareButton = PanelsButton(panel, "ShareButton", view.OnClickShareButton, 0, -260, 200, 50).gameObject;
             view.continueButton = PanelsButton(panel, "ContinueButton", view.OnClickContinueButton, 250, -260, 200, 50).gameObject;
             view.loading = PanelsText(panel, "Loading", 0, -260, 200, 50).gameObject;
 
-            var statistic = PanelsPrefab("OverviewStatistic", 900, 80);
+            var statistic = NewUIPrefab("OverviewStatistic", 900, 80);
             statistic.AddComponent<Animator>();
             view.statisticPrefab = statistic.AddComponent<OverviewStatistic>();
             PanelsButtonOn(statistic, view.statisticPrefab.OnClicked);
@@ -79,8 +79,8 @@ namespace Host
 
             var view = NewChild(root, "SettingsView").AddComponent<SettingsView>();
             view.settingsCog = cog;
-            var panel = PanelsAnimated(PanelsCanvas(view.gameObject, "Canvas"), "SettingsView", 0, 0, 1280, 720);
-            PanelsButtonOn(PanelsStretch(panel, "Background"), view.OnClickedBackground);
+            var panel = PanelsAnimated(NewCanvas(view.gameObject, "Canvas"), "SettingsView", 0, 0, 1280, 720);
+            PanelsButtonOn(NewStretch(panel, "Background"), view.OnClickedBackground);
             view.seedStringText = PanelsText(panel, "SeedStringText", 0, 300, 600, 50);
             view.gameVersionText = PanelsText(panel, "GameVersionText", 0, 260, 600, 30);
             view.lastSavedTime = PanelsText(panel, "LastSavedTimeText", 0, 230, 600, 30).gameObject.AddComponent<LastSavedTimeText>();
@@ -89,21 +89,21 @@ namespace Host
             for (int i = 0; i < names.Length; i++)
                 PanelsButton(panel, names[i], actions[i], 0, 160 - 55 * i, 300, 45);
 
-            var subviewObject = PanelsRect(panel, "SettingsSubview", 0, 0, 800, 640);
+            var subviewObject = NewRect(panel, "SettingsSubview", 0, 0, 800, 640);
             subviewObject.AddComponent<CanvasGroup>().alpha = 0f;
             view.settingsSubview = subviewObject.AddComponent<SettingsSubview>();
             PanelsButton(subviewObject, "CloseButton", view.settingsSubview.OnCloseClicked, 370, 290, 50, 50);
-            var contents = PanelsRect(PanelsRect(subviewObject, "ScrollContents", 0, -20, 800, 580), "Contents", 0, 0, 800, 580);
+            var contents = NewRect(NewRect(subviewObject, "ScrollContents", 0, -20, 800, 580), "Contents", 0, 0, 800, 580);
             contents.AddComponent<VerticalLayoutGroup>();
 
-            var fullScreen = PanelsRect(contents, "FullScreen", 0, 0, 800, 60).AddComponent<FullScreenToggle>();
+            var fullScreen = NewRect(contents, "FullScreen", 0, 0, 800, 60).AddComponent<FullScreenToggle>();
             OverviewToggle(fullScreen.gameObject, fullScreen.OnFullScreenToggleClicked);
-            var resolution = PanelsRect(contents, "Resolution", 0, 0, 800, 60).AddComponent<ScreenResolutionSelect>();
+            var resolution = NewRect(contents, "Resolution", 0, 0, 800, 60).AddComponent<ScreenResolutionSelect>();
             resolution.fullScreenToggle = fullScreen;
             OverviewArrows(resolution.gameObject, resolution.OnLeftArrowClicked, resolution.OnRightArrowClicked);
-            var vSync = PanelsRect(contents, "VSync", 0, 0, 800, 60).AddComponent<VSyncSettingSelect>();
+            var vSync = NewRect(contents, "VSync", 0, 0, 800, 60).AddComponent<VSyncSettingSelect>();
             OverviewArrows(vSync.gameObject, vSync.OnClickLeftArrow, vSync.OnClickRightArrow);
-            var apply = PanelsRect(contents, "ApplyButton", 0, 0, 300, 50).AddComponent<ApplyGraphicsChanges>();
+            var apply = NewRect(contents, "ApplyButton", 0, 0, 300, 50).AddComponent<ApplyGraphicsChanges>();
             PanelsButtonOn(apply.gameObject, apply.OnApplySettingsClicked);
             apply.graphicsSettings = new[]
             {
@@ -112,16 +112,16 @@ namespace Host
                 new IApplyableGraphicsSettingsContainer { Result = vSync },
             };
 
-            var invertZoom = PanelsRect(contents, "InvertCameraZoom", 0, 0, 800, 60).AddComponent<InvertCameraZoomToggle>();
+            var invertZoom = NewRect(contents, "InvertCameraZoom", 0, 0, 800, 60).AddComponent<InvertCameraZoomToggle>();
             OverviewToggle(invertZoom.gameObject, invertZoom.OnInvertCameraZoomToggleClicked);
-            var scroll = PanelsRect(contents, "ScrollSensitivity", 0, 0, 800, 60).AddComponent<ScrollSensitivitySlider>();
+            var scroll = NewRect(contents, "ScrollSensitivity", 0, 0, 800, 60).AddComponent<ScrollSensitivitySlider>();
             PanelsText(scroll.gameObject, "ValueText", 350, 0, 80, 40);
             OverviewSlider(scroll.gameObject, 0.1f, 5f, scroll.OnSliderValueChanged);
-            var volume = PanelsRect(contents, "Volume", 0, 0, 800, 60).AddComponent<VolumeSlider>();
+            var volume = NewRect(contents, "Volume", 0, 0, 800, 60).AddComponent<VolumeSlider>();
             OverviewSlider(volume.gameObject, 0f, 1f, volume.OnSliderChanged);
-            var textSpeed = PanelsRect(contents, "TextSpeed", 0, 0, 800, 60).AddComponent<TextSpeedSlider>();
+            var textSpeed = NewRect(contents, "TextSpeed", 0, 0, 800, 60).AddComponent<TextSpeedSlider>();
             OverviewSlider(textSpeed.gameObject, 0.25f, 4f, textSpeed.OnSliderChanged);
-            var analytics = PanelsRect(contents, "Analytics", 0, 0, 800, 60).AddComponent<GoogleAnalyticsToggle>();
+            var analytics = NewRect(contents, "Analytics", 0, 0, 800, 60).AddComponent<GoogleAnalyticsToggle>();
             OverviewToggle(analytics.gameObject, analytics.OnToggleClicked);
             return invertZoom;
         }
@@ -135,7 +135,7 @@ namespace Host
         /// <summary>A row's "Slider" over [min, max], which calls the row's handler when it changes.</summary>
         static void OverviewSlider(GameObject row, float min, float max, UnityAction onChanged)
         {
-            var slider = PanelsRect(row, "Slider", 100, 0, 400, 30).AddComponent<Slider>();
+            var slider = NewRect(row, "Slider", 100, 0, 400, 30).AddComponent<Slider>();
             slider.minValue = min;
             slider.maxValue = max;
             slider.onValueChanged.AddListener(value => onChanged());
@@ -154,17 +154,17 @@ namespace Host
         {
             var root = NewChild(views, "CreditsView");
             var view = root.AddComponent<CreditsView>();
-            var panel = PanelsAnimated(PanelsCanvas(root, "Canvas"), "CreditsView", 0, 0, 800, 660);
-            var scrollView = PanelsRect(panel, "ScrollView", 0, 0, 800, 560);
+            var panel = PanelsAnimated(NewCanvas(root, "Canvas"), "CreditsView", 0, 0, 800, 660);
+            var scrollView = NewRect(panel, "ScrollView", 0, 0, 800, 560);
             view.scrollRect = scrollView.AddComponent<ScrollRect>();
-            var content = PanelsRect(scrollView, "Content", 0, 0, 800, 2000);
+            var content = NewRect(scrollView, "Content", 0, 0, 800, 2000);
             view.scrollRect.content = content.GetComponent<RectTransform>();
             PanelsText(content, "Text", 0, 900, 800, 100).text = "CREDITS";
             view.autoScroll = scrollView.AddComponent<LayoutAutoScroll>();
             view.autoScroll.scrollVelocity = new Vector2(0f, 60f);
             view.autoScroll._scrollingX = false;
             view.autoScroll._scrollingY = false;
-            var close = PanelsRect(panel, "CloseButton", 370, 300, 50, 50);
+            var close = NewRect(panel, "CloseButton", 370, 300, 50, 50);
             view.closeButtonCanvasGroup = close.AddComponent<CanvasGroup>();
             PanelsButtonOn(close, view.ClickCloseButton);
         }
@@ -176,7 +176,7 @@ namespace Host
             root.AddComponent<ScreenshotShortcutListener>();
             var button = PanelsAnimated(root, "ScreenshotButton", 600, 180, 60, 60).AddComponent<ScreenshotButton>();
             PanelsButtonOn(button.gameObject, button.OnClicked);
-            var flash = PanelsStretch(PanelsCanvas(root, "FlashCanvas"), "Flash").AddComponent<ScreenshotCameraFlash>();
+            var flash = NewStretch(NewCanvas(root, "FlashCanvas"), "Flash").AddComponent<ScreenshotCameraFlash>();
             flash.image = flash.gameObject.AddComponent<Image>();
             flash.image.color = Color.clear;
             flash.image.raycastTarget = false;
@@ -185,14 +185,14 @@ namespace Host
             var view = NewChild(root, "ScreenshotView").AddComponent<ScreenshotView>();
             view.screenshotButton = button;
             view.flash = flash;
-            var panel = PanelsAnimated(PanelsCanvas(view.gameObject, "ScreenshotViewCanvas"), "ScreenshotView", 0, 0, 1000, 660);
-            var container = PanelsRect(panel, "ImageContainer", 0, 30, 900, 540);
+            var panel = PanelsAnimated(NewCanvas(view.gameObject, "ScreenshotViewCanvas"), "ScreenshotView", 0, 0, 1000, 660);
+            var container = NewRect(panel, "ImageContainer", 0, 30, 900, 540);
             view.screenshotImageContainer = container.GetComponent<RectTransform>();
-            var frame = PanelsRect(container, "ImageFrame", 0, 0, 900, 540);
+            var frame = NewRect(container, "ImageFrame", 0, 0, 900, 540);
             view.screenshotImageFrame = frame.GetComponent<RectTransform>();
-            view.screenshotImage = PanelsStretch(frame, "Image").AddComponent<Image>();
+            view.screenshotImage = NewStretch(frame, "Image").AddComponent<Image>();
             view.pathText = PanelsText(panel, "PathText", 0, -270, 900, 30);
-            view.folderPathButton = PanelsRect(panel, "OpenFolderButton", 0, -305, 300, 40).AddComponent<OpenFolderPath>();
+            view.folderPathButton = NewRect(panel, "OpenFolderButton", 0, -305, 300, 40).AddComponent<OpenFolderPath>();
             PanelsButtonOn(view.folderPathButton.gameObject, view.folderPathButton.OpenPath);
             PanelsButton(panel, "CloseButton", view.PressCloseButton, 470, 300, 50, 50);
         }

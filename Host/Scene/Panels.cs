@@ -50,7 +50,7 @@ namespace Host
         {
             var root = NewChild(views, "DepartureView");
             var view = root.AddComponent<DepartureView>();
-            var panel = PanelsAnimated(PanelsCanvas(root, "DepartureViewCanvas"), "DepartureView", 0, 0, 520, 600);
+            var panel = PanelsAnimated(NewCanvas(root, "DepartureViewCanvas"), "DepartureView", 0, 0, 520, 600);
             PanelsImage(panel, "Background", 0, 0, 520, 600);
             PanelsSet(view, "_transportImage", PanelsImage(panel, "TransportImage", -200, 250, 60, 60));
             PanelsSet(view, "_journeyNameText", PanelsText(panel, "JourneyNameText", 0, 260, 360, 30));
@@ -59,41 +59,41 @@ namespace Host
             PanelsSet(view, "_costText", PanelsText(panel, "CostText", 0, 155, 360, 30));
             PanelsSet(view, "_closeButtonObj", PanelsButton(panel, "CloseButton", view.OnCloseButtonClicked, 230, 270, 40, 40).gameObject);
 
-            var extraContents = PanelsRect(panel, "ExtraContents", 0, -120, 480, 420);
+            var extraContents = NewRect(panel, "ExtraContents", 0, -120, 480, 420);
             var resizer = extraContents.AddComponent<DepartureViewAutoResizer>();
             resizer.extraContents = extraContents.AddComponent<VerticalLayoutGroup>();
             resizer.extraContents.spacing = 10f;
             resizer.moveSpeed = 2000f;
             PanelsSet(view, "_extraContentsObj", extraContents);
 
-            var countdown = PanelsPrefab("DepartureCountdown", 480, 30);
+            var countdown = NewUIPrefab("DepartureCountdown", 480, 30);
             countdown.AddComponent<Text>();
             view.departureCountdownPrefab = countdown.AddComponent<DepartureCountdown>();
 
-            var go = PanelsPrefab("GoButton", 200, 60);
+            var go = NewUIPrefab("GoButton", 200, 60);
             view.goButtonPrefab = go.AddComponent<GoButton>();
             PanelsButtonOn(go, view.goButtonPrefab.OnClicked);
             PanelsText(go, "Text", 0, 0, 200, 60).text = "GO";
 
-            var health = PanelsPrefab("HealthInfo", 480, 80);
+            var health = NewUIPrefab("HealthInfo", 480, 80);
             view.healthInfoPrefab = health.AddComponent<HealthInfo>();
             view.healthInfoPrefab.bodyTextUI = PanelsText(health, "BodyText", -40, 0, 400, 80);
             view.healthInfoPrefab.healthInfoTextUI = PanelsText(health, "HealthInfoText", 200, 0, 80, 40);
 
-            var luggage = PanelsPrefab("LuggageInfo", 480, 80);
+            var luggage = NewUIPrefab("LuggageInfo", 480, 80);
             view.luggageInfoPrefab = luggage.AddComponent<LuggageInfo>();
             view.luggageInfoPrefab.bodyTextUI = PanelsText(luggage, "BodyText", -40, 0, 400, 80);
             view.luggageInfoPrefab.counterTextUI = PanelsText(luggage, "CounterText", 200, 0, 80, 40);
 
-            var chevron = PanelsPrefab("DoubleChevron", 80, 60);
+            var chevron = NewUIPrefab("DoubleChevron", 80, 60);
             view.doubleChevronPrefab = chevron.AddComponent<DoubleChevron>();
             PanelsButtonOn(chevron, view.doubleChevronPrefab.OnClicked);
 
-            var textBlock = PanelsPrefab("TextBlock", 480, 80);
+            var textBlock = NewUIPrefab("TextBlock", 480, 80);
             view.textBlockPrefab = textBlock.AddComponent<TextBlock>();
             PanelsText(textBlock, "Text", 0, 0, 480, 80);
 
-            var extraButton = PanelsPrefab("ExtraButton", 300, 50);
+            var extraButton = NewUIPrefab("ExtraButton", 300, 50);
             view.extraButtonPrefab = extraButton.AddComponent<ExtraButton>();
             PanelsButtonOn(extraButton, view.extraButtonPrefab.OnClicked);
             PanelsText(extraButton, "ButtonText", 0, 0, 300, 50);
@@ -109,42 +109,42 @@ namespace Host
             var view = root.AddComponent<MarketAndLuggageView>();
             view.assetDatabase = PanelsAssetDatabase(root);
 
-            var panel = PanelsStretch(PanelsCanvas(root, "MarketAndLuggageCanvas"), "MarketAndLuggage");
+            var panel = NewStretch(NewCanvas(root, "MarketAndLuggageCanvas"), "MarketAndLuggage");
             panel.AddComponent<Animator>();
-            PanelsStretch(panel, "Background").AddComponent<Image>();
+            NewStretch(panel, "Background").AddComponent<Image>();
 
-            var market = PanelsRect(panel, "MarketView", 0, 150, 900, 330);
+            var market = NewRect(panel, "MarketView", 0, 150, 900, 330);
             market.AddComponent<CanvasGroup>();
             view.marketView = market.AddComponent<MarketView>();
             view.marketView.titleText = PanelsText(market, "TitleText", 0, 145, 900, 40);
             view.marketView.subtitleText = PanelsText(market, "SubtitleText", 0, 110, 900, 30);
-            var grid = PanelsRect(market, "MarketItemGrid", 0, -25, 600, 240);
+            var grid = NewRect(market, "MarketItemGrid", 0, -25, 600, 240);
             grid.AddComponent<VerticalLayoutGroup>();
             view.marketView.marketItemGrid = grid.AddComponent<MarketItemGrid>();
             view.marketView.marketItemGrid.rows = new List<ItemGridRow>();
 
-            var luggage = PanelsRect(panel, "LuggageView", 0, -190, 1280, 300);
+            var luggage = NewRect(panel, "LuggageView", 0, -190, 1280, 300);
             luggage.AddComponent<Animator>();
             luggage.AddComponent<LuggageViewShowHideController>();
             view.luggageView = luggage.AddComponent<LuggageView>();
             view.luggageView.suitcases = new List<SuitcaseView>();
-            var scrollView = PanelsRect(luggage, "ScrollView", 0, 0, 1280, 240);
-            var suitcases = PanelsRect(scrollView, "Suitcases", 0, 0, 1280, 220);
+            var scrollView = NewRect(luggage, "ScrollView", 0, 0, 1280, 240);
+            var suitcases = NewRect(scrollView, "Suitcases", 0, 0, 1280, 220);
             suitcases.AddComponent<HorizontalLayoutGroup>().spacing = 20f;
             view.luggageView.suitcaseContainer = suitcases.GetComponent<RectTransform>();
             view.luggageView.positionTween = suitcases.AddComponent<PositionTween>();
             view.luggageView.positionTween.content = view.luggageView.suitcaseContainer;
             view.luggageView.scrollRect = scrollView.AddComponent<ScrollRect>();
             view.luggageView.scrollRect.content = view.luggageView.suitcaseContainer;
-            view.luggageView.leftBookend = PanelsRect(luggage, "Left Bookend", -630, 0, 10, 10).AddComponent<LayoutElement>();
-            view.luggageView.rightBookend = PanelsRect(luggage, "Right Bookend", 630, 0, 10, 10).AddComponent<LayoutElement>();
+            view.luggageView.leftBookend = NewRect(luggage, "Left Bookend", -630, 0, 10, 10).AddComponent<LayoutElement>();
+            view.luggageView.rightBookend = NewRect(luggage, "Right Bookend", 630, 0, 10, 10).AddComponent<LayoutElement>();
 
-            view.leftScrollButton = PanelsRect(panel, "LeftScrollButton", -625, -190, 30, 80).AddComponent<ScrollButton>();
-            view.rightScrollButton = PanelsRect(panel, "RightScrollButton", 625, -190, 30, 80).AddComponent<ScrollButton>();
+            view.leftScrollButton = NewRect(panel, "LeftScrollButton", -625, -190, 30, 80).AddComponent<ScrollButton>();
+            view.rightScrollButton = NewRect(panel, "RightScrollButton", 625, -190, 30, 80).AddComponent<ScrollButton>();
             PanelsButton(panel, "CloseButton", view.OnCloseButtonClicked, 610, 320, 40, 40);
 
-            view.itemContainer = PanelsStretch(panel, "Items").transform;
-            var held = PanelsRect(panel, "HeldItem", 0, 0, 100, 100);
+            view.itemContainer = NewStretch(panel, "Items").transform;
+            var held = NewRect(panel, "HeldItem", 0, 0, 100, 100);
             held.AddComponent<LayoutElement>();
             var cursorSlot = held.AddComponent<CursorItemSlot>();
             cursorSlot.marketAndLuggageView = view;
@@ -163,15 +163,15 @@ namespace Host
             database.marketItemSaleLabelView = PanelsSaleLabelPrefab<MarketItemSaleLabelView>("MarketItemSaleLabel");
             database.inventoryItemSaleLabelView = PanelsSaleLabelPrefab<InventoryItemSaleLabelView>("InventoryItemSaleLabel");
 
-            var row = PanelsPrefab("ItemGridRow", 600, 100);
+            var row = NewUIPrefab("ItemGridRow", 600, 100);
             row.AddComponent<HorizontalLayoutGroup>();
             database.itemContainerRow = row.AddComponent<ItemGridRow>();
 
-            var slot = PanelsPrefab("ItemSlot", 100, 100);
+            var slot = NewUIPrefab("ItemSlot", 100, 100);
             slot.AddComponent<LayoutElement>();
             database.itemSlot = slot.AddComponent<ItemSlot>();
 
-            var suitcase = PanelsPrefab("Suitcase", 300, 200);
+            var suitcase = NewUIPrefab("Suitcase", 300, 200);
             var layout = suitcase.AddComponent<LayoutElement>();
             layout.preferredWidth = 300f;
             layout.preferredHeight = 200f;
@@ -185,14 +185,14 @@ namespace Host
             suitcaseView.ghostIdleView = PanelsSuitcaseFace<SuitcaseGhostIdleStateView>(suitcase, "GhostIdle");
             suitcaseView.ghostIdleView.priceText = PanelsText(suitcaseView.ghostIdleView.gameObject, "PriceText", 0, 0, 200, 40);
             suitcaseView.ghostHoveredView = PanelsSuitcaseFace<SuitcaseStateView>(suitcase, "GhostHovered");
-            suitcaseView.itemContainer = PanelsRect(suitcase, "ItemContainer", 0, 0, 240, 120).AddComponent<SuitcaseViewItemContainer>();
+            suitcaseView.itemContainer = NewRect(suitcase, "ItemContainer", 0, 0, 240, 120).AddComponent<SuitcaseViewItemContainer>();
             database.suitcaseView = suitcaseView;
             return database;
         }
 
         static T PanelsSuitcaseFace<T>(GameObject suitcase, string name) where T : SuitcaseStateView
         {
-            var face = PanelsRect(suitcase, name, 0, 0, 300, 200);
+            var face = NewRect(suitcase, name, 0, 0, 300, 200);
             face.AddComponent<Image>();
             return face.AddComponent<T>();
         }
@@ -200,10 +200,10 @@ namespace Host
         /// <summary>An item: dragged (Draggable) from a press on it, with its background, image and name.</summary>
         static T PanelsItemPrefab<T>(string name) where T : ItemView
         {
-            var item = PanelsPrefab(name, 100, 100);
+            var item = NewUIPrefab(name, 100, 100);
             item.AddComponent<Draggable>();
-            var background = PanelsStretch(item, "Background").AddComponent<Image>();
-            var image = PanelsRect(item, "Image", 0, 10, 80, 60);
+            var background = NewStretch(item, "Background").AddComponent<Image>();
+            var image = NewRect(item, "Image", 0, 10, 80, 60);
             image.AddComponent<LayoutElement>();
             var view = item.AddComponent<T>();
             view.background = background;
@@ -217,7 +217,7 @@ namespace Host
 
         static T PanelsDescriptionPrefab<T>(string name) where T : ItemDescriptionView
         {
-            var label = PanelsPrefab(name, 260, 140);
+            var label = NewUIPrefab(name, 260, 140);
             label.AddComponent<Animator>();
             var view = label.AddComponent<T>();
             view.descriptionText = PanelsText(label, "DescriptionText", 0, 40, 240, 50);
@@ -228,7 +228,7 @@ namespace Host
 
         static T PanelsSaleLabelPrefab<T>(string name) where T : ItemSaleLabelView
         {
-            var label = PanelsPrefab(name, 200, 40);
+            var label = NewUIPrefab(name, 200, 40);
             label.AddComponent<Animator>();
             var view = label.AddComponent<T>();
             view.saleText = PanelsText(label, "SaleText", 0, 0, 200, 40);
@@ -243,14 +243,14 @@ namespace Host
         {
             var root = NewChild(views, "InfoCardView");
             var view = root.AddComponent<InfoCardsView>();
-            var panel = PanelsAnimated(PanelsCanvas(root, "InfoCardCanvas"), "InfoCardView", 0, -180, 1280, 300);
+            var panel = PanelsAnimated(NewCanvas(root, "InfoCardCanvas"), "InfoCardView", 0, -180, 1280, 300);
             PanelsText(panel, "TitleText", 0, 130, 600, 40);
-            var scrollContents = PanelsRect(PanelsRect(panel, "ScrollView", 0, -20, 1280, 240), "ScrollContents", 0, 0, 1280, 240);
+            var scrollContents = NewRect(NewRect(panel, "ScrollView", 0, -20, 1280, 240), "ScrollContents", 0, 0, 1280, 240);
             scrollContents.AddComponent<HorizontalLayoutGroup>().spacing = 20f;
             scrollContents.AddComponent<PositionTween>().content = scrollContents.GetComponent<RectTransform>();
-            PanelsRect(scrollContents, "Left Bookend", 0, 0, 10, 240).AddComponent<LayoutElement>();
-            PanelsRect(scrollContents, "Info Cards", 0, 0, 1200, 240).AddComponent<HorizontalLayoutGroup>().spacing = 20f;
-            PanelsRect(scrollContents, "Right Bookend", 0, 0, 10, 240).AddComponent<LayoutElement>();
+            NewRect(scrollContents, "Left Bookend", 0, 0, 10, 240).AddComponent<LayoutElement>();
+            NewRect(scrollContents, "Info Cards", 0, 0, 1200, 240).AddComponent<HorizontalLayoutGroup>().spacing = 20f;
+            NewRect(scrollContents, "Right Bookend", 0, 0, 10, 240).AddComponent<LayoutElement>();
 
             var clue = PanelsCardPrefab<ClueCardView>("ClueCard");
             PanelsText(clue.gameObject, "ClueText", 0, 0, 280, 200);
@@ -272,11 +272,11 @@ namespace Host
             view.embarkCardPrefab = embark;
 
             var ghost = PanelsCardPrefab<GhostCardView>("GhostCard");
-            PanelsStretch(ghost.gameObject, "Background").AddComponent<Image>();
+            NewStretch(ghost.gameObject, "Background").AddComponent<Image>();
             PanelsText(ghost.gameObject, "DayNumbersText", 0, 70, 280, 40);
             PanelsText(ghost.gameObject, "WhenUpdatedText", 0, 25, 280, 40);
             PanelsText(ghost.gameObject, "MoneyText", -70, -50, 120, 40);
-            PanelsText(PanelsRect(ghost.gameObject, "HealthLayout", 70, -50, 120, 40), "HealthText", 0, 0, 120, 40);
+            PanelsText(NewRect(ghost.gameObject, "HealthLayout", 70, -50, 120, 40), "HealthText", 0, 0, 120, 40);
             ghost.selectedColor = new Color(1f, 0.9f, 0.6f);
             ghost.defaultColor = Color.white;
             view.ghostCardPrefab = ghost;
@@ -285,7 +285,7 @@ namespace Host
         /// <summary>A card of the row, which a tap (OnClicked) brings to the centre.</summary>
         static T PanelsCardPrefab<T>(string name) where T : InfoCardView
         {
-            var card = PanelsPrefab(name, 300, 200);
+            var card = NewUIPrefab(name, 300, 200);
             card.AddComponent<LayoutElement>().preferredWidth = 300f;
             var view = card.AddComponent<T>();
             PanelsButtonOn(card, view.OnClicked);
@@ -300,19 +300,19 @@ namespace Host
         {
             var root = NewChild(views, "BottomNavView");
             root.AddComponent<BottomNavView>();
-            var bar = PanelsAnimated(PanelsCanvas(root, "BottomNavViewCanvas"), "BottomNavView", 0, -320, 1280, 80);
+            var bar = PanelsAnimated(NewCanvas(root, "BottomNavViewCanvas"), "BottomNavView", 0, -320, 1280, 80);
 
-            var background = PanelsRect(bar, "Background", 0, 0, 1280, 80);
-            var fogg = PanelsRect(bar, "FoggPanel", -520, 0, 240, 80);
+            var background = NewRect(bar, "Background", 0, 0, 1280, 80);
+            var fogg = NewRect(bar, "FoggPanel", -520, 0, 240, 80);
             fogg.AddComponent<CanvasGroup>();
             var foggPanel = fogg.AddComponent<FoggPanelView>();
             PanelsButtonOn(background, foggPanel.ClickBackground);
             PanelsButton(fogg, "FoggButton", foggPanel.ClickFogg, -60, 0, 80, 80);
-            var health = PanelsRect(fogg, "Health", 40, 0, 60, 40);
+            var health = NewRect(fogg, "Health", 40, 0, 60, 40);
             foggPanel.health = health.AddComponent<BottomNavViewHealth>();
             foggPanel.health.backgroundImage = health.AddComponent<Image>();
             foggPanel.health.healthText = PanelsText(health, "HealthText", 0, 0, 60, 40);
-            foggPanel.bubbleAnchor = PanelsRect(fogg, "BubbleAnchor", 200, 120, 10, 10);
+            foggPanel.bubbleAnchor = NewRect(fogg, "BubbleAnchor", 200, 120, 10, 10);
             foggPanel.speechBubbleViewPrefab = PanelsSpeechBubblePrefab();
 
             var luggageButton = PanelsButton(bar, "LuggageButton", market.OnLuggageButtonClicked, 580, 0, 80, 80).gameObject;
@@ -323,7 +323,7 @@ namespace Host
         /// <summary>A speech bubble: a click on it (OnClick) advances the queue; its buttons stand in ExtraContents.</summary>
         static FoggSpeechBubbleView PanelsSpeechBubblePrefab()
         {
-            var bubble = PanelsPrefab("FoggSpeechBubble", 420, 160);
+            var bubble = NewUIPrefab("FoggSpeechBubble", 420, 160);
             bubble.AddComponent<Animator>();
             bubble.AddComponent<Image>();
             var button = bubble.AddComponent<Button>();
@@ -333,19 +333,19 @@ namespace Host
             pointer.onPointerEnter.AddListener(view.OnEnter);
             pointer.onPointerExit.AddListener(view.OnExit);
             PanelsText(bubble, "SpeechText", 0, 30, 400, 90);
-            var extraContents = PanelsRect(bubble, "ExtraContents", 0, -45, 400, 50);
+            var extraContents = NewRect(bubble, "ExtraContents", 0, -45, 400, 50);
             extraContents.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
             extraContents.SetActive(false);
             view.extraContents = extraContents.transform;
             view.additionalFundsText = PanelsText(bubble, "AdditionalFundsText", 0, -75, 400, 20);
             view.additionalFundsText.gameObject.SetActive(false);
 
-            var buttonPrefab = PanelsPrefab("FoggSpeechBubbleButton", 120, 50);
+            var buttonPrefab = NewUIPrefab("FoggSpeechBubbleButton", 120, 50);
             view.buttonPrefab = buttonPrefab.AddComponent<FoggSpeechBubbleButtonView>();
             PanelsButtonOn(buttonPrefab, view.buttonPrefab.OnClicked);
             view.buttonPrefab.buttonText = PanelsText(buttonPrefab, "ButtonText", 0, 0, 120, 50);
 
-            var bribePrefab = PanelsPrefab("FoggSpeechBubbleBribeButton", 120, 50);
+            var bribePrefab = NewUIPrefab("FoggSpeechBubbleBribeButton", 120, 50);
             view.bribeButtonPrefab = bribePrefab.AddComponent<FoggSpeechBubbleBribeButtonView>();
             PanelsButtonOn(bribePrefab, view.bribeButtonPrefab.OnClicked);
             view.bribeButtonPrefab.buttonText = PanelsText(bribePrefab, "ButtonText", 0, 10, 120, 30);
@@ -366,7 +366,7 @@ namespace Host
             view._mutableClock = new GameData.IMutableClockContainer { Result = gameDataRoot.GetComponent<GameData.Clock>() };
             view.autoShowOnStartup = true;
 
-            var clock = PanelsAnimated(PanelsCanvas(root, "Clock Canvas"), "Clock", -520, 300, 240, 120);
+            var clock = PanelsAnimated(NewCanvas(root, "Clock Canvas"), "Clock", -520, 300, 240, 120);
             var updater = clock.AddComponent<GameViews.ClockUpdater>();
             updater.clockView = view;
             view.button = PanelsButton(clock, "ClockButton", updater.OnClockButtonClicked, 0, 0, 240, 120);
@@ -377,7 +377,7 @@ namespace Host
             updater.weekdayText = PanelsText(clock, "WeekdayText", 60, 35, 110, 30);
             updater.timeText = PanelsText(clock, "TimeText", 0, 0, 220, 30);
             updater.moneyText = PanelsText(clock, "MoneyText", 0, -35, 220, 30);
-            var expander = PanelsRect(clock, "TimeFastForward", 150, 0, 40, 40);
+            var expander = NewRect(clock, "TimeFastForward", 150, 0, 40, 40);
             expander.AddComponent<Animator>();
             updater.timeExpander = expander.AddComponent<TimeFastForwardShowHideController>();
         }
@@ -386,17 +386,17 @@ namespace Host
         {
             var root = NewChild(views, "FullScreenQuestionView");
             var view = root.AddComponent<FullScreenQuestionView>();
-            var canvas = PanelsCanvas(root, "Canvas");
+            var canvas = NewCanvas(root, "Canvas");
             canvas.GetComponent<Canvas>().sortingOrder = 10;
-            var panel = PanelsStretch(canvas, "FullScreenQuestionView");
+            var panel = NewStretch(canvas, "FullScreenQuestionView");
             panel.AddComponent<Animator>();
             panel.AddComponent<Image>();
-            var contents = PanelsRect(panel, "Contents", 0, 0, 600, 400);
+            var contents = NewRect(panel, "Contents", 0, 0, 600, 400);
             contents.AddComponent<VerticalLayoutGroup>().spacing = 10f;
             PanelsText(contents, "TitleText", 0, 0, 600, 50);
             PanelsText(contents, "ContentsText", 0, 0, 600, 150);
 
-            var response = PanelsPrefab("PossibleResponse", 600, 50);
+            var response = NewUIPrefab("PossibleResponse", 600, 50);
             view.possibleResponsePrefab = response.AddComponent<PossibleResponse>();
             PanelsButtonOn(response, view.possibleResponsePrefab.OnClicked);
             PanelsText(response, "Text", 0, 0, 600, 50);
@@ -406,9 +406,9 @@ namespace Host
         {
             var root = NewChild(views, "FadeOutView");
             root.AddComponent<GameViews.FadeOutView.FadeOutView>();
-            var canvas = PanelsCanvas(root, "Canvas");
+            var canvas = NewCanvas(root, "Canvas");
             canvas.GetComponent<Canvas>().sortingOrder = 20;
-            var fade = PanelsStretch(canvas, "FadeOutView");
+            var fade = NewStretch(canvas, "FadeOutView");
             fade.AddComponent<Animator>();
             fade.AddComponent<Image>().color = Color.black;
         }
@@ -417,56 +417,27 @@ namespace Host
 
         #region Building blocks
 
-        /// <summary>A screen-overlay canvas.</summary>
-        static GameObject PanelsCanvas(GameObject parent, string name)
-        {
-            var canvas = PanelsStretch(parent, name);
-            canvas.AddComponent<Canvas>();
-            return canvas;
-        }
-
-        /// <summary>A rectangle of the given size, its centre at (x, y) from its parent's centre.</summary>
-        static GameObject PanelsRect(GameObject parent, string name, float x, float y, float width, float height)
-        {
-            var obj = NewChild(parent, name);
-            var rect = obj.AddComponent<RectTransform>();
-            rect.sizeDelta = new Vector2(width, height);
-            rect.localPosition = new Vector3(x, y, 0f);
-            return obj;
-        }
-
-        /// <summary>A rectangle that fills its parent's.</summary>
-        static GameObject PanelsStretch(GameObject parent, string name)
-        {
-            var obj = NewChild(parent, name);
-            var rect = obj.AddComponent<RectTransform>();
-            rect.anchorMin = Vector2.zero;
-            rect.anchorMax = Vector2.one;
-            rect.sizeDelta = Vector2.zero;
-            return obj;
-        }
-
         /// <summary>A view's panel, shown and hidden by its Animator.</summary>
         static GameObject PanelsAnimated(GameObject parent, string name, float x, float y, float width, float height)
         {
-            var obj = PanelsRect(parent, name, x, y, width, height);
+            var obj = NewRect(parent, name, x, y, width, height);
             obj.AddComponent<Animator>();
             return obj;
         }
 
         static Text PanelsText(GameObject parent, string name, float x, float y, float width, float height)
         {
-            return PanelsRect(parent, name, x, y, width, height).AddComponent<Text>();
+            return NewRect(parent, name, x, y, width, height).AddComponent<Text>();
         }
 
         static Image PanelsImage(GameObject parent, string name, float x, float y, float width, float height)
         {
-            return PanelsRect(parent, name, x, y, width, height).AddComponent<Image>();
+            return NewRect(parent, name, x, y, width, height).AddComponent<Image>();
         }
 
         static Button PanelsButton(GameObject parent, string name, UnityAction onClick, float x, float y, float width, float height)
         {
-            return PanelsButtonOn(PanelsRect(parent, name, x, y, width, height), onClick);
+            return PanelsButtonOn(NewRect(parent, name, x, y, width, height), onClick);
         }
 
         /// <summary>Makes the object a button that calls onClick, as the scene wires it.</summary>
@@ -476,14 +447,6 @@ namespace Host
             var button = obj.AddComponent<Button>();
             button.onClick.AddListener(onClick);
             return button;
-        }
-
-        /// <summary>A UI prefab of the given size.</summary>
-        static GameObject PanelsPrefab(string name, float width, float height)
-        {
-            var prefab = FlowPrefab(name);
-            prefab.AddComponent<RectTransform>().sizeDelta = new Vector2(width, height);
-            return prefab;
         }
 
         /// <summary>Sets a field the inspector sets, public or [SerializeField] private.</summary>

@@ -8,7 +8,7 @@ namespace Host
         /// <summary>The traveller: an object with the Player component.</summary>
         public static GameObject BuildPlayerPrefab()
         {
-            var player = FlowPrefab("Player");
+            var player = NewPrefab("Player");
             player.AddComponent<Game.Player.Player>();
             return player;
         }

@@ -60,6 +60,53 @@ namespace Host
             return obj;
         }
 
+        static GameObject prefabs;
+
+        /// <summary>A prefab: an active object under an inactive holder kept out of the scene, so its copies run.</summary>
+        public static GameObject NewPrefab(string name)
+        {
+            if (prefabs == null)
+                prefabs = NewInactive("Prefabs");
+            return NewChild(prefabs, name);
+        }
+
+        /// <summary>A prefab of a UI element of the given size.</summary>
+        public static GameObject NewUIPrefab(string name, float width, float height)
+        {
+            var prefab = NewPrefab(name);
+            prefab.AddComponent<RectTransform>().sizeDelta = new Vector2(width, height);
+            return prefab;
+        }
+
+        /// <summary>A screen-overlay canvas.</summary>
+        public static GameObject NewCanvas(GameObject parent, string name)
+        {
+            var canvas = NewStretch(parent, name);
+            canvas.AddComponent<Canvas>();
+            return canvas;
+        }
+
+        /// <summary>A rectangle that fills its parent's.</summary>
+        public static GameObject NewStretch(GameObject parent, string name)
+        {
+            var obj = NewChild(parent, name);
+            var rect = obj.AddComponent<RectTransform>();
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            return obj;
+        }
+
+        /// <summary>A rectangle of the given size, its centre at (x, y) from its parent's centre.</summary>
+        public static GameObject NewRect(GameObject parent, string name, float x, float y, float width, float height)
+        {
+            var obj = NewChild(parent, name);
+            var rect = obj.AddComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(width, height);
+            rect.localPosition = new Vector3(x, y, 0f);
+            return obj;
+        }
+
         static partial void BuildResources(GameObject gameData);
         static partial void BuildGameData(GameObject gameData);
         static partial void BuildMultiplayer(GameObject gameData);

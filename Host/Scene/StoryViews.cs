@@ -100,7 +100,7 @@ namespace Host
         /// <summary>An active object under the inactive prefab holder, kept out of the scene.</summary>
         static GameObject StoryViewsPrefab(string name)
         {
-            var prefab = FlowPrefab(name);
+            var prefab = NewPrefab(name);
             prefab.AddComponent<RectTransform>();
             return prefab;
         }

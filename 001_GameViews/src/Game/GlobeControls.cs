@@ -50,6 +50,23 @@ namespace Game
         }
 
         /// <summary>
+        /// Shows a card for each ghost of the group selected on the globe; a cleared selection leaves
+        /// the cards as they are.
+        /// </summary>
+        public void DidSelectGhostGroup(IGhostGroup group)
+        {
+            if (group == null)
+            {
+                return;
+            }
+
+            IInfoCardsView cardsView = GameViews.Static.infoCardView;
+            cardsView.title = string.Empty;
+            cardsView.infoCards = group.ghosts.Select(InfoCard.CreateInfoCardForGhost).ToList();
+            cardsView.isShown = true;
+        }
+
+        /// <summary>
         /// Zooms on the player's city, or follows the player on a journey.
         /// </summary>
         public void FocusOnPlayer()
@@ -68,6 +85,7 @@ namespace Game
         void Awake()
         {
             _eventHelper.AddListeners(new string[] { "PlayerBeganTravellingTo", "PlayerArrivedAtCity" }, (source, args) => FocusOnPlayer());
+            _eventHelper.AddListener("GlobeMultiplayerGhostSelectionChanged", (source, args) => DidSelectGhostGroup(GameViews.Static.globeView.multiplayerManager.selectedGhostGroup));
         }
 
         void OnDestroy()

@@ -83,7 +83,8 @@ namespace GameViews.Cloud
 					break;
 				case "hotel":
 				case "sleep":
-					StartCoroutine(PassNight());
+					// On the menu, which outlives its icons (the night's events rebuild them).
+					GetComponentInParent<CloudView>().StartCoroutine(PassNight());
 					break;
 				case "plan":
 				case "depart":
