@@ -80,12 +80,12 @@ namespace Host
                     Click(rest);
                     return true;
                 case "press":
-                    GameObject pressed = Mouse(rest, true);
+                    GameObject pressed = MouseDownAt(rest);
                     if (pressed != null)
                         PointerInput.Execute<IPointerDownHandler>(pressed, h => h.OnPointerDown(new PointerEventData(EventSystem.current) { position = Input.mousePosition }));
                     return true;
                 case "release":
-                    if (Mouse(rest, true) != null)
+                    if (MouseDownAt(rest) != null)
                     {
                         EngineLoop.RunFor(0.5f);
                         Input.SimulateMouse(Input.mousePosition, 0, false);
@@ -107,7 +107,7 @@ namespace Host
         /// </summary>
         public static void Click(string path)
         {
-            GameObject target = Mouse(path, true);
+            GameObject target = MouseDownAt(path);
             if (target == null)
                 return;
             Input.SimulateMouse(Input.mousePosition, 0, false);
@@ -117,10 +117,10 @@ namespace Host
         }
 
         /// <summary>
-        /// Moves the mouse to where the active object at the given path stands on the screen, pressing or releasing
-        /// its button there (a press also goes to the object's pointer-down handlers); the object, or null.
+        /// Moves the mouse to where the active object at the given path stands on the screen, its button down there
+        /// (held if it was already); the object, or null.
         /// </summary>
-        public static GameObject Mouse(string path, bool down)
+        public static GameObject MouseDownAt(string path)
         {
             GameObject target = GameObject.Find(path);
             if (target == null)
@@ -134,7 +134,7 @@ namespace Host
                 position = Camera.main.WorldToScreenPoint(position);
             else if (canvas.renderMode == RenderMode.ScreenSpaceCamera && canvas.worldCamera != null)
                 position = canvas.worldCamera.WorldToScreenPoint(position);
-            Input.SimulateMouse(position, 0, down);
+            Input.SimulateMouse(position, 0, true);
             return target;
         }
 
@@ -152,6 +152,8 @@ namespace Host
                     var texts = view.GetComponentsInChildren<Text>(false)
                         .Select(t => t.text)
                         .Where(t => !string.IsNullOrEmpty(t));
+                    if (!texts.Any() && view.GetComponentInChildren<GameViews.IShowHideView>() == null)
+                        continue;
                     Console.WriteLine("[" + view.name + "] " + string.Join(" | ", texts));
                 }
             }

@@ -26,6 +26,18 @@ namespace Tests
             return dataPath;
         }
 
+        /// <summary>Runs frames until the condition holds, giving the Parse calls on worker threads real time.</summary>
+        public static void WaitFor(Func<bool> condition, double seconds = 20)
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed.TotalSeconds < seconds)
+            {
+                EngineLoop.Step();
+                System.Threading.Thread.Sleep(1);
+            }
+            NUnit.Framework.Assert.IsTrue(condition());
+        }
+
         /// <summary>Stops the game and builds it again over the same saved data, as a second start does.</summary>
         public static void Restart(float seconds = 1f)
         {

@@ -52,17 +52,6 @@ namespace Tests
             return GameObject.Find(kIcons + icon + "/SubtitleText").GetComponent<Text>().text;
         }
 
-        /// <summary>Runs frames until the condition holds, giving the Parse calls on worker threads real time.</summary>
-        static void WaitFor(System.Func<bool> condition, double seconds = 20)
-        {
-            var watch = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed.TotalSeconds < seconds)
-            {
-                EngineLoop.Step();
-                System.Threading.Thread.Sleep(1);
-            }
-            Assert.IsTrue(condition());
-        }
 
         static void Click(string path)
         {
@@ -160,12 +149,12 @@ namespace Tests
         {
             // Another player on this device goes to Paris, with an incident on the way.
             var multiplayerData = GameData.Static.multiplayerData;
-            WaitFor(() => multiplayerData.isLoggedIn);
+            GameScene.WaitFor(() => multiplayerData.isLoggedIn);
             PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
             PlayerTests.RunUntil(() => player.state == PlayerState.City, 200f);
-            WaitFor(() => multiplayerData.currentPlaythroughId != null);
+            GameScene.WaitFor(() => multiplayerData.currentPlaythroughId != null);
             new SaveUploader().UploadIncident(new Incident("Fogg won at whist."));
-            WaitFor(() => ParseObject.GetQuery("Incident").FindAsync().Result.Any());
+            GameScene.WaitFor(() => ParseObject.GetQuery("Incident").FindAsync().Result.Any());
             string otherPlaythroughId = multiplayerData.currentPlaythroughId;
 
             // A new player, on a new trip, sees them while the other is on the train.
@@ -175,7 +164,7 @@ namespace Tests
             ParseUser.LogOut();
             GameScene.Restart(6f);
             clock.currentTime = Time.ForDays(2L) + Time.ForHours(15L);
-            WaitFor(() => GameData.Static.multiplayerData.ghosts.Any(ghost => ghost.parsePlaythroughId == otherPlaythroughId));
+            GameScene.WaitFor(() => GameData.Static.multiplayerData.ghosts.Any(ghost => ghost.parsePlaythroughId == otherPlaythroughId));
 
             PlayerTests.RunUntil(() => GameObject.Find("GameViews/GlobeView/UICanvas/GlobeIncidentView(Clone)") != null, 30f);
             EngineLoop.Step();

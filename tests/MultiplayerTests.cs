@@ -26,12 +26,12 @@ namespace Tests
         [SetUp]
         public void NewTrip()
         {
-            WaitFor(() => !AutomaticUserCreation.loginInProgress);
+            GameScene.WaitFor(() => !AutomaticUserCreation.loginInProgress);
             ParseUser.LogOut();
             GameScene.Start(6f);
             _feedUpdates = 0;
             _feedListener = DynamicEvent.AddListener("MultiplayerPlayersUpdated", (source, args) => _feedUpdates++);
-            WaitFor(() => multiplayerData.isLoggedIn);
+            GameScene.WaitFor(() => multiplayerData.isLoggedIn);
         }
 
         [TearDown]
@@ -41,17 +41,6 @@ namespace Tests
             EngineLoop.frameTime = 1f / 30f;
         }
 
-        /// <summary>Runs frames until the condition holds, giving the Parse calls on worker threads real time.</summary>
-        static void WaitFor(Func<bool> condition, double seconds = 20)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition() && watch.Elapsed.TotalSeconds < seconds)
-            {
-                EngineLoop.Step();
-                Thread.Sleep(1);
-            }
-            Assert.IsTrue(condition());
-        }
 
         static void RunFramesFor(double seconds)
         {
@@ -102,7 +91,7 @@ namespace Tests
             // Without the session, the stored credentials log in again rather than signing up.
             ParseUser.LogOut();
             GameScene.Restart(1f);
-            WaitFor(() => multiplayerData.isLoggedIn);
+            GameScene.WaitFor(() => multiplayerData.isLoggedIn);
             Assert.AreEqual(userName, ParseUser.CurrentUser.Username);
             Assert.AreEqual(1, ParseUser.Query.FindAsync().Result.Count());
         }
@@ -111,7 +100,7 @@ namespace Tests
         public void TravellingUploadsThePlaythrough()
         {
             TravelToParis();
-            WaitFor(() => multiplayerData.currentPlaythroughId != null);
+            GameScene.WaitFor(() => multiplayerData.currentPlaythroughId != null);
 
             var playthrough = ParseObject.GetQuery("Playthrough").GetAsync(multiplayerData.currentPlaythroughId).Result;
             Assert.AreEqual(ParseUser.CurrentUser.ObjectId, playthrough.Get<ParseUser>("user").ObjectId);
@@ -125,10 +114,10 @@ namespace Tests
         {
             // Another player on this device travels to Paris, with an incident on the way.
             TravelToParis();
-            WaitFor(() => multiplayerData.currentPlaythroughId != null);
+            GameScene.WaitFor(() => multiplayerData.currentPlaythroughId != null);
             string otherPlaythroughId = multiplayerData.currentPlaythroughId;
             new SaveUploader().UploadIncident(new Incident("Fogg won at whist.", (int)GameData.Static.clock.currentTime.minutes - 60));
-            WaitFor(() => ParseObject.GetQuery("Incident").FindAsync().Result.Any());
+            GameScene.WaitFor(() => ParseObject.GetQuery("Incident").FindAsync().Result.Any());
             GameData.Static.game.Save();
 
             // A new player starts from that save.
@@ -137,7 +126,7 @@ namespace Tests
             ParseUser.LogOut();
             GameScene.Restart(1f);
 
-            WaitFor(() => multiplayerData.ghosts.Any(ghost => ghost.parsePlaythroughId == otherPlaythroughId));
+            GameScene.WaitFor(() => multiplayerData.ghosts.Any(ghost => ghost.parsePlaythroughId == otherPlaythroughId));
             var otherGhost = multiplayerData.ghosts.First(ghost => ghost.parsePlaythroughId == otherPlaythroughId);
             Assert.IsFalse(otherGhost.isLocalPlayer);
             Assert.AreEqual("Paris", otherGhost.routeHistory.lastHistoryItem.journey.destinationCity.name);
@@ -167,7 +156,7 @@ namespace Tests
         {
             // The feed counts down only once the trip has begun.
             PlayerTests.Type("SetDay 2");
-            WaitFor(() => _feedUpdates == 1);
+            GameScene.WaitFor(() => _feedUpdates == 1);
 
             EngineLoop.frameTime = 60f;
             EngineLoop.RunFrames(14);
@@ -178,14 +167,14 @@ namespace Tests
             EngineLoop.frameTime = 60f;
             EngineLoop.RunFrames(1);
             EngineLoop.frameTime = 0.01f;
-            WaitFor(() => _feedUpdates == 2);
+            GameScene.WaitFor(() => _feedUpdates == 2);
         }
 
         [Test]
         public void AFailedRefreshIsFollowedByAGoodOne()
         {
             PlayerTests.Type("SetDay 2");
-            WaitFor(() => _feedUpdates == 1);
+            GameScene.WaitFor(() => _feedUpdates == 1);
 
             string playthroughs = Path.Combine(Application.persistentDataPath, "ParseServer", "Playthrough.json");
             File.WriteAllText(playthroughs, "not a table");
@@ -195,7 +184,7 @@ namespace Tests
 
             File.Delete(playthroughs);
             multiplayerData.Refresh();
-            WaitFor(() => _feedUpdates == 2);
+            GameScene.WaitFor(() => _feedUpdates == 2);
         }
 
         [Test]
