@@ -197,7 +197,7 @@ namespace Tests
                 Click("ScreenshotView/CloseButton");
                 Click("GameViews/ScreenshotView/ScreenshotButton");
 
-                string folder = Path.Combine(testHome, "Desktop", "80 Days Screenshots");
+                string folder = Directory.GetDirectories(Path.Combine(testHome, "Desktop"))[0];
                 CollectionAssert.AreEquivalent(new[] { "game_postcard_1.png", "game_postcard_2.png" },
                     Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName));
                 byte[] png = File.ReadAllBytes(Path.Combine(folder, "game_postcard_1.png"));

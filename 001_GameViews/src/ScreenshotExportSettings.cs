@@ -22,7 +22,7 @@ public class ScreenshotExportSettings
 	}
 
 	/// <summary>
-	/// E.g. "…/80 Days Screenshots/game_postcard_1.png".
+	/// E.g. "…/<product> Screenshots/game_postcard_1.png".
 	/// </summary>
 	public string filePath
 	{
