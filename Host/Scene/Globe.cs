@@ -172,7 +172,7 @@ namespace Host
             view.savedSelectedColor = Color.white;
             view.otherNormalColor = new Color(0f, 1f, 1f);
             view.otherSelectedColor = Color.white;
-            GlobeButtonOn(NewRect(prefab, "Button", 0, 0, 60, 60), view.OnClick);
+            NewButtonOn(NewRect(prefab, "Button", 0, 0, 60, 60), view.OnClick);
             return view;
         }
 
@@ -183,7 +183,7 @@ namespace Host
             prefab.AddComponent<CanvasGroup>().alpha = 0f;
             GlobeImage(prefab, "TransportImage", 0, 0, 50, 50);
             var icon = prefab.AddComponent<TransportIcon>();
-            GlobeButtonOn(prefab, icon.OnClicked);
+            NewButtonOn(prefab, icon.OnClicked);
             return icon;
         }
 
@@ -210,7 +210,7 @@ namespace Host
             var menu = icons.AddComponent<CloudViewIcons>();
             var iconPrefab = NewUIPrefab("Icon", 100, 100);
             var icon = iconPrefab.AddComponent<Icon>();
-            GlobeButtonOn(iconPrefab, icon.OnClicked);
+            NewButtonOn(iconPrefab, icon.OnClicked);
             GlobeText(iconPrefab, "TitleText", 0, -30, 100, 24);
             GlobeText(iconPrefab, "SubtitleText", 0, -50, 100, 20);
             menu.iconPrefab = icon;
@@ -228,13 +228,13 @@ namespace Host
             animated.AddComponent<Animator>();
             var panel = NewRect(NewRect(animated, "CameraControlsPanelContainer", 0, 0, 100, 200), "CameraControlsPanel", 0, 0, 100, 200);
 
-            var zoomIn = GlobeButton(panel, "Zoom In Button", null, 0, 60, 50, 50);
+            var zoomIn = NewButton(panel, "Zoom In Button", null, 0, 60, 50, 50);
             GlobePointerEvent(zoomIn.gameObject, EventTriggerType.PointerDown, view.ZoomInPressed);
             GlobePointerEvent(zoomIn.gameObject, EventTriggerType.PointerUp, view.ZoomInReleased);
-            var zoomOut = GlobeButton(panel, "Zoom Out Button", null, 0, 0, 50, 50);
+            var zoomOut = NewButton(panel, "Zoom Out Button", null, 0, 0, 50, 50);
             GlobePointerEvent(zoomOut.gameObject, EventTriggerType.PointerDown, view.ZoomOutPressed);
             GlobePointerEvent(zoomOut.gameObject, EventTriggerType.PointerUp, view.ZoomOutReleased);
-            GlobeButton(panel, "Focus On Player Button", view.FocusOnPlayer, 0, -60, 50, 50);
+            NewButton(panel, "Focus On Player Button", view.FocusOnPlayer, 0, -60, 50, 50);
         }
 
         /// <summary>Calls the action on the pointer event, as the scene's EventTrigger entry does.</summary>
@@ -250,11 +250,6 @@ namespace Host
 
         #region Building blocks
 
-        /// <summary>
-        /// A prefab the globe's views copy: an active object under an inactive holder, so that it never
-        /// runs itself while its copies do.
-        /// </summary>
-
         /// <summary>A label: it takes no clicks, so they reach the globe or the button under it.</summary>
         static Text GlobeText(GameObject parent, string name, float x, float y, float width, float height)
         {
@@ -269,21 +264,6 @@ namespace Host
             var image = NewRect(parent, name, x, y, width, height).AddComponent<Image>();
             image.raycastTarget = false;
             return image;
-        }
-
-        static Button GlobeButton(GameObject parent, string name, UnityAction onClick, float x, float y, float width, float height)
-        {
-            return GlobeButtonOn(NewRect(parent, name, x, y, width, height), onClick);
-        }
-
-        /// <summary>Makes the object a button that calls onClick (if any), as the scene wires it.</summary>
-        static Button GlobeButtonOn(GameObject obj, UnityAction onClick)
-        {
-            (obj.GetComponent<Image>() ?? obj.AddComponent<Image>()).raycastTarget = true;
-            var button = obj.AddComponent<Button>();
-            if (onClick != null)
-                button.onClick.AddListener(onClick);
-            return button;
         }
 
         static Sprite GlobeSprite()

@@ -47,7 +47,7 @@ namespace Host
         {
             var root = NewChild(views, "OverviewView");
             var button = PanelsAnimated(root, "OverviewButton", 600, 320, 60, 60).AddComponent<OverviewButton>();
-            PanelsButtonOn(button.gameObject, button.OnClicked);
+            NewButtonOn(button.gameObject, button.OnClicked);
 
             var view = NewChild(root, "OverviewView").AddComponent<OverviewView>();
             view.overviewButton = button;
@@ -58,15 +58,15 @@ namespace Host
             PanelsText(header, "In X Days", 0, 0, 900, 60);
             PanelsText(header, "And counting", 0, -50, 900, 40);
             NewRect(NewRect(panel, "Footer", 0, -150, 900, 150), "Stats", 0, 0, 900, 80);
-            view.cancelButton = PanelsButton(panel, "CancelButton", view.OnClickCancelButton, -250, -260, 200, 50).gameObject;
-            view.shareButton = PanelsButton(panel, "ShareButton", view.OnClickShareButton, 0, -260, 200, 50).gameObject;
-            view.continueButton = PanelsButton(panel, "ContinueButton", view.OnClickContinueButton, 250, -260, 200, 50).gameObject;
+            view.cancelButton = NewButton(panel, "CancelButton", view.OnClickCancelButton, -250, -260, 200, 50).gameObject;
+            view.shareButton = NewButton(panel, "ShareButton", view.OnClickShareButton, 0, -260, 200, 50).gameObject;
+            view.continueButton = NewButton(panel, "ContinueButton", view.OnClickContinueButton, 250, -260, 200, 50).gameObject;
             view.loading = PanelsText(panel, "Loading", 0, -260, 200, 50).gameObject;
 
             var statistic = NewUIPrefab("OverviewStatistic", 900, 80);
             statistic.AddComponent<Animator>();
             view.statisticPrefab = statistic.AddComponent<OverviewStatistic>();
-            PanelsButtonOn(statistic, view.statisticPrefab.OnClicked);
+            NewButtonOn(statistic, view.statisticPrefab.OnClicked);
             PanelsText(statistic, "Text", 0, 0, 900, 80);
         }
 
@@ -75,24 +75,24 @@ namespace Host
         {
             var root = NewChild(views, "SettingsView");
             var cog = PanelsAnimated(root, "SettingsCog", 600, 250, 60, 60).AddComponent<SettingsCog>();
-            PanelsButtonOn(cog.gameObject, cog.OnClicked);
+            NewButtonOn(cog.gameObject, cog.OnClicked);
 
             var view = NewChild(root, "SettingsView").AddComponent<SettingsView>();
             view.settingsCog = cog;
             var panel = PanelsAnimated(NewCanvas(view.gameObject, "Canvas"), "SettingsView", 0, 0, 1280, 720);
-            PanelsButtonOn(NewStretch(panel, "Background"), view.OnClickedBackground);
+            NewButtonOn(NewStretch(panel, "Background"), view.OnClickedBackground);
             view.seedStringText = PanelsText(panel, "SeedStringText", 0, 300, 600, 50);
             view.gameVersionText = PanelsText(panel, "GameVersionText", 0, 260, 600, 30);
             view.lastSavedTime = PanelsText(panel, "LastSavedTimeText", 0, 230, 600, 30).gameObject.AddComponent<LastSavedTimeText>();
             string[] names = { "CloseButton", "SettingsButton", "CreditsButton", "RestartButton", "ExitButton", "SendFeedbackButton", "PostersAndMoreButton" };
             UnityAction[] actions = { view.OnClickedClose, view.OnClickedSettingsButton, view.OnClickedCredits, view.OnClickedRestartGame, view.OnClickedExit, view.OnClickedSendFeedback, view.OnClickedPostersAndMore };
             for (int i = 0; i < names.Length; i++)
-                PanelsButton(panel, names[i], actions[i], 0, 160 - 55 * i, 300, 45);
+                NewButton(panel, names[i], actions[i], 0, 160 - 55 * i, 300, 45);
 
             var subviewObject = NewRect(panel, "SettingsSubview", 0, 0, 800, 640);
             subviewObject.AddComponent<CanvasGroup>().alpha = 0f;
             view.settingsSubview = subviewObject.AddComponent<SettingsSubview>();
-            PanelsButton(subviewObject, "CloseButton", view.settingsSubview.OnCloseClicked, 370, 290, 50, 50);
+            NewButton(subviewObject, "CloseButton", view.settingsSubview.OnCloseClicked, 370, 290, 50, 50);
             var contents = NewRect(NewRect(subviewObject, "ScrollContents", 0, -20, 800, 580), "Contents", 0, 0, 800, 580);
             contents.AddComponent<VerticalLayoutGroup>();
 
@@ -104,7 +104,7 @@ namespace Host
             var vSync = NewRect(contents, "VSync", 0, 0, 800, 60).AddComponent<VSyncSettingSelect>();
             OverviewArrows(vSync.gameObject, vSync.OnClickLeftArrow, vSync.OnClickRightArrow);
             var apply = NewRect(contents, "ApplyButton", 0, 0, 300, 50).AddComponent<ApplyGraphicsChanges>();
-            PanelsButtonOn(apply.gameObject, apply.OnApplySettingsClicked);
+            NewButtonOn(apply.gameObject, apply.OnApplySettingsClicked);
             apply.graphicsSettings = new[]
             {
                 new IApplyableGraphicsSettingsContainer { Result = fullScreen },
@@ -145,8 +145,8 @@ namespace Host
         static void OverviewArrows(GameObject row, UnityAction onLeft, UnityAction onRight)
         {
             PanelsText(row, "Text", 0, 0, 400, 50);
-            PanelsButton(row, "LeftArrowButton", onLeft, -250, 0, 50, 50);
-            PanelsButton(row, "RightArrowButton", onRight, 250, 0, 50, 50);
+            NewButton(row, "LeftArrowButton", onLeft, -250, 0, 50, 50);
+            NewButton(row, "RightArrowButton", onRight, 250, 0, 50, 50);
         }
 
         /// <summary>CreditsView/Canvas/CreditsView/{ScrollView/Content, CloseButton}.</summary>
@@ -166,7 +166,7 @@ namespace Host
             view.autoScroll._scrollingY = false;
             var close = NewRect(panel, "CloseButton", 370, 300, 50, 50);
             view.closeButtonCanvasGroup = close.AddComponent<CanvasGroup>();
-            PanelsButtonOn(close, view.ClickCloseButton);
+            NewButtonOn(close, view.ClickCloseButton);
         }
 
         /// <summary>ScreenshotView/{ScreenshotButton, FlashCanvas/Flash, ScreenshotView/ScreenshotViewCanvas/ScreenshotView/{…}}.</summary>
@@ -175,7 +175,7 @@ namespace Host
             var root = NewChild(views, "ScreenshotView");
             root.AddComponent<ScreenshotShortcutListener>();
             var button = PanelsAnimated(root, "ScreenshotButton", 600, 180, 60, 60).AddComponent<ScreenshotButton>();
-            PanelsButtonOn(button.gameObject, button.OnClicked);
+            NewButtonOn(button.gameObject, button.OnClicked);
             var flash = NewStretch(NewCanvas(root, "FlashCanvas"), "Flash").AddComponent<ScreenshotCameraFlash>();
             flash.image = flash.gameObject.AddComponent<Image>();
             flash.image.color = Color.clear;
@@ -193,8 +193,8 @@ namespace Host
             view.screenshotImage = NewStretch(frame, "Image").AddComponent<Image>();
             view.pathText = PanelsText(panel, "PathText", 0, -270, 900, 30);
             view.folderPathButton = NewRect(panel, "OpenFolderButton", 0, -305, 300, 40).AddComponent<OpenFolderPath>();
-            PanelsButtonOn(view.folderPathButton.gameObject, view.folderPathButton.OpenPath);
-            PanelsButton(panel, "CloseButton", view.PressCloseButton, 470, 300, 50, 50);
+            NewButtonOn(view.folderPathButton.gameObject, view.folderPathButton.OpenPath);
+            NewButton(panel, "CloseButton", view.PressCloseButton, 470, 300, 50, 50);
         }
     }
 }

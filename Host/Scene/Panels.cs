@@ -57,7 +57,7 @@ namespace Host
             PanelsSet(view, "_destinationNameText", PanelsText(panel, "DestinationNameText", 0, 225, 360, 30));
             PanelsSet(view, "_departureTimeText", PanelsText(panel, "DepartureTimeText", 0, 190, 360, 30));
             PanelsSet(view, "_costText", PanelsText(panel, "CostText", 0, 155, 360, 30));
-            PanelsSet(view, "_closeButtonObj", PanelsButton(panel, "CloseButton", view.OnCloseButtonClicked, 230, 270, 40, 40).gameObject);
+            PanelsSet(view, "_closeButtonObj", NewButton(panel, "CloseButton", view.OnCloseButtonClicked, 230, 270, 40, 40).gameObject);
 
             var extraContents = NewRect(panel, "ExtraContents", 0, -120, 480, 420);
             var resizer = extraContents.AddComponent<DepartureViewAutoResizer>();
@@ -72,7 +72,7 @@ namespace Host
 
             var go = NewUIPrefab("GoButton", 200, 60);
             view.goButtonPrefab = go.AddComponent<GoButton>();
-            PanelsButtonOn(go, view.goButtonPrefab.OnClicked);
+            NewButtonOn(go, view.goButtonPrefab.OnClicked);
             PanelsText(go, "Text", 0, 0, 200, 60).text = "GO";
 
             var health = NewUIPrefab("HealthInfo", 480, 80);
@@ -87,7 +87,7 @@ namespace Host
 
             var chevron = NewUIPrefab("DoubleChevron", 80, 60);
             view.doubleChevronPrefab = chevron.AddComponent<DoubleChevron>();
-            PanelsButtonOn(chevron, view.doubleChevronPrefab.OnClicked);
+            NewButtonOn(chevron, view.doubleChevronPrefab.OnClicked);
 
             var textBlock = NewUIPrefab("TextBlock", 480, 80);
             view.textBlockPrefab = textBlock.AddComponent<TextBlock>();
@@ -95,7 +95,7 @@ namespace Host
 
             var extraButton = NewUIPrefab("ExtraButton", 300, 50);
             view.extraButtonPrefab = extraButton.AddComponent<ExtraButton>();
-            PanelsButtonOn(extraButton, view.extraButtonPrefab.OnClicked);
+            NewButtonOn(extraButton, view.extraButtonPrefab.OnClicked);
             PanelsText(extraButton, "ButtonText", 0, 0, 300, 50);
         }
 
@@ -141,7 +141,7 @@ namespace Host
 
             view.leftScrollButton = NewRect(panel, "LeftScrollButton", -625, -190, 30, 80).AddComponent<ScrollButton>();
             view.rightScrollButton = NewRect(panel, "RightScrollButton", 625, -190, 30, 80).AddComponent<ScrollButton>();
-            PanelsButton(panel, "CloseButton", view.OnCloseButtonClicked, 610, 320, 40, 40);
+            NewButton(panel, "CloseButton", view.OnCloseButtonClicked, 610, 320, 40, 40);
 
             view.itemContainer = NewStretch(panel, "Items").transform;
             var held = NewRect(panel, "HeldItem", 0, 0, 100, 100);
@@ -265,7 +265,7 @@ namespace Host
 
             var embark = PanelsCardPrefab<EmbarkCardView>("EmbarkCard");
             PanelsText(embark.gameObject, "TransportNameText", 0, 60, 280, 40);
-            var embarkButton = PanelsButton(embark.gameObject, "EmbarkButton", embark.OnClickedEmbark, 0, -40, 260, 80).gameObject;
+            var embarkButton = NewButton(embark.gameObject, "EmbarkButton", embark.OnClickedEmbark, 0, -40, 260, 80).gameObject;
             PanelsImage(embarkButton, "TransportImage", -90, 0, 60, 40);
             PanelsText(embarkButton, "LuggageText", 0, 0, 60, 40);
             PanelsText(embarkButton, "HeartText", 90, 0, 60, 40);
@@ -288,7 +288,7 @@ namespace Host
             var card = NewUIPrefab(name, 300, 200);
             card.AddComponent<LayoutElement>().preferredWidth = 300f;
             var view = card.AddComponent<T>();
-            PanelsButtonOn(card, view.OnClicked);
+            NewButtonOn(card, view.OnClicked);
             return view;
         }
 
@@ -306,8 +306,8 @@ namespace Host
             var fogg = NewRect(bar, "FoggPanel", -520, 0, 240, 80);
             fogg.AddComponent<CanvasGroup>();
             var foggPanel = fogg.AddComponent<FoggPanelView>();
-            PanelsButtonOn(background, foggPanel.ClickBackground);
-            PanelsButton(fogg, "FoggButton", foggPanel.ClickFogg, -60, 0, 80, 80);
+            NewButtonOn(background, foggPanel.ClickBackground);
+            NewButton(fogg, "FoggButton", foggPanel.ClickFogg, -60, 0, 80, 80);
             var health = NewRect(fogg, "Health", 40, 0, 60, 40);
             foggPanel.health = health.AddComponent<BottomNavViewHealth>();
             foggPanel.health.backgroundImage = health.AddComponent<Image>();
@@ -315,7 +315,7 @@ namespace Host
             foggPanel.bubbleAnchor = NewRect(fogg, "BubbleAnchor", 200, 120, 10, 10);
             foggPanel.speechBubbleViewPrefab = PanelsSpeechBubblePrefab();
 
-            var luggageButton = PanelsButton(bar, "LuggageButton", market.OnLuggageButtonClicked, 580, 0, 80, 80).gameObject;
+            var luggageButton = NewButton(bar, "LuggageButton", market.OnLuggageButtonClicked, 580, 0, 80, 80).gameObject;
             luggageButton.AddComponent<TooltipInfo>();
             bar.AddComponent<LuggageButtonUpdater>().luggageButton = luggageButton.AddComponent<CanvasGroup>();
         }
@@ -342,12 +342,12 @@ namespace Host
 
             var buttonPrefab = NewUIPrefab("FoggSpeechBubbleButton", 120, 50);
             view.buttonPrefab = buttonPrefab.AddComponent<FoggSpeechBubbleButtonView>();
-            PanelsButtonOn(buttonPrefab, view.buttonPrefab.OnClicked);
+            NewButtonOn(buttonPrefab, view.buttonPrefab.OnClicked);
             view.buttonPrefab.buttonText = PanelsText(buttonPrefab, "ButtonText", 0, 0, 120, 50);
 
             var bribePrefab = NewUIPrefab("FoggSpeechBubbleBribeButton", 120, 50);
             view.bribeButtonPrefab = bribePrefab.AddComponent<FoggSpeechBubbleBribeButtonView>();
-            PanelsButtonOn(bribePrefab, view.bribeButtonPrefab.OnClicked);
+            NewButtonOn(bribePrefab, view.bribeButtonPrefab.OnClicked);
             view.bribeButtonPrefab.buttonText = PanelsText(bribePrefab, "ButtonText", 0, 10, 120, 30);
             view.bribeButtonPrefab.departureText = PanelsText(bribePrefab, "DepartureText", 0, -15, 120, 20);
             return view;
@@ -369,7 +369,7 @@ namespace Host
             var clock = PanelsAnimated(NewCanvas(root, "Clock Canvas"), "Clock", -520, 300, 240, 120);
             var updater = clock.AddComponent<GameViews.ClockUpdater>();
             updater.clockView = view;
-            view.button = PanelsButton(clock, "ClockButton", updater.OnClockButtonClicked, 0, 0, 240, 120);
+            view.button = NewButton(clock, "ClockButton", updater.OnClockButtonClicked, 0, 0, 240, 120);
             var hover = view.button.gameObject.AddComponent<PanelsPointerEvents>();
             hover.onPointerEnter.AddListener(updater.OnClockButtonHoverIn);
             hover.onPointerExit.AddListener(updater.OnClockButtonHoverOut);
@@ -398,7 +398,7 @@ namespace Host
 
             var response = NewUIPrefab("PossibleResponse", 600, 50);
             view.possibleResponsePrefab = response.AddComponent<PossibleResponse>();
-            PanelsButtonOn(response, view.possibleResponsePrefab.OnClicked);
+            NewButtonOn(response, view.possibleResponsePrefab.OnClicked);
             PanelsText(response, "Text", 0, 0, 600, 50);
         }
 
@@ -433,20 +433,6 @@ namespace Host
         static Image PanelsImage(GameObject parent, string name, float x, float y, float width, float height)
         {
             return NewRect(parent, name, x, y, width, height).AddComponent<Image>();
-        }
-
-        static Button PanelsButton(GameObject parent, string name, UnityAction onClick, float x, float y, float width, float height)
-        {
-            return PanelsButtonOn(NewRect(parent, name, x, y, width, height), onClick);
-        }
-
-        /// <summary>Makes the object a button that calls onClick, as the scene wires it.</summary>
-        static Button PanelsButtonOn(GameObject obj, UnityAction onClick)
-        {
-            obj.AddComponent<Image>();
-            var button = obj.AddComponent<Button>();
-            button.onClick.AddListener(onClick);
-            return button;
         }
 
         /// <summary>Sets a field the inspector sets, public or [SerializeField] private.</summary>

@@ -1,5 +1,7 @@
 // Host: builds in code the objects that the game's scene and prefabs would hold in the engine.
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -105,6 +107,22 @@ namespace Host
             rect.sizeDelta = new Vector2(width, height);
             rect.localPosition = new Vector3(x, y, 0f);
             return obj;
+        }
+
+        /// <summary>A button of the given size at (x, y) that calls onClick, as the scene wires it.</summary>
+        public static Button NewButton(GameObject parent, string name, UnityAction onClick, float x, float y, float width, float height)
+        {
+            return NewButtonOn(NewRect(parent, name, x, y, width, height), onClick);
+        }
+
+        /// <summary>Makes the object a button that calls onClick (if any), as the scene wires it.</summary>
+        public static Button NewButtonOn(GameObject obj, UnityAction onClick)
+        {
+            (obj.GetComponent<Image>() ?? obj.AddComponent<Image>()).raycastTarget = true;
+            var button = obj.AddComponent<Button>();
+            if (onClick != null)
+                button.onClick.AddListener(onClick);
+            return button;
         }
 
         static partial void BuildResources(GameObject gameData);

@@ -50,13 +50,13 @@ namespace Host
             choiceObject.AddComponent<Animator>();
             choiceObject.AddComponent<StorySentenceElement>().wordPrefab = word;
             var choice = choiceObject.AddComponent<StoryChoiceElement>();
-            StoryViewsButton(choiceObject, choice.OnClicked);
+            NewButtonOn(choiceObject, choice.OnClicked);
             contents.choicePrefab = choice;
 
             var continueObject = StoryViewsPrefab("Continue");
             var continueElement = continueObject.AddComponent<StoryContinueElement>();
             continueElement.simpleFadeDuration = 0.5f;
-            StoryViewsButton(continueObject, continueElement.OnClicked);
+            NewButtonOn(continueObject, continueElement.OnClicked);
             StoryViewsText(continueObject, "Text").text = "Continue";
             contents.continuePrefab = continueElement;
         }
@@ -92,7 +92,7 @@ namespace Host
         {
             var prefab = StoryViewsPrefab(name);
             var option = prefab.AddComponent<T>();
-            StoryViewsButton(prefab, option.Click);
+            NewButtonOn(prefab, option.Click);
             StoryViewsText(prefab, "Text");
             return option;
         }
@@ -110,13 +110,6 @@ namespace Host
             var obj = NewChild(parent, name);
             obj.AddComponent<RectTransform>();
             return obj.AddComponent<Text>();
-        }
-
-        /// <summary>Makes the object a button that calls onClick, as the scene wires it.</summary>
-        static void StoryViewsButton(GameObject obj, UnityAction onClick)
-        {
-            obj.AddComponent<Image>();
-            obj.AddComponent<Button>().onClick.AddListener(onClick);
         }
     }
 }
