@@ -63,9 +63,6 @@ namespace Tests
             Run("RestartGameSkipIntro");
             Assert.IsFalse(game.prologueActive);
             Assert.AreEqual(4, GameData.Static.random.seedIndex);
-            // The login's save comes from a worker thread: it must land before the wipe, not between it and the reload.
-            GameScene.WaitFor(() => !GameData.Multiplayer.Parse.AutomaticUserCreation.loginInProgress);
-            EngineLoop.RunFrames(2);
 
             Run("ResetGame");
             Assert.IsTrue(game.prologueActive);

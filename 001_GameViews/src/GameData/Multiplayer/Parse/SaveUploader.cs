@@ -95,8 +95,10 @@ namespace GameData.Multiplayer.Parse
             _currentPlaythroughObj = null;
             UserData.RemoveEntry(kCurrentPlaythroughUserDataLocation);
             
+            // The login runs on a worker thread and may log the old user out between the caller's
+            // logged-in check and this read.
             var user = ParseUser.CurrentUser;
-            if (!string.IsNullOrEmpty(user.ObjectId) && user.ContainsKey("currentPlaythrough"))
+            if (user != null && !string.IsNullOrEmpty(user.ObjectId) && user.ContainsKey("currentPlaythrough"))
             {
                 user.Remove("currentPlaythrough");
                 // This save is fire-and-forget; a failure is not observed.
