@@ -22,7 +22,7 @@ namespace Host
             if (testExitCode.HasValue)
                 return testExitCode.Value;
 
-            SceneBuilder.BuildGameScene();
+            SceneBuilder.BuildSplashScene();
 
             var lines = new BlockingCollection<string>();
             var reader = new Thread(() =>
@@ -75,6 +75,11 @@ namespace Host
                     return true;
                 case "key":
                     Input.SimulateKeyPress((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                    return true;
+                case "wheel":
+                    Input.SimulateAxis("Mouse ScrollWheel", float.Parse(rest, CultureInfo.InvariantCulture));
+                    EngineLoop.Step();
+                    Input.SimulateAxis("Mouse ScrollWheel", 0f);
                     return true;
                 case "click":
                     Click(rest);

@@ -122,6 +122,11 @@ namespace Tests
             EngineLoop.RunFor(3f);
             Assert.AreEqual(GlobeCameraControls.Mode.Free, camera.mode);
             Assert.AreEqual(2f * camera.zoomedDistance, camera.distanceFromSurface, 0.01f);
+
+            Input.SimulateMouse(new Vector2(Screen.width / 2, Screen.height / 2), 0, false);
+            Host.Program.RunLine("wheel 1");
+            EngineLoop.RunFor(3f);
+            Assert.AreEqual(2f * camera.zoomedDistance * Mathf.Pow(2f, -GameViews.Settings.PlayerPrefsReader.scrollSensitivity), camera.distanceFromSurface, 0.01f);
         }
 
         [Test]

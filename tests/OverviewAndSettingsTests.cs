@@ -104,6 +104,21 @@ namespace Tests
         }
 
         [Test]
+        public void TheBackKeyClosesTheSettingsSubviewThenTheSettings()
+        {
+            FlowTests.StartTrip();
+            OpenSettingsSubview();
+            Host.Program.RunLine("key Escape");
+            EngineLoop.RunFor(1f);
+            Assert.IsTrue(GameViews.Static.settingsView.isShown);
+            Assert.IsFalse(((SettingsView)GameViews.Static.settingsView).settingsSubview.isShown);
+
+            Host.Program.RunLine("key Escape");
+            EngineLoop.RunFor(1f);
+            Assert.IsFalse(GameViews.Static.settingsView.isShown);
+        }
+
+        [Test]
         public void RestartAndExitAskFirstThenAct()
         {
             FlowTests.StartTrip();

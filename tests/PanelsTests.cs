@@ -92,6 +92,22 @@ namespace Tests
         }
 
         [Test]
+        public void TheBackKeyClosesTheDepartureViewAndTheEnterKeyBoards()
+        {
+            FlowTests.StartTrip();
+            IJourneyInfo journey = JourneyLeavingNow();
+            ShowDeparture(journey);
+            Host.Program.RunLine("key Escape");
+            EngineLoop.RunFor(1f);
+            Assert.IsFalse(GameViews.Static.departureView.isShown);
+
+            ShowDeparture(journey);
+            Host.Program.RunLine("key Return");
+            EngineLoop.RunFor(1f);
+            Assert.AreNotEqual(PlayerState.City, player.state);
+        }
+
+        [Test]
         public void AnUnaffordableTicketHasNoGoButton()
         {
             FlowTests.StartTrip();

@@ -11,7 +11,10 @@ namespace Host
             var camera = NewChild(game, "GlobeCamera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
-            camera.AddComponent<Game.GlobeCameraControls>();
+            var cameraControls = camera.AddComponent<Game.GlobeCameraControls>();
+            // The settings' invert-zoom toggle finds the camera when it wakes, which is when the settings subview
+            // first opens; the reader needs it at start, so it is handed over as a scene reference.
+            viewsRoot.GetComponentInChildren<GameViews.Settings.PlayerPrefsReader>(true).invertCameraZoomToggle.globeCameraControls = cameraControls;
 
             var audio = NewChild(game, "Audio");
             audio.AddComponent<Game.Audio.GameAudio>();

@@ -3,7 +3,6 @@
 // of the overview, settings and screenshot views sits beside the button that opens it, which stays up while the view
 // hides. Also the "UI Camera - NonScreenshot" left out of screenshots, the reader that applies the kept settings at
 // start, and the analytics component.
-using System;
 using GameViews.Credits;
 using GameViews.Overview;
 using GameViews.Screenshot;
@@ -27,15 +26,6 @@ namespace Host
 
             var reader = NewChild(views, "PlayerPrefsReader").AddComponent<PlayerPrefsReader>();
             reader.invertCameraZoomToggle = invertZoom;
-            // The toggle finds the globe camera when it wakes, which is when the settings subview first opens; the
-            // reader needs it at start, so it is handed over (as a scene reference) once the whole scene is built.
-            Action wire = null;
-            wire = () =>
-            {
-                EngineLoop.onFrameStart -= wire;
-                invertZoom.globeCameraControls = GameObject.Find("GlobeCamera").GetComponent<Game.GlobeCameraControls>();
-            };
-            EngineLoop.onFrameStart += wire;
 
             var analytics = NewChild(views, "GoogleAnalytics");
             analytics.AddComponent<GoogleAnalytics>();

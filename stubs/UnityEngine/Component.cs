@@ -68,5 +68,15 @@ namespace UnityEngine
 			return gameObjectField.GetComponentInParent<T>(includeInactive);
 		}
 
+		/// <summary>Calls the method on each component of the object that has it; an error if none has and one is required.</summary>
+		public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			Component[] receivers = Array.FindAll(gameObjectField.components.ToArray(), c => Lifecycle.HasMessage(c, methodName));
+			foreach (Component c in receivers)
+				Lifecycle.Send(c, methodName);
+			if (receivers.Length == 0 && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
 	}
 }

@@ -6,7 +6,7 @@ namespace Game.UserInput
     /// <summary>
     /// Turns the mouse into the Constants events: a move, a press of any button, the release of the
     /// left button, and a click (a release near where it was pressed), two clicks in quick
-    /// succession also making a double click.
+    /// succession also making a double click. Sends the back and enter keys to the shown views.
     /// </summary>
     public class UserInput : MonoBehaviour
     {
@@ -19,6 +19,12 @@ namespace Game.UserInput
 
         void Update()
         {
+            // The back and enter keys go to the shown views that take them (SettingsView, DepartureView, MarketAndLuggageView).
+            string keyMessage = UnityEngine.Input.GetKeyDown(KeyCode.Escape) ? "PressBackKey" : UnityEngine.Input.GetKeyDown(KeyCode.Return) ? "PressEnterKey" : null;
+            if (keyMessage != null)
+                foreach (GameViews.ShowHideViewBase view in System.Array.FindAll(FindObjectsOfType<GameViews.ShowHideViewBase>(), v => v.isShown))
+                    view.SendMessage(keyMessage, SendMessageOptions.DontRequireReceiver);
+
             Vector2 position = UnityEngine.Input.mousePosition;
             var data = new Dictionary<string, object> { { "isUI", Utils.Input.IsMouseOverUI() }, { "screenPos", position } };
 
