@@ -2,6 +2,7 @@
 // conversations on journeys.
 using System.Linq;
 using Game.Luggage;
+using GameResources.Items;
 using GameData;
 using GameViews.Converse;
 using GameViews.Story;
@@ -17,6 +18,7 @@ namespace Tests
         static Game.Player.IPlayer player { get { return GameData.Static.player; } }
         static IStoryView storyView { get { return GameViews.Static.storyView; } }
         static ConversationView conversationView { get { return (ConversationView)GameViews.Static.converseView; } }
+        static ConversationOptionButton[] conversationOptions { get { return conversationView.optionsView.optionsContainer.GetComponentsInChildren<ConversationOptionButton>(); } }
 
         /// <summary>A new trip, its intro played.</summary>
         [SetUp]
@@ -104,14 +106,14 @@ namespace Tests
             ClickIcon("converse");
             Assert.IsTrue(conversationView.isShown);
             Assert.AreEqual("Merchant", conversationView.characterNameText.text);
-            var options = conversationView.optionsView.optionsContainer.GetComponentsInChildren<ConversationOptionButton>();
+            var options = conversationOptions;
             CollectionAssert.AreEqual(new[] { "Paris", "Bombay", marketItem.item.displayName, "Goodbye" }, options.Select(o => o.GetComponentInChildren<Text>().text));
 
             Assert.IsTrue(PointerInput.Click(options[0].gameObject));
             EngineLoop.Step();
             Assert.AreEqual("What can you tell me of Paris?", conversationView.playerDialogText.text);
             Assert.AreNotEqual("Good day to you.", conversationView.characterDialogText.text);
-            options = conversationView.optionsView.optionsContainer.GetComponentsInChildren<ConversationOptionButton>();
+            options = conversationOptions;
             Assert.IsInstanceOf<LinkConversationOptionButton>(options[1]);
             Assert.AreEqual("Paris to Bombay", options[1].GetComponentInChildren<Text>().text);
 
@@ -119,6 +121,37 @@ namespace Tests
             EngineLoop.Step();
             Assert.AreEqual("What would this " + marketItem.item.displayName + " fetch?", conversationView.playerDialogText.text);
             Assert.IsEmpty(conversationView.optionsView.optionsContainer.GetComponentsInChildren<ItemConversationOptionButton>());
+        }
+
+        [Test]
+        public void FoggTakesAHealthGivingItemAndGoodbyeEndsHisConversationForTheJourney()
+        {
+            IItem tonic = GameResources.Static.itemData.items["quinine"];
+            player.suitcases[0].AddItem(tonic);
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
+            EngineLoop.RunFor(1f);
+            Host.Program.RunLine("SetHealth 60");
+
+            ClickIcon("fogg");
+            Assert.IsTrue(conversationView.isShown);
+            CollectionAssert.AreEqual(new[] { tonic.displayName, "Goodbye" }, conversationOptions.Select(o => o.GetComponentInChildren<Text>().text));
+            Assert.IsTrue(PointerInput.Click(conversationOptions[0].gameObject));
+            EngineLoop.Step();
+            Assert.AreEqual(60 + tonic.healthBoostInConversationWithFogg, player.health);
+
+            Assert.IsTrue(PointerInput.Click(conversationOptions.Single().gameObject));
+            EngineLoop.RunFor(2f);
+            Assert.IsFalse(conversationView.isShown);
+            Assert.IsNull(GameObject.Find("GameViews/CloudView/IconsCanvas/Icons/fogg"));
+        }
+
+        [Test]
+        public void FoggIsOfferedOnlyGoodbyeWithoutAHealthGivingItem()
+        {
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
+            EngineLoop.RunFor(1f);
+            ClickIcon("fogg");
+            Assert.IsInstanceOf<TopicStarterConversationOptionButton>(conversationOptions.Single());
         }
 
         [Test]
@@ -149,7 +182,7 @@ namespace Tests
             EngineLoop.Step();
             Assert.AreEqual("What can you tell me of Paris?", conversationView.playerDialogText.text);
             EngineLoop.Step();
-            var goodbye = conversationView.optionsView.optionsContainer.GetComponentsInChildren<ConversationOptionButton>().Last();
+            var goodbye = conversationOptions.Last();
             Assert.IsTrue(PointerInput.Click(goodbye.gameObject));
             EngineLoop.RunFor(1f);
             Assert.IsFalse(conversationView.isShown);

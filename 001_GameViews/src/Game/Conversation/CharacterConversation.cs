@@ -78,8 +78,15 @@ namespace Game.Conversation {
 
 		public IList<IItem> itemButtonsForUI {
 			get {
-				return player.suitcases.SelectMany(suitcase => suitcase.contents).Select(inventoryItem => inventoryItem.item).Distinct().Where(item => !_history.usedItems.Contains(item)).ToList();
+				return UnusedItemsCarried(_history).ToList();
 			}
+		}
+
+		/// <summary>
+		/// The items the player carries that are not in the history's used items.
+		/// </summary>
+		public static IEnumerable<IItem> UnusedItemsCarried(ConversationHistory history) {
+			return player.suitcases.SelectMany(suitcase => suitcase.contents).Select(inventoryItem => inventoryItem.item).Distinct().Where(item => !history.usedItems.Contains(item));
 		}
 
 		/// <summary>

@@ -30,5 +30,9 @@ namespace GameResources.Items
     ReadOnlyCollection<string> hardCodedPurchaseMarkets { get; }
     ReadOnlyCollection<string> hardCodedSaleMarkets { get; }
     string nameOfSet { get; }
+    /// <summary>
+    /// Health given to Fogg when the item is used in a conversation with him; 0 for none.
+    /// </summary>
+    int healthBoostInConversationWithFogg { get; }
   }
 }

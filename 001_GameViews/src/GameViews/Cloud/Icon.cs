@@ -97,7 +97,7 @@ namespace GameViews.Cloud
 					Static.converseView.Show();
 					break;
 				case "fogg":
-					player.activeJourney.haveTalkedToFogg = true;
+					Static.converseView.ShowWithFogg();
 					break;
 				case "return":
 					Static.overviewView.OpenInGameCompleteMode();

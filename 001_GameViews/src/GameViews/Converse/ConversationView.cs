@@ -10,8 +10,8 @@ using UnityEngine.UI;
 namespace GameViews.Converse
 {
 	/// <summary>
-	/// The conversation with the first character met on the journey today: what each side last
-	/// said, and the options to say next, goodbye last. Each character remembers what was talked
+	/// The conversation with the first character met on the journey today, or with Fogg: what each
+	/// side last said, and the options to say next, goodbye last. Each character remembers what was talked
 	/// through in earlier conversations; goodbye ends the conversation and hides the view.
 	/// </summary>
 	public class ConversationView : ShowHideViewUsingAnimatorBase, IConversationView
@@ -24,6 +24,7 @@ namespace GameViews.Converse
 
 		IConversation _conversation;
 		Dictionary<string, ConversationHistory> _histories = new Dictionary<string, ConversationHistory>();
+		bool _withFogg;
 
 		void Awake()
 		{
@@ -31,6 +32,12 @@ namespace GameViews.Converse
 			optionsView.OnClickTopicStarterConversationOptionButton += topic => Continue(() => _conversation.ContinueWithTopic(topic));
 			optionsView.OnClickLinkConversationOptionButton += link => Continue(() => _conversation.ContinueWithLink(link));
 			optionsView.OnClickItemConversationOptionButton += item => Continue(() => _conversation.UseItemInConversation(item));
+		}
+
+		public void ShowWithFogg()
+		{
+			_withFogg = true;
+			Show();
 		}
 
 		protected override void OnShownValueChanged()
@@ -45,7 +52,7 @@ namespace GameViews.Converse
 		void BeginConversation()
 		{
 			IPlayer player = GameData.Static.player;
-			string characterName = player.activeJourney.ConverseCharacterDataOnDay(player.dayNumber - player.activeJourney.startDayNumber).Keys.First();
+			string characterName = _withFogg ? FoggConversation.kFogg : player.activeJourney.ConverseCharacterDataOnDay(player.dayNumber - player.activeJourney.startDayNumber).Keys.First();
 
 			ConversationHistory history;
 			if(!_histories.TryGetValue(characterName, out history))
@@ -53,7 +60,8 @@ namespace GameViews.Converse
 				history = new ConversationHistory();
 				_histories[characterName] = history;
 			}
-			_conversation = new CharacterConversation(characterName, history);
+			_conversation = _withFogg ? new FoggConversation(history) : (IConversation)new CharacterConversation(characterName, history);
+			_withFogg = false;
 
 			characterNameText.text = characterName;
 			var placement = Resources.Load<ConversationCharacterData>("Character Placements/" + characterName);

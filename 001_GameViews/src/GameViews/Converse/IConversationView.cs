@@ -5,5 +5,9 @@ namespace GameViews.Converse
 	/// </summary>
 	public interface IConversationView : IShowHideView
 	{
+		/// <summary>
+		/// Shows the conversation with Fogg instead of the character.
+		/// </summary>
+		void ShowWithFogg();
 	}
 }
