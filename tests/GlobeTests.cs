@@ -232,6 +232,38 @@ namespace Tests
             Click(kIcons + "hotel");
             PlayerTests.RunUntil(() => !clock.IsLayerActive(ClockLayer.ClockTapSkip), 10f);
             Assert.AreEqual(Time.ForDays(2L) + Game.Player.Constants.kPlayerMorningTime, clock.currentTime);
+            Assert.IsTrue(player.usedAHotel);
+        }
+
+        [Test]
+        public void TheBankWiresFundsThatArePaidInAndOwedOnceTheyHaveCome()
+        {
+            InCityAt("Paris", 12L);
+            Click(kIcons + "bank");
+            PlayerTests.RunUntil(() => !clock.IsLayerActive(ClockLayer.ClockTapSkip), 5f);
+            Assert.AreEqual("(Wait 3 days)", Subtitle("bank"));
+            Assert.IsFalse(GameObject.Find(kIcons + "bank").GetComponent<Button>().interactable);
+
+            clock.currentTime = Time.ForDays(4L) + Time.ForHours(11L);
+            player.TrySkipHour();
+            PlayerTests.RunUntil(() => Subtitle("bank") == "(Funds are ready)", 5f);
+            MoneyValue money = player.money;
+            Click(kIcons + "bank");
+            Assert.AreEqual(money + MoneyValue.ForPounds(1000L), player.money);
+            Assert.AreEqual(1000, player.ValueOfInkCounter("debt"));
+            Assert.IsFalse(player.bankFundsReady);
+        }
+
+        [Test]
+        public void WithNoMoneyLeftBeggingGivesALittle()
+        {
+            PlayerTests.Type("SetMoney 0");
+            InCityAt("Paris", 12L);
+            bool begged = false;
+            DynamicEvent.AddListener("PlayerWentBegging", (source, args) => begged = true);
+            Click(kIcons + "beg");
+            Assert.AreEqual(MoneyValue.ForPounds(5L), player.money);
+            Assert.IsTrue(begged);
         }
 
         [Test]

@@ -247,6 +247,7 @@ namespace Tests
         {
             FlowTests.StartTrip();
             FlowTests.TravelTo("Lisbon");
+            PlayerTests.Type("SetStoryVariable debt 1000");
             FlowTests.TravelTo("London");
             EngineLoop.RunFor(2f);
             var player = game.player;
@@ -267,7 +268,7 @@ namespace Tests
             CollectionAssert.Contains(statistics, "VISITED 2 OF " + GameData.Static.cities.visibleCities.Count + " CITIES");
             CollectionAssert.Contains(statistics, "TRAVELLED " + miles + " MILES");
             CollectionAssert.Contains(statistics, "TOTAL AMOUNT SPENT: " + player.amountSpentOnTrip.ToStringWithCommas());
-            Assert.IsTrue(statistics.Exists(s => s.StartsWith("FINISHING BALANCE: £")));
+            CollectionAssert.Contains(statistics, string.Format("FINISHING BALANCE: £{0:N0} ", player.money.pounds - 1000 - 4000 + 20000));
 
             Click("OverviewViewView/ContinueButton");
             EngineLoop.RunFor(2f);

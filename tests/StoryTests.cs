@@ -66,7 +66,7 @@ namespace Tests
         public void HoldsEveryKnotAndVariableTheGameNames()
         {
             var story = ShippedStory();
-            var paths = new List<string> { ":character_levels:stylecheck", ":character_levels:skillcheck", ":character_levels:tensioncheck", ":fogg_route_cant_be_bribed" };
+            var paths = new List<string> { ":character_levels:stylecheck", ":character_levels:skillcheck", ":character_levels:tensioncheck", ":fogg_route_cant_be_bribed", ":bank", ":bank:collect" };
             var mapData = JToken.Parse(Resources.Load<TextAsset>("Imported/GameData/mapdata").text);
             foreach (JProperty journey in mapData["journeys"])
             {

@@ -135,6 +135,7 @@ namespace Tests
             Input.SimulateKeyPress(KeyCode.Alpha1);
             EngineLoop.Step();
             Assert.AreEqual(1000L, GameData.Static.game.story.state.GetVariable("debt"));
+            Assert.AreEqual(MoneyValue.ForPounds(5000L), player.money);
             StringAssert.Contains("Ask the bank for a loan The bank lent us a thousand pounds", storyView.currentText);
         }
 

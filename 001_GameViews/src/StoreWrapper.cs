@@ -177,7 +177,7 @@ public class StoreWrapper : MonoBehaviour
 		}
 	}
 
-	int finalFinances
+	public int finalFinances
 	{
 		get
 		{

@@ -416,6 +416,9 @@ namespace Game
                 // The completed trip is kept as a local ghost, indexed by this completion.
                 SavePlayerGhost();
 
+                // The story's finishing balance, counted as the store counts it
+                story.state.SetVariable("final_finances", store.finalFinances);
+
                 // Update our Store
                 store.CompletedWorldwideTrip();
 
@@ -1048,6 +1051,8 @@ namespace Game
             numberOfWins = Utils.UserData.ReadInt(numberOfWinsUserDataLocation, 0);
 
             _story = GetComponent<Story>();
+            // The story's "pay" action pays its pounds into the player's money (a loan, a bank's funds).
+            _story.RegisterForAction("pay", arguments => player.GainMoney(MoneyValue.ForPounds(System.Convert.ToInt64(arguments["pounds"]))));
             _globeController = GetComponent<GlobeController>();
             var globeCameraObject = gameObject.FindChildWithName("GlobeCamera");
             _globeCameraControls = globeCameraObject.GetComponent<GlobeCameraControls>();

@@ -518,7 +518,7 @@ namespace Game.Player
 			get { return _activeJourney != null && _activeJourney.ConverseCharacterDataOnDay(dayNumber - _activeJourney.startDayNumber) != null; }
 		}
 
-		public bool canBeg { get { return _state == PlayerState.City && ValueOfInkFlag(kInkCanBeg); } }
+		public bool canBeg { get { return _state == PlayerState.City && (money <= MoneyValue.zero || ValueOfInkFlag(kInkCanBeg)); } }
 
 		public bool canStayInHotel
 		{

@@ -72,9 +72,16 @@ namespace GameViews.Cloud
 					Static.marketAndLuggageView.ShowMarketAndLuggageViews();
 					break;
 				case "bank":
+					// A transfer is counted from today, and the bank's story part adds the days it
+					// takes; collecting the funds ends it.
+					bool fundsReady = player.bankFundsReady;
+					game.story.state.SetVariable("bank_funds_day", fundsReady ? 0 : player.dayNumber);
+					Static.storyView.TellStoryFrom(fundsReady ? ":bank:collect" : ":bank");
 					PassTime(Time.ForHours(1L));
 					break;
 				case "beg":
+					player.GainMoney(MoneyValue.ForPounds(player.ValueOfInkCounter("begging_pounds")));
+					DynamicEvent.Raise("PlayerWentBegging");
 					PassTime(Time.ForHours(3L));
 					break;
 				case "explore":
@@ -108,6 +115,8 @@ namespace GameViews.Cloud
 		static void PassTime(Time period)
 		{
 			clock.PassTimeForPeriod(period, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
+			// The menu follows what the choice changed (a transfer begun, money begged).
+			DynamicEvent.Raise("PlayerSkippedClock");
 		}
 
 		/// <summary>
@@ -128,6 +137,8 @@ namespace GameViews.Cloud
 		/// </summary>
 		IEnumerator PassNight()
 		{
+			if (kind == "hotel")
+				game.story.state.SetVariable("used_hotel", 1);
 			DynamicEvent.Raise("PlayerPassingNightInCity");
 			clock.PassTimeUntilTimeOfDay(Game.Player.Constants.kPlayerMorningTime, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
 			while (clock.IsLayerActive(ClockLayer.ClockTapSkip))

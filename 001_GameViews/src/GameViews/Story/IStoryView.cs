@@ -11,6 +11,7 @@ namespace GameViews.Story
 		/// The text of the story shown so far.
 		/// </summary>
 		string currentText { get; }
+		void TellStoryFrom(string stitchPath);
 		void EnableDebugFastMode();
 	}
 }

@@ -47,7 +47,8 @@ namespace GameViews.Story {
 			showHideAnimator = GetComponent<Animator> ();
 
 			_eventHelper.AddListener ("PlayerExploredCurrentCity", (source, args) => {
-				if (story.state.NumberOfChunks == 0) {
+				// The story begins once, though other parts (the bank's) may have been told before.
+				if (story.state.NumberOfChunks == 0 || !story.state.LatestChunk.HasReadStitchNamed (":start")) {
 					story.Begin ();
 					ShowNewStory ();
 				}
