@@ -82,13 +82,14 @@ namespace Host
                 case "press":
                     GameObject pressed = MouseDownAt(rest);
                     if (pressed != null)
-                        PointerInput.Execute<IPointerDownHandler>(pressed, h => h.OnPointerDown(new PointerEventData(EventSystem.current) { position = Input.mousePosition }));
+                        PointerInput.Press(pressed);
                     return true;
                 case "release":
                     if (MouseDownAt(rest) != null)
                     {
                         EngineLoop.RunFor(0.5f);
                         Input.SimulateMouse(Input.mousePosition, 0, false);
+                        PointerInput.Release();
                     }
                     return true;
                 case "show":
@@ -117,8 +118,9 @@ namespace Host
         }
 
         /// <summary>
-        /// Moves the mouse to where the active object at the given path stands on the screen, its button down there
-        /// (held if it was already); the object, or null.
+        /// Moves the mouse to where the active object at the given path stands on the screen, lets a frame pass
+        /// there (the mouse enters what it is over), then its button is down there (held if it was already); the
+        /// object, or null.
         /// </summary>
         public static GameObject MouseDownAt(string path)
         {
@@ -134,6 +136,8 @@ namespace Host
                 position = Camera.main.WorldToScreenPoint(position);
             else if (canvas.renderMode == RenderMode.ScreenSpaceCamera && canvas.worldCamera != null)
                 position = canvas.worldCamera.WorldToScreenPoint(position);
+            Input.SimulateMouse(position, 0, Input.GetMouseButton(0));
+            EngineLoop.Step();
             Input.SimulateMouse(position, 0, true);
             return target;
         }

@@ -35,7 +35,7 @@ namespace Tests
         }
 
         /// <summary>Runs the action and gives what was written to the console meanwhile.</summary>
-        static string Output(Action action)
+        internal static string Output(Action action)
         {
             var output = new StringWriter();
             TextWriter previous = Console.Out;
@@ -154,17 +154,19 @@ namespace Tests
             OpenSettingsSubview();
             Click("InvertCameraZoom/Toggle");
             GameObject.Find("ScrollSensitivity/Slider").GetComponent<Slider>().value = 2.5f;
-            GameObject.Find("Volume/Slider").GetComponent<Slider>().value = 0.4f;
+            Host.Program.RunLine("press Volume/Slider");
+            Assert.AreEqual(0.5f, game.gameAudio.settingsVolumeSlider);
+            Host.Program.RunLine("release Resolution/LeftArrowButton");
             GameObject.Find("TextSpeed/Slider").GetComponent<Slider>().value = 2f;
             Assert.IsTrue(game.globeCameraControls.invertCameraZoom);
 
             GameScene.Restart();
             Assert.IsTrue(game.globeCameraControls.invertCameraZoom);
-            Assert.AreEqual(0.4f, game.gameAudio.settingsVolumeSlider);
+            Assert.AreEqual(0f, game.gameAudio.settingsVolumeSlider);
             OpenSettingsSubview();
             Assert.AreEqual(2.5f, PlayerPrefs.GetFloat("Mouse Scroll Sensitivity"));
             Assert.AreEqual("2.5", TextAt("ScrollSensitivity/ValueText"));
-            Assert.AreEqual(0.4f, GameObject.Find("Volume/Slider").GetComponent<Slider>().value);
+            Assert.AreEqual(0f, GameObject.Find("Volume/Slider").GetComponent<Slider>().value);
             Assert.AreEqual(2f, GameObject.Find("TextSpeed/Slider").GetComponent<Slider>().value);
         }
 

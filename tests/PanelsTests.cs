@@ -274,6 +274,19 @@ namespace Tests
             Assert.AreEqual(journey, GameViews.Static.departureView.journey);
         }
 
+        [Test]
+        public void ASecondClickOnTheSelectedCityZoomsOnItThoughItsCardsShow()
+        {
+            FlowTests.StartTrip();
+            Click("GameViews/GlobeView/UICanvas/London Text");
+            Host.Program.RunLine("PassTimeToDay 2");
+            EngineLoop.RunFor(1f);
+            Click("GameViews/GlobeView/UICanvas/Paris Text");
+            Assert.IsTrue(infoCards.isShown);
+            Click("GameViews/GlobeView/UICanvas/Paris Text");
+            Assert.AreEqual("Paris", GameData.Static.game.globeCameraControls.targetObject.name);
+        }
+
         /// <summary>
         /// The ghost comes from the route just travelled, and its group is selected as a click on it on the globe
         /// does. Nothing in the game hands the player clues yet, so the clue's card is put in the row here.
@@ -334,7 +347,7 @@ namespace Tests
             EngineLoop.RunFor(1f);
             Assert.AreEqual("First", Bubble().GetComponentInChildren<Text>().text);
 
-            Click(Bubble());
+            Click("GameViews/BottomNavView/BottomNavViewCanvas/BottomNavView/FoggPanel/BubbleAnchor/FoggSpeechBubble(Clone)");
             Assert.AreEqual("Second", Bubble().GetComponentInChildren<Text>().text);
             Click(Bubble());
             Assert.AreEqual(0, Bubbles().Length);

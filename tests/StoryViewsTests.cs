@@ -60,7 +60,7 @@ namespace Tests
             Assert.That(wordAlphas.Last(), Is.EqualTo(0f));
 
             EngineLoop.RunFor(5f);
-            Host.Program.Click("GameViews/StoryView/Contents/Set off at once");
+            StringAssert.DoesNotContain("Player clicked", OverviewAndSettingsTests.Output(() => Host.Program.Click("GameViews/StoryView/Contents/Set off at once")));
             EngineLoop.Step();
             StringAssert.EndsWith("Set off at once We packed a single bag each and set off for the station.", storyView.currentText);
             Assert.IsNull(GameObject.Find("GameViews/StoryView/Contents/Ask the bank for a loan"));

@@ -243,8 +243,8 @@ namespace Host
         {
             var root = NewChild(views, "InfoCardView");
             var view = root.AddComponent<InfoCardsView>();
-            var panel = PanelsAnimated(NewCanvas(root, "InfoCardCanvas"), "InfoCardView", 0, -180, 1280, 300);
-            PanelsText(panel, "TitleText", 0, 130, 600, 40);
+            var panel = PanelsAnimated(NewCanvas(root, "InfoCardCanvas"), "InfoCardView", 0, -230, 1280, 300);
+            GlobeText(panel, "TitleText", 0, 130, 600, 40);
             var scrollContents = NewRect(NewRect(panel, "ScrollView", 0, -20, 1280, 240), "ScrollContents", 0, 0, 1280, 240);
             scrollContents.AddComponent<HorizontalLayoutGroup>().spacing = 20f;
             scrollContents.AddComponent<PositionTween>().content = scrollContents.GetComponent<RectTransform>();
@@ -257,7 +257,7 @@ namespace Host
             view.clueCardPrefab = clue;
 
             var departure = PanelsCardPrefab<DepartureCardView>("DepartureCard");
-            PanelsText(departure.gameObject, "InfoText", 0, 40, 280, 120);
+            GlobeText(departure.gameObject, "InfoText", 0, 40, 280, 120);
             PanelsImage(departure.gameObject, "TransportImage", -100, -70, 60, 40);
             PanelsText(departure.gameObject, "LuggageText", 0, -70, 60, 40);
             PanelsText(departure.gameObject, "HeartText", 100, -70, 60, 40);
@@ -373,10 +373,10 @@ namespace Host
             var hover = view.button.gameObject.AddComponent<PanelsPointerEvents>();
             hover.onPointerEnter.AddListener(updater.OnClockButtonHoverIn);
             hover.onPointerExit.AddListener(updater.OnClockButtonHoverOut);
-            updater.dayNumberText = PanelsText(clock, "DayNumberText", -60, 35, 110, 30);
-            updater.weekdayText = PanelsText(clock, "WeekdayText", 60, 35, 110, 30);
-            updater.timeText = PanelsText(clock, "TimeText", 0, 0, 220, 30);
-            updater.moneyText = PanelsText(clock, "MoneyText", 0, -35, 220, 30);
+            updater.dayNumberText = GlobeText(clock, "DayNumberText", -60, 35, 110, 30);
+            updater.weekdayText = GlobeText(clock, "WeekdayText", 60, 35, 110, 30);
+            updater.timeText = GlobeText(clock, "TimeText", 0, 0, 220, 30);
+            updater.moneyText = GlobeText(clock, "MoneyText", 0, -35, 220, 30);
             var expander = NewRect(clock, "TimeFastForward", 150, 0, 40, 40);
             expander.AddComponent<Animator>();
             updater.timeExpander = expander.AddComponent<TimeFastForwardShowHideController>();

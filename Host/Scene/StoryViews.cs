@@ -30,10 +30,10 @@ namespace Host
         /// <summary>The story view; its contents instantiate the sentence, choice and continue prefabs.</summary>
         static void StoryViewsStoryView(GameObject views)
         {
-            var root = NewChild(views, "StoryView");
+            var root = NewCanvas(views, "StoryView");
             root.AddComponent<Animator>();
             var view = root.AddComponent<StoryView>();
-            var contents = NewChild(root, "Contents").AddComponent<StoryViewContents>();
+            var contents = NewRect(root, "Contents", 0, 0, 800, 600).AddComponent<StoryViewContents>();
             contents.gameObject.AddComponent<VerticalLayoutGroup>();
             view.contents = contents;
             contents.storyView = view;
@@ -46,14 +46,14 @@ namespace Host
             sentence.wordPrefab = word;
             contents.sentencePrefab = sentence;
 
-            var choiceObject = StoryViewsPrefab("Choice");
+            var choiceObject = NewUIPrefab("Choice", 800, 40);
             choiceObject.AddComponent<Animator>();
             choiceObject.AddComponent<StorySentenceElement>().wordPrefab = word;
             var choice = choiceObject.AddComponent<StoryChoiceElement>();
             NewButtonOn(choiceObject, choice.OnClicked);
             contents.choicePrefab = choice;
 
-            var continueObject = StoryViewsPrefab("Continue");
+            var continueObject = NewUIPrefab("Continue", 800, 40);
             var continueElement = continueObject.AddComponent<StoryContinueElement>();
             continueElement.simpleFadeDuration = 0.5f;
             NewButtonOn(continueObject, continueElement.OnClicked);
@@ -64,7 +64,7 @@ namespace Host
         /// <summary>The conversation view: the character, what each side said, and the options.</summary>
         static void StoryViewsConversationView(GameObject views)
         {
-            var root = NewChild(views, "ConversationView");
+            var root = NewCanvas(views, "ConversationView");
             root.AddComponent<Animator>();
             var view = root.AddComponent<ConversationView>();
             var character = NewChild(root, "Character");
@@ -75,12 +75,12 @@ namespace Host
             view.characterDialogText = StoryViewsText(root, "CharacterDialogText");
             view.playerDialogText = StoryViewsText(root, "PlayerDialogText");
 
-            var optionsObject = NewChild(root, "Options");
+            var optionsObject = NewStretch(root, "Options");
             var options = optionsObject.AddComponent<ConverseOptionsView>();
             options.conversationView = view;
             options.optionsHeader = StoryViewsText(optionsObject, "OptionsHeader");
             options.infoText = StoryViewsText(optionsObject, "InfoText");
-            options.optionsContainer = NewChild(optionsObject, "OptionsContainer").AddComponent<RectTransform>();
+            options.optionsContainer = NewRect(optionsObject, "OptionsContainer", 0, -200, 800, 200).GetComponent<RectTransform>();
             options.optionsContainer.gameObject.AddComponent<VerticalLayoutGroup>();
             options.topicStarterConversationOptionButtonPrefab = StoryViewsOptionPrefab<TopicStarterConversationOptionButton>("TopicButton");
             options.linkConversationOptionButtonPrefab = StoryViewsOptionPrefab<LinkConversationOptionButton>("LinkButton");
@@ -90,7 +90,7 @@ namespace Host
 
         static T StoryViewsOptionPrefab<T>(string name) where T : ConversationOptionButton
         {
-            var prefab = StoryViewsPrefab(name);
+            var prefab = NewUIPrefab(name, 800, 40);
             var option = prefab.AddComponent<T>();
             NewButtonOn(prefab, option.Click);
             StoryViewsText(prefab, "Text");

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem: the current event system; finds the UI graphics under a
 // screen point (those that take raycasts, inside their RectTransform, not refused by a raycast filter or a
-// CanvasGroup), topmost first.
+// CanvasGroup), topmost first; sends pointer-enter and pointer-exit as the mouse moves over them.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -22,6 +22,30 @@ namespace UnityEngine.EventSystems
 			if (current == this)
 				current = null;
 			base.OnDisable();
+		}
+
+		// The topmost UI object under the mouse and its parents, as of the last frame.
+		List<GameObject> _hovered = new List<GameObject>();
+
+		/// <summary>
+		/// Each frame, as the engine's input module does: pointer-exit goes to the objects the mouse has left and
+		/// pointer-enter to those it has come over (the topmost UI object under it and its parents).
+		/// </summary>
+		void Update()
+		{
+			var eventData = new PointerEventData(this) { position = Input.mousePosition };
+			var results = new List<RaycastResult>();
+			RaycastAll(eventData, results);
+			var hovered = new List<GameObject>();
+			for (Transform t = results.Count > 0 ? results[0].gameObject.transform : null; t != null; t = t.parent)
+				hovered.Add(t.gameObject);
+			foreach (GameObject go in _hovered)
+				if (go != null && !hovered.Contains(go))
+					PointerInput.Send<IPointerExitHandler>(go, h => h.OnPointerExit(eventData));
+			foreach (GameObject go in hovered)
+				if (!_hovered.Contains(go))
+					PointerInput.Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(eventData));
+			_hovered = hovered;
 		}
 
 		/// <summary>

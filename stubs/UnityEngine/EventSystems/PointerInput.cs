@@ -16,12 +16,7 @@ namespace UnityEngine.EventSystems
 		{
 			if (go == null || !go.activeInHierarchy || !BlocksRaycasts(go.transform))
 				return false;
-			var eventData = new PointerEventData(EventSystem.current)
-			{
-				position = Input.mousePosition,
-				pressPosition = Input.mousePosition,
-				button = PointerEventData.InputButton.Left
-			};
+			PointerEventData eventData = EventData();
 			Execute<IPointerDownHandler>(go, h => h.OnPointerDown(eventData));
 			Execute<IPointerUpHandler>(go, h => h.OnPointerUp(eventData));
 			Execute<IPointerClickHandler>(go, h => h.OnPointerClick(eventData));
@@ -35,18 +30,54 @@ namespace UnityEngine.EventSystems
 		public static GameObject Execute<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
 		{
 			for (Transform t = go.transform; t != null; t = t.parent)
-			{
-				var handlers = new List<T>();
-				foreach (Component c in t.gameObject.GetComponents<Component>())
-					if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
-						handlers.Add(handler);
-				if (handlers.Count == 0)
-					continue;
-				foreach (T handler in handlers)
-					call(handler);
-				return t.gameObject;
-			}
+				if (Send(t.gameObject, call))
+					return t.gameObject;
 			return null;
+		}
+
+		/// <summary>Sends the event to the object's own enabled handlers of type T; false if it has none.</summary>
+		public static bool Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
+		{
+			var handlers = new List<T>();
+			foreach (Component c in go.GetComponents<Component>())
+				if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
+					handlers.Add(handler);
+			foreach (T handler in handlers)
+				call(handler);
+			return handlers.Count > 0;
+		}
+
+		// The object the mouse was pressed on, until it is released.
+		static GameObject _pressed;
+
+		/// <summary>
+		/// Holds the mouse down on the object: OnPointerDown goes to the first object, from go up through its
+		/// parents, that handles it; go is then dragged until Release.
+		/// </summary>
+		public static void Press(GameObject go)
+		{
+			_pressed = go;
+			Execute<IPointerDownHandler>(go, h => h.OnPointerDown(EventData()));
+		}
+
+		/// <summary>Lets go of what Press took: OnDrag to the mouse position, then OnPointerUp.</summary>
+		public static void Release()
+		{
+			if (_pressed == null)
+				return;
+			Execute<IDragHandler>(_pressed, h => h.OnDrag(EventData()));
+			Execute<IPointerUpHandler>(_pressed, h => h.OnPointerUp(EventData()));
+			_pressed = null;
+		}
+
+		static PointerEventData EventData()
+		{
+			return new PointerEventData(EventSystem.current)
+			{
+				position = Input.mousePosition,
+				pressPosition = Input.mousePosition,
+				button = PointerEventData.InputButton.Left
+			};
 		}
 
 		// False when a CanvasGroup on the object or above it does not block raycasts.

@@ -1,10 +1,12 @@
-// Stand-in for UnityEngine.UI.Slider: a value kept between minValue and maxValue; a change invokes onValueChanged.
+// Stand-in for UnityEngine.UI.Slider: a value kept between minValue and maxValue; a change invokes onValueChanged. A
+// press or drag on it (left to right) takes the value from where the pointer stands along it.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float>
@@ -33,6 +35,24 @@ namespace UnityEngine.UI
 		{
 			get { return m_Value; }
 			set { Set(value); }
+		}
+
+		public override void OnPointerDown(PointerEventData eventData)
+		{
+			OnDrag(eventData);
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			Canvas canvas = GetComponentInParent<Canvas>();
+			Camera eventCamera = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+			var rectTransform = (RectTransform)transform;
+			Vector2 local;
+			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()
+				|| !RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, eventData.position, eventCamera, out local))
+				return;
+			Rect rect = rectTransform.rect;
+			Set(Mathf.Lerp(m_MinValue, m_MaxValue, (local.x - rect.xMin) / rect.width));
 		}
 
 		void Set(float input)
