@@ -9,7 +9,8 @@ namespace Host
         /// <summary>
         /// With "-runtests" among the arguments: runs frames until Testomatic's command-line run ends
         /// (it loads the scene through the builders that Program.RegisterScenes registered) and returns its exit code
-        /// (0 when every test passed or was disabled, else 1). Without it: null, nothing is done.
+        /// (0 when every test passed or was disabled, else 1, also when no test was found). Without it: null, nothing is
+        /// done.
         /// </summary>
         public static int? TryRun(string[] args)
         {

@@ -93,6 +93,20 @@ namespace Tests
         }
 
         [Test]
+        public void ATeleportDropsTheRouteHoveredInTheCityLeft()
+        {
+            Click("GameViews/GlobeView/UICanvas/London Text");
+            InCityAt("Paris", 12L);
+            Click(kIcons + "plan");
+            string log = OverviewAndSettingsTests.Output(() =>
+            {
+                Host.Program.RunLine("press GameViews/GlobeView/UICanvas/London Text");
+                EngineLoop.RunFor(0.5f);
+            });
+            StringAssert.DoesNotContain("Exception", log);
+        }
+
+        [Test]
         public void TheCloudMenuOverTheCurrentCityOffersItsChoicesAndAClickDoesWhatItNames()
         {
             InCityAt("Paris", 12L);

@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Test]
-        public void ACompletedTripIsKeptAsALocalGhost()
+        public void ACompletedTripIsKeptAsALocalGhostWhoseRouteTheNextTripShows()
         {
             PlayerTests.Type("TeleportTo Lisbon");
             PlayerTests.Board(PlayerTests.Journey("Lisbon", "London"));
@@ -149,6 +149,11 @@ namespace Tests
             var saved = Utils.Save.DoLoadFromUserData<Ghost>("Multiplayer/Ghosts/completion1.bson");
             Assert.IsTrue(saved.isLocalPlayer);
             Assert.AreEqual("London", saved.routeHistory.lastHistoryItem.journey.destinationCity.name);
+
+            Host.Program.Click("OverviewViewView/ContinueButton");
+            EngineLoop.RunFor(GameData.Static.game.gameController.introTime + 5f);
+            PlayerTests.Type("PassTimeToDay 2");
+            GameScene.WaitFor(() => GameViews.Static.globeView.journeyManager.mutableJourneys[PlayerTests.Journey("Lisbon", "London")].isGhost);
         }
 
         [Test]

@@ -35,7 +35,7 @@ namespace Tests
         }
 
         /// <summary>Runs the action and gives what was written to the console meanwhile.</summary>
-        static string Output(Action action)
+        internal static string Output(Action action)
         {
             var output = new StringWriter();
             TextWriter previous = Console.Out;
@@ -87,7 +87,8 @@ namespace Tests
             Click("GameViews/OverviewView/OverviewButton");
             Click("OverviewViewView/ShareButton");
             string log = Output(() => Click("Contents/Okay_Response"));
-            StringAssert.Contains("OpenURL: " + Utils.WWW.EscapeURL("http://www.journeys.example/80days/journeys/?id=" + id), log);
+            StringAssert.Contains("OpenURL: http", log);
+            StringAssert.Contains(Utils.WWW.EscapeURL("?id=" + id + "&playerName=" + game.store.userDisplayName + "&"), log);
         }
 
         [Test]

@@ -158,6 +158,17 @@ namespace Tests
         static Vector2 marketCentre { get { return market.marketView.marketItemGrid.transform.position; } }
 
         [Test]
+        public void TheBottomBarsLuggageButtonOpensAndClosesTheLuggage()
+        {
+            StartInParis();
+            Click("GameViews/BottomNavView/BottomNavViewCanvas/BottomNavView/LuggageButton");
+            Assert.IsTrue(market.isShown);
+            Assert.AreEqual(MarketAndLuggageViewMode.Luggage, market.mode);
+            Click("GameViews/BottomNavView/BottomNavViewCanvas/BottomNavView/LuggageButton");
+            Assert.IsFalse(market.isShown);
+        }
+
+        [Test]
         public void AMarketItemDraggedIntoASuitcaseIsBought()
         {
             StartInParis();

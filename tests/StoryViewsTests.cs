@@ -139,6 +139,17 @@ namespace Tests
         }
 
         [Test]
+        public void AConversationLeftOpenEndsWithTheJourney()
+        {
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
+            EngineLoop.RunFor(1f);
+            ClickIcon("converse");
+            PlayerTests.RunUntil(() => player.currentCity != null, 200f);
+            EngineLoop.RunFor(1f);
+            Assert.IsFalse(conversationView.isShown);
+        }
+
+        [Test]
         public void ATopicTalkedThroughIsNotOfferedAgain()
         {
             PlayerTests.Board(PlayerTests.Journey("London", "Paris"));

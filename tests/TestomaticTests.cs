@@ -49,5 +49,19 @@ namespace Tests
             Assert.That(tests.Where(test => !test.Value.StartsWith("Passed")), Is.Empty);
             Assert.That(exitCode, Is.EqualTo(0));
         }
+
+        [Test]
+        public void ARunThatLoadsNoSceneOrFindsNoTestFails()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "testomatic-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(folder, "data"));
+            string[] results = { "-jsonResults", Path.Combine(folder, "r.json"), "-xmlResults", Path.Combine(folder, "r.xml"), "-nUnitResults", Path.Combine(folder, "r.nunit.xml") };
+            foreach (string[] run in new[] { new[] { "-scene", "NoSuchScene" }, new[] { "-scene", "UnitTests", "-gameObject", "NoSuchObject" } })
+            {
+                EngineLoop.Reset();
+                Host.Program.RegisterScenes();
+                Assert.That(Host.TestDriver.TryRun(new[] { "-runtests" }.Concat(run).Concat(results).ToArray()), Is.EqualTo(1), run[1]);
+            }
+        }
     }
 }

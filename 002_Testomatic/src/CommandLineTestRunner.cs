@@ -17,7 +17,7 @@ using UnityEngine;
  * It loads the scene, finds its tests (under the named game object only, if one is given), updates the TestRunner
  * each frame, cancels the run when its timeout passes, writes the results files (by default
  * TestResults/<scene>.xml, .json and .nunit.xml), logs "N passed, N failed" and, with -exit, quits with exit
- * code 1 when any test neither passed nor was disabled.
+ * code 1 when any test neither passed nor was disabled, or when no test was found.
  */
 public class CommandLineTestRunner : MonoBehaviour
 {
@@ -125,7 +125,7 @@ public class CommandLineTestRunner : MonoBehaviour
 
 		Debug.Log(numPassed + " passed, " + numFailed + " failed");
 
-		exitCode = numFailed > 0 ? 1 : 0;
+		exitCode = numFailed > 0 || result.testSceneDesc.numTests == 0 ? 1 : 0;
 		if (CommandLineSettings.shouldExitWhenFinished)
 		{
 			Application.Quit(exitCode);

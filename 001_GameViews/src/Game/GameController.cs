@@ -100,7 +100,14 @@ namespace Game
                 GameViews.Static.overviewView.OpenInGameCompleteMode();
             });
             _eventHelper.AddListener("DepartureViewControllerRequestedClose", (source, args) => GameViews.Static.departureView.Hide());
-            _eventHelper.AddListeners(new string[] { "DepartureViewControllerRequestedOpenLuggage", "BottomNavLuggageChosen" }, (source, args) => GameViews.Static.marketAndLuggageView.ShowLuggageView());
+            _eventHelper.AddListener("DepartureViewControllerRequestedOpenLuggage", (source, args) => GameViews.Static.marketAndLuggageView.ShowLuggageView());
+            _eventHelper.AddListener("BottomNavLuggageChosen", (source, args) =>
+            {
+                if (GameViews.Static.marketAndLuggageView.isShown)
+                    GameViews.Static.marketAndLuggageView.Hide();
+                else
+                    GameViews.Static.marketAndLuggageView.ShowLuggageView();
+            });
             _eventHelper.AddListener("MarketRequestedClose", (source, args) => GameViews.Static.marketAndLuggageView.Hide());
             _eventHelper.AddListener("InfoCardTappedClue", (source, args) => game.globeController.SelectCity(((Clue)args.data["clue"]).city));
             _eventHelper.AddListener("InfoCardChoseEmbarkOnJourney", (source, args) =>
@@ -110,6 +117,12 @@ namespace Game
             });
             _eventHelper.AddListener("InfoCardTappedGhost", (source, args) => game.globeController.selectedGhost = (Ghost)args.data["ghost"]);
             _eventHelper.AddListener("GlobeMultiplayerPlayerClickedOnGhostView", (source, args) => game.globeController.DeselectCity());
+            // The players, the local completed trips among them, are read once the trip has begun.
+            _eventHelper.AddListener("MultiplayerPlayersUpdated", (source, args) =>
+            {
+                game.globeController.previousRouteGhost = game.previousRouteGhost;
+                game.globeController.MarkJourneyAppearanceDirty();
+            });
         }
 
         void OnDestroy()

@@ -440,6 +440,8 @@ namespace Game.Player
 			_currentCityName = city.name;
 			_itemsBoughtInCity.Clear();
 			_storyContentSeenForExplore = false;
+			routeFinder = null;
+			hoverRouteFinder = null;
 
 			state = PlayerState.City;
 			DynamicEvent.Raise("PlayerArrivedAtCity", new Dictionary<string, object> { { "city", city } });

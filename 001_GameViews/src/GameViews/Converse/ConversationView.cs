@@ -24,6 +24,7 @@ namespace GameViews.Converse
 
 		IConversation _conversation;
 		Dictionary<string, ConversationHistory> _histories = new Dictionary<string, ConversationHistory>();
+		DynamicEventHelper _eventHelper = new DynamicEventHelper();
 
 		void Awake()
 		{
@@ -31,6 +32,13 @@ namespace GameViews.Converse
 			optionsView.OnClickTopicStarterConversationOptionButton += topic => Continue(() => _conversation.ContinueWithTopic(topic));
 			optionsView.OnClickLinkConversationOptionButton += link => Continue(() => _conversation.ContinueWithLink(link));
 			optionsView.OnClickItemConversationOptionButton += item => Continue(() => _conversation.UseItemInConversation(item));
+			// The conversation ends when the journey does.
+			_eventHelper.AddListener("PlayerArrivedAtCity", (source, args) => Hide());
+		}
+
+		void OnDestroy()
+		{
+			_eventHelper.RemoveAllListeners();
 		}
 
 		protected override void OnShownValueChanged()
