@@ -257,7 +257,7 @@ namespace Tests
         }
 
         [Test]
-        public void WaitingHurriesTheJourneyToItsNextPart()
+        public void WaitingShowsTheNewspaperThenHurriesTheJourneyToItsNextPart()
         {
             PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
             var journey = player.activeJourney;
@@ -267,7 +267,11 @@ namespace Tests
             // At the journey's own pace, half an hour takes a second.
             Assert.IsTrue(until - clock.currentTime > Time.ForMinutes(30L));
 
+            PlayerTests.Type("FastStory");
             Click(kIcons + "wait");
+            EngineLoop.Step();
+            StringAssert.StartsWith("I bought a newspaper. The headline read: PARIS ", GameViews.Static.storyView.currentText);
+            Click("GameViews/StoryView/Contents/Continue(Clone)");
             PlayerTests.RunUntil(() => clock.currentTime >= until, 0.5f);
         }
 

@@ -5,12 +5,12 @@ using System.Linq;
 using Game.Luggage;
 using Game.Player;
 using GameData;
-using GameData.Clues;
 using GameData.Multiplayer;
 using GameResources.Items;
 using GameResources.MapData;
 using GameViews.BottomNav;
 using GameViews.FullScreenQuestion;
+using GameViews.Globe;
 using GameViews.Globe.Impl;
 using GameViews.InfoCard;
 using GameViews.Item;
@@ -276,10 +276,10 @@ namespace Tests
 
         /// <summary>
         /// The ghost comes from the route just travelled, and its group is selected as a click on it on the globe
-        /// does. Nothing in the game hands the player clues yet, so the clue's card is put in the row here.
+        /// does.
         /// </summary>
         [Test]
-        public void ATapOnAGhostOrAClueCardSelectsWhatItShows()
+        public void ATapOnAGhostCardSelectsItsGhost()
         {
             FlowTests.StartTrip();
             PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
@@ -296,14 +296,33 @@ namespace Tests
             GameData.Static.game.globeController.selectedGhostGroup = null;
             Click(card);
             Assert.AreSame(ghost, GameData.Static.game.globeController.selectedGhost);
+        }
 
-            ICityInfo lisbon = GameResources.Static.mapData.cities["Lisbon"];
-            Clue clue = Clue.CreateFactClueAboutCity(lisbon, "Lisbon's packet sails twice a week.", "The Lisbon packet sails twice a week.");
-            infoCards.infoCards = new List<InfoCard> { InfoCard.CreateInfoCardWithClue(clue) };
+        /// <summary>
+        /// The Merchant's answer about Paris is a clue about its journey to Bombay: kept after a second start, it
+        /// marks Bombay, shows as Bombay's card, and a tap on the card selects Paris. Asked about that journey next,
+        /// he does not tell it again.
+        /// </summary>
+        [Test]
+        public void AClueToldIsKeptMarksItsCitiesAndShowsAsACard()
+        {
+            FlowTests.StartTrip();
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
             EngineLoop.RunFor(1f);
-            Assert.AreEqual(clue.text, Cards<ClueCardView>().Single().GetComponentInChildren<Text>().text);
+            StoryViewsTests.ClickIcon("converse");
+            Click("GameViews/ConversationView/Options/OptionsContainer/TopicButton(Clone)");
+            Click("GameViews/ConversationView/Options/OptionsContainer/LinkButton(Clone)");
+            Assert.AreEqual("You know as much of that journey as I do.", ((GameViews.Converse.ConversationView)GameViews.Static.converseView).characterDialogText.text);
+            GameData.Static.game.Save();
+
+            GameScene.Restart(2f);
+            var globe = GameData.Static.game.globeController;
+            Assert.AreEqual(CityState.HasClue, ((City)GameViews.Static.globeView.cityManager.GetCityWithName("Bombay")).currentState);
+            globe.SelectCity(GameResources.Static.mapData.cities["Bombay"]);
+            EngineLoop.RunFor(1f);
+            StringAssert.EndsWith("\" - Merchant", Cards<ClueCardView>().Single().GetComponentInChildren<Text>().text);
             Click(Cards<ClueCardView>().Single());
-            Assert.AreEqual(lisbon, GameData.Static.game.globeController.selectedCity.cityInfo);
+            Assert.AreEqual("Paris", globe.selectedCity.cityInfo.name);
         }
 
         #endregion

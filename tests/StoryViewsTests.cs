@@ -30,7 +30,7 @@ namespace Tests
         }
 
         /// <summary>With the camera on the player, clicks the cloud menu's icon of that kind, as the player would.</summary>
-        static void ClickIcon(string kind)
+        internal static void ClickIcon(string kind)
         {
             GameData.Static.game.globeControls.FocusOnPlayer();
             EngineLoop.RunFor(0.5f);

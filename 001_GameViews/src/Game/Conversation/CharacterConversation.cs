@@ -96,6 +96,7 @@ namespace Game.Conversation {
 			ICityInfo city = topic.city;
 			playerDialog = "What can you tell me of " + city.displayName + "?";
 			Clue clue = GameData.Static.clueGeneration.ClueAboutCity(city, player.CluesForCity(city), _characterName);
+			player.AddClue(clue);
 			characterDialog = clue != null ? clue.StatementInContext(Clue.ClueContextType.SpeechAboutCity).ToUpperFirstCharacter() : "I know nothing more of " + city.displayName + ".";
 			_history.AddUsedTopic(topic);
 			_cityTalkedAbout = city;
@@ -111,6 +112,7 @@ namespace Game.Conversation {
 			playerDialog = "How might one travel from " + from.displayName + " to " + to.displayName + "?";
 			IJourneyInfo journey = from.outboundJourneys.First(j => j.destinationCity == to);
 			Clue clue = GameData.Static.clueGeneration.ClueAboutJourney(journey, player.CluesForCity(from), _characterName);
+			player.AddClue(clue);
 			characterDialog = clue != null ? clue.StatementInContext(Clue.ClueContextType.SpeechAboutCity).ToUpperFirstCharacter() : "You know as much of that journey as I do.";
 			_cityTalkedAbout = to;
 		}

@@ -65,6 +65,7 @@ namespace Game.Player
 		IList<string> exploredCityNames { get; set; }
 		bool storyContentSeenForExplore { get; set; }
 		IList<Clue> CluesForCity(ICityInfo city);
+		void AddClue(Clue clue);
 		bool canConverseToday { get; }
 		bool canBeg { get; }
 		bool canStayInHotel { get; }

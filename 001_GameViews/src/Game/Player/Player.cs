@@ -50,6 +50,7 @@ namespace Game.Player
 		bool _haveDied;
 		MoneyValue _amountSpentOnTrip;
 		List<string> _exploredCityNames;
+		List<Clue> _clues;
 		bool _storyContentSeenForExplore;
 		bool _firstMarketVisit;
 		bool _tutorialisedTimeSkip;
@@ -72,6 +73,7 @@ namespace Game.Player
 			_routeHistory = new RouteHistory();
 			_suitcases = new List<Suitcase>();
 			_exploredCityNames = new List<string>();
+			_clues = new List<Clue>();
 			_itemsBoughtInCity = new List<string>();
 			_purchasePrices = new Dictionary<string, MoneyValue>();
 			_extraLuggage = new Dictionary<string, int>();
@@ -506,11 +508,21 @@ namespace Game.Player
 		}
 
 		/// <summary>
-		/// Nothing in the game hands the player a clue yet, so no city has any.
+		/// The clues told so far about the city, that is about it alone or about a journey, route
+		/// or market that it is one end of.
 		/// </summary>
 		public IList<Clue> CluesForCity(ICityInfo city)
 		{
-			return new List<Clue>();
+			return _clues.Where(clue => clue.city == city || (clue.citiesOfClue != null && clue.citiesOfClue.Contains(city))).ToList();
+		}
+
+		/// <summary>
+		/// Keeps a clue the player is told; no clue (null) is nothing to keep.
+		/// </summary>
+		public void AddClue(Clue clue)
+		{
+			if (clue != null)
+				_clues.Add(clue);
 		}
 
 		public bool canConverseToday
@@ -1001,6 +1013,8 @@ namespace Game.Player
 			Utils.Save.DoSaveOrLoadFor(ref _haveDied, saveData, "haveDied", operation);
 			Utils.Save.DoSaveOrLoadFor(ref _amountSpentOnTrip, saveData, "amountSpentOnTrip", operation);
 			Utils.Save.DoSaveOrLoadFor(ref _exploredCityNames, saveData, "exploredCityNames", operation);
+			var clueTokens = _clues.Select(clue => clue.tokenOfData).ToList();
+			Utils.Save.DoSaveOrLoadFor(ref clueTokens, saveData, "clues", operation);
 			Utils.Save.DoSaveOrLoadFor(ref _storyContentSeenForExplore, saveData, "storyContentSeenForExplore", operation);
 			Utils.Save.DoSaveOrLoadFor(ref _firstMarketVisit, saveData, "firstMarketVisit", operation);
 			Utils.Save.DoSaveOrLoadFor(ref _tutorialisedTimeSkip, saveData, "tutorialisedTimeSkip", operation);
@@ -1014,6 +1028,7 @@ namespace Game.Player
 			if (operation == Utils.Save.Operation.Load)
 			{
 				SetMoney(moneyValue);
+				_clues = clueTokens.Select(token => new Clue(token)).ToList();
 				DynamicEvent.Raise("PlayerHealthChangedTo", new Dictionary<string, object> { { "health", health } });
 				DynamicEvent.Raise("PlayerRouteHistoryChanged");
 				DynamicEvent.Raise("PlayerChangedState", new Dictionary<string, object> { { "state", _state } });

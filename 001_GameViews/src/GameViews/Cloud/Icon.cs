@@ -91,7 +91,7 @@ namespace GameViews.Cloud
 					PlanOrDepart();
 					break;
 				case "wait":
-					WaitForNextPartOfJourney();
+					GetComponentInParent<CloudView>().StartCoroutine(ReadNewspaperThenWait());
 					break;
 				case "converse":
 					Static.converseView.Show();
@@ -154,6 +154,17 @@ namespace GameViews.Cloud
 			{
 				game.globeCameraControls.SetLookAtCoordinates(player.coordinates, game.globeCameraControls.globeDistance, true);
 			}
+		}
+
+		/// <summary>
+		/// The journey's newspaper is read first; once it is put down, the journey hurries on.
+		/// </summary>
+		IEnumerator ReadNewspaperThenWait()
+		{
+			Static.storyView.TellStoryFrom(":newspaper");
+			while (Static.storyView.hasStory)
+				yield return null;
+			WaitForNextPartOfJourney();
 		}
 
 		/// <summary>

@@ -12,5 +12,6 @@ namespace GameViews.Story
 		/// </summary>
 		string currentText { get; }
 		void EnableDebugFastMode();
+		void TellStoryFrom(string stitchPath);
 	}
 }

@@ -98,6 +98,7 @@ namespace GameViews.Story {
 					text += (string)content;
 				} else if (content is InsertClueFromGenericLocal) {
 					text += ((InsertClueFromGenericLocal)content).generatedText;
+					GameData.Static.player.AddClue (((InsertClueFromGenericLocal)content).generatedClue);
 				} else if (content is NextHeadingStyle && ((NextHeadingStyle)content).styleName == "chapter") {
 					Static.largeTitleView.ShowTitle (GameData.Static.random.currentSeedString);
 				}
