@@ -63,11 +63,20 @@ namespace Tests
             Run("RestartGameSkipIntro");
             Assert.IsFalse(game.prologueActive);
             Assert.AreEqual(4, GameData.Static.random.seedIndex);
+            Assert.AreEqual("This playthrough's seed:\n" + GameData.Static.random.currentSeedString,
+                ((GameViews.Settings.SettingsView)GameViews.Static.settingsView).seedStringText.text);
 
             Run("ResetGame");
             Assert.IsTrue(game.prologueActive);
             Assert.AreEqual(0, GameData.Static.random.seedIndex);
             Assert.AreEqual(0, saveCount);
+
+            // Reverting the only save leaves none, and the reload still runs.
+            Run("SaveGame");
+            before = game;
+            Run("RevertToPreviousSave");
+            Assert.AreEqual(0, saveCount);
+            Assert.AreNotSame(before, game);
         }
 
         [Test]

@@ -137,9 +137,18 @@ namespace Tests
             int trips;
             Assert.IsTrue(game.store.GetStat("num_trips_completed", out trips));
             Assert.AreEqual(1, trips);
+            Assert.IsTrue(game.store.GetStat("min_number_of_days_for_trip", out trips));
+            Assert.AreEqual(game.player.dayNumber, trips);
             Assert.IsTrue(game.store.GetAchievement("completed_trip"));
             Assert.IsTrue(game.epilogueActive);
             Assert.IsTrue(GameViews.Static.overviewView.isShown);
+
+            // The save made on arrival loads back in London, where the menu's RETURN opens the overview.
+            GameScene.Restart(3f);
+            Host.Program.Click("GameViews/CloudView/IconsCanvas/Icons/return");
+            EngineLoop.RunFor(2f);
+            Assert.IsTrue(GameViews.Static.overviewView.isShown);
+            Assert.IsTrue(GameObject.Find("OverviewViewView/ContinueButton"));
         }
 
         [Test]
@@ -175,9 +184,9 @@ namespace Tests
             StartTrip();
             Host.Program.RunLine("TeleportTo Paris");
             Host.Program.RunLine("SaveGame");
-            var save = Utils.Save.DoLoadFromUserData<Newtonsoft.Json.Linq.JObject>("Saves/Save1.bson");
-            save["player"] = "broken";
-            Utils.Save.DoSaveToUserData("Saves/Save1.bson", save);
+            byte[] damaged = Utils.UserData.ReadBytes("Saves/Save1.bson");
+            damaged[4] = 99;   // an unknown BSON type: the save can't be read, nor its description
+            Utils.UserData.WriteBytes("Saves/Save1.bson", damaged);
 
             // The release build's path: a debug build passes the exception on.
             Debug.isDebugBuild = false;

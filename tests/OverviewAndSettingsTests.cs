@@ -69,6 +69,8 @@ namespace Tests
             Assert.AreEqual("1 DAY", TextAt("Header/In X Days"));
             Assert.AreEqual("VISITED 1 OF " + GameData.Static.cities.visibleCities.Count + " CITIES", TextAt("Stats/OverviewStatistic(Clone)/Text"));
             Assert.IsTrue(paused);
+            EngineLoop.RunFor(3f);   // the statistics move on by themselves while the clock is paused
+            Assert.AreNotEqual("VISITED 1 OF " + GameData.Static.cities.visibleCities.Count + " CITIES", TextAt("Stats/OverviewStatistic(Clone)/Text"));
 
             Click("OverviewViewView/CancelButton");
             Assert.IsFalse(GameViews.Static.overviewView.isShown);

@@ -121,7 +121,7 @@ namespace Tests
 
             RunUntil(() => player.state == PlayerState.City, 400f);
             Assert.AreEqual("Lisbon", player.currentCity.name);
-            Assert.AreEqual(departureDay + journey.info.numberOfDays, player.dayNumber);
+            Assert.AreEqual(departureDay + journey.info.numberOfDays - 1, player.dayNumber);
             int healthPerDay = GameData.Static.journeyData.HealthEffectPerDayOfJourney(journey);
             Assert.Less(healthPerDay, 0);
             Assert.AreEqual(player.HealthFromInkHealth(10000 + journey.info.numberOfDays * healthPerDay), player.health);

@@ -78,7 +78,11 @@ namespace StoreBackend
 			return Change(() => _data.achievements[id] = achieved);
 		}
 
-		/// <summary>A stat that was never set reads 0, as the stats a store declares start; false before Initialise.</summary>
+		/// <summary>
+		/// A min_ or max_ stat that was never set is not set (false), so the first trip gives its value;
+		/// every other stat (the running totals) reads 0 until set, as the stats a store declares start.
+		/// False before Initialise.
+		/// </summary>
 		public bool GetStat(string id, out double value)
 		{
 			value = 0;
@@ -86,8 +90,7 @@ namespace StoreBackend
 			{
 				return false;
 			}
-			_data.stats.TryGetValue(id, out value);
-			return true;
+			return _data.stats.TryGetValue(id, out value) || !id.StartsWith("min_") && !id.StartsWith("max_");
 		}
 
 		public bool SetStat(string id, double value)

@@ -75,6 +75,15 @@ namespace Game
         {
             _reloadFlags = reloadFlags;
             _fixedSeedIndex = GameData.Static.random.debugFixedSeedIndex;
+            // The seed changes before the new scene is built, whose parts read it as they wake.
+            if ((reloadFlags & ReloadFlags.ResetRandomSeed) != 0)
+            {
+                GameData.Static.random.seedIndex = 0;
+            }
+            if ((reloadFlags & ReloadFlags.IncrementRandomSeed) != 0)
+            {
+                GameData.Static.random.StartNewSeed();
+            }
             _reloadRequested = true;
         }
 
@@ -128,14 +137,6 @@ namespace Game
             game.store.InitAndBeginValidation();
 
             GameData.Static.random.debugFixedSeedIndex = _fixedSeedIndex;
-            if ((flags & ReloadFlags.ResetRandomSeed) != 0)
-            {
-                GameData.Static.random.seedIndex = 0;
-            }
-            if ((flags & ReloadFlags.IncrementRandomSeed) != 0)
-            {
-                GameData.Static.random.StartNewSeed();
-            }
 
             if (!restart && game.Load())
             {

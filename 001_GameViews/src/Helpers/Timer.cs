@@ -73,7 +73,7 @@ public class Timer
 
     public void Loop()
     {
-        Loop(UnityEngine.Time.deltaTime);
+        Loop(UnityEngine.Time.unscaledDeltaTime);
     }
 
     public void Loop(float deltaTime)

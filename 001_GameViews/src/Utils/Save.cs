@@ -125,13 +125,21 @@ public static partial class Utils
         }
 
         /// <summary>
-        /// The "Description" entry of a saved ICustomSave value, or null if it has none.
+        /// The "Description" entry of a saved ICustomSave value, or null if it has none or the entry
+        /// is missing or can't be read.
         /// </summary>
         public static string DoLoadDescriptionFromUserData(string location)
         {
-            var data = ReadRoot(UserData.ReadBytes(location))[kRootKey] as JObject;
-            var description = data != null ? data[kDescriptionKey] : null;
-            return description != null ? (string)description : null;
+            try
+            {
+                var data = ReadRoot(UserData.ReadBytes(location))[kRootKey] as JObject;
+                var description = data != null ? data[kDescriptionKey] : null;
+                return description != null ? (string)description : null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         // Implementation

@@ -106,7 +106,7 @@ namespace Game.Player
 		}
 
 		/// <summary>
-		/// Follows the clock along the journey: a health change for each day that begins on the way,
+		/// Follows the clock along the journey: a health change for each of its days (the departure day the first),
 		/// the story points as they fall due, then arrival.
 		/// </summary>
 		void UpdateJourney()
@@ -215,7 +215,7 @@ namespace Game.Player
 			}
 		}
 
-		public bool allTravelDisabled { get { return _haveDied || completedRunthrough; } }
+		public bool allTravelDisabled { get { return _haveDied; } }
 
 		public bool allowJourneyUI { get { return _state == PlayerState.Travelling; } }
 
@@ -396,11 +396,11 @@ namespace Game.Player
 			}
 
 			var departureTime = NextDepartureTimeOf(journey);
-			var arrivalTime = Time.ForDays((long)departureTime.days + journey.info.numberOfDays) + journey.info.arrivalTime;
+			var arrivalTime = Time.ForDays((long)departureTime.days + journey.info.numberOfDays - 1) + journey.info.arrivalTime;
 			arrivalTime = Time.Max(arrivalTime, departureTime + Time.ForHours(1L));
 
 			_activeJourney = new ActiveJourney(journey, departureTime, arrivalTime);
-			_lastTravelDay = dayNumber;
+			_lastTravelDay = dayNumber - 1;
 			_currentCityName = null;
 			_extraLuggage.Clear();
 			_bribedJourneyName = null;
