@@ -58,28 +58,6 @@ namespace Tests
             PlayerTests.RunUntil(() => player.state == PlayerState.City, 200f);
         }
 
-        /// <summary>An incident of the playthrough, as the game would record it.</summary>
-        class Incident : IIncident
-        {
-            public Incident(string text, int clockTime)
-            {
-                this.text = text;
-                parseObject = ParseObject.Create("Incident");
-                parseObject["text"] = text;
-                parseObject["coordinates"] = "{0.55, 0.3}";
-                parseObject["clockTime"] = clockTime;
-            }
-
-            public string text { get; private set; }
-            public Vector2 coordinates { get { return new Vector2(0.55f, 0.3f); } }
-            public Utils.Time clockTime { get { return Utils.Time.zero; } }
-            public string transportType { get { return null; } }
-            public GameData.MoneyValue money { get { return GameData.MoneyValue.zero; } }
-            public int health { get { return 100; } }
-            public int dayAdjustedForDateLine { get { return 1; } }
-            public ParseObject parseObject { get; private set; }
-        }
-
         [Test]
         public void StartingCreatesAUserAndLogsInAndTheNextStartLogsInAsTheSameUser()
         {
@@ -112,11 +90,17 @@ namespace Tests
         [Test]
         public void ARefreshBringsOtherPlayersPlaythroughsAsGhostsWithTheirIncidents()
         {
-            // Another player on this device travels to Paris, with an incident on the way.
+            // Another player on this device travels to Paris: the story reports an incident on the way, kept on this device
+            // as the playthrough is not yet on the server, and another in Paris, uploaded.
             TravelToParis();
             GameScene.WaitFor(() => multiplayerData.currentPlaythroughId != null);
             string otherPlaythroughId = multiplayerData.currentPlaythroughId;
-            new SaveUploader().UploadIncident(new Incident("Fogg won at whist.", (int)GameData.Static.clock.currentTime.minutes - 60));
+            PlayerTests.Type("SetMoney 1234");
+            PlayerTests.Type("SetHealth 70");
+            GameData.Static.game.story.ContinueFrom(":journey_london_paris");
+            const string text = "At Dover a porter dropped one of our trunks into the harbour.";
+            Assert.AreEqual(2, player.historyOfIncidents.Count);
+            Assert.AreEqual("StoryReportedIncident", ((IncidentBase)player.historyOfIncidents.Last()).gameEvent);
             GameScene.WaitFor(() => ParseObject.GetQuery("Incident").FindAsync().Result.Any());
             GameData.Static.game.Save();
 
@@ -130,8 +114,10 @@ namespace Tests
             var otherGhost = multiplayerData.ghosts.First(ghost => ghost.parsePlaythroughId == otherPlaythroughId);
             Assert.IsFalse(otherGhost.isLocalPlayer);
             Assert.AreEqual("Paris", otherGhost.routeHistory.lastHistoryItem.journey.destinationCity.name);
-            Assert.AreEqual("Fogg won at whist.", otherGhost.incidents.Single().text);
-            Assert.AreEqual("Fogg won at whist.", multiplayerData.remoteIncidents.Single().text);
+            Assert.AreEqual(text, otherGhost.incidents.Single().text);
+            Assert.AreEqual(text, multiplayerData.remoteIncidents.Single().text);
+            Assert.AreEqual(1234, otherGhost.latestMoney.pounds);
+            Assert.AreEqual(70, otherGhost.latestHealth);
         }
 
         [Test]

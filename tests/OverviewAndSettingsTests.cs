@@ -269,9 +269,14 @@ namespace Tests
             CollectionAssert.Contains(statistics, "TOTAL AMOUNT SPENT: " + player.amountSpentOnTrip.ToStringWithCommas());
             Assert.IsTrue(statistics.Exists(s => s.StartsWith("FINISHING BALANCE: £")));
 
+            // The incident the story reported on the way is on the trail that the overview plays on the globe.
+            Assert.AreEqual("In the Bay of Biscay we saw a whale.", player.historyOfIncidents[0].text);
+            Assert.IsTrue(GameViews.Static.globeView.showLocalPlayerIncidentBreadcrumbTrail);
+
             Click("OverviewViewView/ContinueButton");
             EngineLoop.RunFor(2f);
             Assert.IsTrue(game.prologueActive);
+            Assert.IsEmpty(game.player.historyOfIncidents);
         }
     }
 }

@@ -1048,6 +1048,7 @@ namespace Game
             numberOfWins = Utils.UserData.ReadInt(numberOfWinsUserDataLocation, 0);
 
             _story = GetComponent<Story>();
+            _story.RegisterForAction("StoryReportedIncident", arguments => DynamicEvent.Raise("StoryReportedIncident", arguments));
             _globeController = GetComponent<GlobeController>();
             var globeCameraObject = gameObject.FindChildWithName("GlobeCamera");
             _globeCameraControls = globeCameraObject.GetComponent<GlobeCameraControls>();

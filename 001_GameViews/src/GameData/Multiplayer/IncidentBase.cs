@@ -12,7 +12,7 @@ namespace GameData.Multiplayer
 
 	public abstract class IncidentBase : IIncident
 	{
-		static readonly ICollection<string> highPriorityEvents = new HashSet<string>() {
+		public static readonly ICollection<string> highPriorityEvents = new HashSet<string>() {
 			"StoryReportedIncident",
 			"PlayerDidLoseAllSuitcases",
 			"PlayerDidLoseSuitcase",

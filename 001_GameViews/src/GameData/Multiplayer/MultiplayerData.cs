@@ -35,6 +35,14 @@ namespace GameData.Multiplayer
 			{
 				OnMultiplayerLoggedIn();
 			});
+			// The player's own incidents: each high-priority event records one, with the event's text.
+			foreach (var gameEvent in IncidentBase.highPriorityEvents)
+			{
+				_eventHelper.AddListener( gameEvent, (source, data) =>
+				{
+					AddLocalIncident( PlayerIncident( gameEvent, data.data.GetOrDefault( "text" ) as string ) );
+				});
+			}
 		}
 		
 		void OnDestroy()
@@ -117,6 +125,8 @@ namespace GameData.Multiplayer
 
 		public void StartNewPlaythrough()
 		{
+			// A new list, so ghosts of the trip before keep theirs.
+			_localIncidents = new List<IIncident>();
 			var parseS = parseSaveUploader;
 			if (parseS != null)
 			{
@@ -219,6 +229,25 @@ namespace GameData.Multiplayer
 			}
 		}
 		
+		/// <summary>
+		/// An incident of the player as things stand: where, when, how travelling, money, health and day.
+		/// </summary>
+		static IIncident PlayerIncident( string gameEvent, string text )
+		{
+			var player = Static.player;
+			var coordinates = player.coordinates;
+			var incident = ParseObject.Create( "Incident" );
+			incident["text"] = text;
+			incident["coordinates"] = string.Format( System.Globalization.CultureInfo.InvariantCulture, "{{{0}, {1}}}", coordinates.x, coordinates.y );
+			incident["clockTime"] = (int)Static.clock.currentTime.minutes;
+			incident["transportType"] = player.mostRecentTransportType;
+			incident["gameEvent"] = gameEvent;
+			incident["moneyInPence"] = (int)player.money.pence;
+			incident["health"] = player.health;
+			incident["dayAdjustedForDateLine"] = player.dayNumberAdjustedForDateLine;
+			return ParseIncident.IncidentWithParseObject( incident );
+		}
+
 		void OnMultiplayerLoggedIn()
 		{
 			this.Refresh();
