@@ -52,7 +52,7 @@ namespace Tests
             story.state.storyVariableObserver = observer;
 
             StoryChunk chunk = story.ContinueFrom("journey_london_paris");
-            Assert.AreEqual("The journey from London to Paris went on.", chunk.Content[0]);
+            Assert.AreEqual("The journey from London to Paris went on. At Dover a porter dropped one of our trunks into the harbour.", chunk.Content[0]);
             Assert.AreEqual("Attend to Monsieur Fogg", chunk.Options[1].title);
 
             chunk = story.ContinueFrom(chunk.Options[1].linkPath);
