@@ -1053,6 +1053,7 @@ namespace Game
             _story = GetComponent<Story>();
             // The story's "pay" action pays its pounds into the player's money (a loan, a bank's funds).
             _story.RegisterForAction("pay", arguments => player.GainMoney(MoneyValue.ForPounds(System.Convert.ToInt64(arguments["pounds"]))));
+            _story.RegisterForAction("StoryReportedIncident", arguments => DynamicEvent.Raise("StoryReportedIncident", arguments));
             _globeController = GetComponent<GlobeController>();
             var globeCameraObject = gameObject.FindChildWithName("GlobeCamera");
             _globeCameraControls = globeCameraObject.GetComponent<GlobeCameraControls>();
