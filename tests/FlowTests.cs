@@ -153,7 +153,11 @@ namespace Tests
             Host.Program.Click("GameViews/CloudView/IconsCanvas/Icons/return");
             EngineLoop.RunFor(2f);
             Assert.IsTrue(GameViews.Static.overviewView.isShown);
-            Assert.IsTrue(GameObject.Find("OverviewViewView/ContinueButton"));
+
+            // Its Continue begins the next trip, as after the live completion.
+            Host.Program.Click("OverviewViewView/ContinueButton");
+            EngineLoop.RunFor(game.gameController.introTime + 5f);
+            Assert.AreEqual(1, game.player.dayNumber);
         }
 
         [Test]

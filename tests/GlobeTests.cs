@@ -229,6 +229,16 @@ namespace Tests
         }
 
         [Test]
+        public void AClockTapRebuildsTheMenuOnceItsHourHasPassed()
+        {
+            InCityAt("Paris", 6L);
+            Assert.IsFalse(GameObject.Find(kIcons + "market").GetComponent<Button>().interactable);
+            PlayerTests.Type("key Space");
+            EngineLoop.RunFor(1f);
+            Assert.IsTrue(GameObject.Find(kIcons + "market").GetComponent<Button>().interactable);
+        }
+
+        [Test]
         public void TheCityChoicesPassTheTimeTheyName()
         {
             InCityAt("Paris", 12L);

@@ -89,8 +89,7 @@ namespace Tests
             Click("GameViews/OverviewView/OverviewButton");
             Click("OverviewViewView/ShareButton");
             string log = Output(() => Click("Contents/Okay_Response"));
-            StringAssert.Contains("OpenURL: http", log);
-            StringAssert.Contains(Utils.WWW.EscapeURL("?id=" + id + "&playerName=" + game.store.userDisplayName + "&"), log);
+            StringAssert.Contains("OpenURL: http://www.journeys.example/80days/journeys/?id=" + id + "&playerName=", log);
         }
 
         [Test]

@@ -80,6 +80,12 @@ namespace Game.Player
 			_healthInInk = kMaximumHealth * kInkHealthPerHealthPoint;
 
 			_eventHelper.AddListener("MarketRequestedClose", (source, args) => _firstMarketVisit = true);
+			// A clock tap or a menu choice has passed its time: the menu follows the new hour.
+			_eventHelper.AddListener("ClockFinishedTimeCommandOnLayer", (source, args) =>
+			{
+				if ((ClockLayer)args.data["layer"] == ClockLayer.ClockTapSkip)
+					DynamicEvent.Raise("PlayerSkippedClock");
+			});
 		}
 
 		void OnDestroy()
@@ -460,7 +466,6 @@ namespace Game.Player
 				return false;
 
 			clock.PassTimeForPeriod(Time.ForHours(1L), GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
-			DynamicEvent.Raise("PlayerSkippedClock");
 			return true;
 		}
 

@@ -107,6 +107,8 @@ namespace GameViews.Cloud
 					Static.converseView.ShowWithFogg();
 					break;
 				case "return":
+					// The trip is over, as at its completion: the overview's Continue begins the next.
+					game.epilogueActive = true;
 					Static.overviewView.OpenInGameCompleteMode();
 					break;
 			}
@@ -115,8 +117,6 @@ namespace GameViews.Cloud
 		static void PassTime(Time period)
 		{
 			clock.PassTimeForPeriod(period, GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
-			// The menu follows what the choice changed (a transfer begun, money begged).
-			DynamicEvent.Raise("PlayerSkippedClock");
 		}
 
 		/// <summary>
