@@ -273,11 +273,10 @@ namespace Tests
         {
             PlayerTests.Type("SetMoney 0");
             InCityAt("Paris", 12L);
-            bool begged = false;
-            DynamicEvent.AddListener("PlayerWentBegging", (source, args) => begged = true);
             Click(kIcons + "beg");
             Assert.AreEqual(MoneyValue.ForPounds(5L), player.money);
-            Assert.IsTrue(begged);
+            // An incident of the player's, with the story's words for it.
+            Assert.AreEqual("I begged in the street for a few pounds.", player.historyOfIncidents.Single().text);
         }
 
         [Test]

@@ -125,6 +125,7 @@ namespace Tests
         {
             PlayerTests.Type("TeleportTo Lisbon");
             PlayerTests.Board(PlayerTests.Journey("Lisbon", "London"));
+            GameData.Static.game.story.ContinueFrom(":journey_london_paris");   // the story reports an incident on the way
             PlayerTests.RunUntil(() => player.state == PlayerState.City, 400f);
             Assert.IsTrue(player.completedRunthrough);
 
@@ -135,6 +136,15 @@ namespace Tests
             var saved = Utils.Save.DoLoadFromUserData<Ghost>("Multiplayer/Ghosts/completion1.bson");
             Assert.IsTrue(saved.isLocalPlayer);
             Assert.AreEqual("London", saved.routeHistory.lastHistoryItem.journey.destinationCity.name);
+            // With its incident: the trunk lost at Dover, where and when, and the player's state then.
+            IIncident kept = ghost.incidents.Single(), loaded = saved.incidents.Single();
+            Assert.AreEqual("At Dover a porter dropped one of our trunks into the harbour.", loaded.text);
+            Assert.AreEqual(kept.coordinates, loaded.coordinates);
+            Assert.AreEqual(kept.clockTime, loaded.clockTime);
+            Assert.AreEqual(kept.transportType, loaded.transportType);
+            Assert.AreEqual(kept.money, loaded.money);
+            Assert.AreEqual(kept.health, loaded.health);
+            Assert.AreEqual(kept.dayAdjustedForDateLine, loaded.dayAdjustedForDateLine);
 
             Host.Program.Click("OverviewViewView/ContinueButton");
             EngineLoop.RunFor(GameData.Static.game.gameController.introTime + 5f);

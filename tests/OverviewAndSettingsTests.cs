@@ -68,13 +68,29 @@ namespace Tests
             Assert.AreEqual("AROUND THE WORLD IN", TextAt("Header/Around the world in"));
             Assert.AreEqual("1 DAY", TextAt("Header/In X Days"));
             Assert.AreEqual("VISITED 1 OF " + GameData.Static.cities.visibleCities.Count + " CITIES", TextAt("Stats/OverviewStatistic(Clone)/Text"));
-            Assert.IsTrue(paused);
+            Assert.IsTrue(GameData.Static.clock.IsLayerActive(GameData.ClockLayer.PlayerPause));
             EngineLoop.RunFor(3f);   // the statistics move on by themselves while the clock is paused
             Assert.AreNotEqual("VISITED 1 OF " + GameData.Static.cities.visibleCities.Count + " CITIES", TextAt("Stats/OverviewStatistic(Clone)/Text"));
 
             Click("OverviewViewView/CancelButton");
             Assert.IsFalse(GameViews.Static.overviewView.isShown);
-            Assert.IsFalse(paused);
+            Assert.IsFalse(GameData.Static.clock.IsLayerActive(GameData.ClockLayer.PlayerPause));
+        }
+
+        [Test]
+        public void TheOverviewPlaysTheTripsIncidentsOnTheGlobe()
+        {
+            // A trunk lost at Dover on the way to Paris; then far away, as notes keep clear of the player.
+            FlowTests.StartTrip();
+            GameScene.WaitFor(() => GameData.Static.multiplayerData.isLoggedIn);
+            PlayerTests.Board(PlayerTests.Journey("London", "Paris"));
+            PlayerTests.RunUntil(() => game.player.state == Game.Player.PlayerState.City, 200f);
+            Host.Program.RunLine("TeleportTo HongKong");
+            Click("GameViews/OverviewView/OverviewButton");
+
+            PlayerTests.RunUntil(() => GameObject.Find("GameViews/GlobeView/UICanvas/GlobeIncidentView(Clone)") != null, 10f);
+            EngineLoop.Step();
+            Assert.AreEqual("At Dover a porter dropped one of our trunks into the harbour.", TextAt("GlobeIncidentView(Clone)/IncidentText"));
         }
 
         [Test]

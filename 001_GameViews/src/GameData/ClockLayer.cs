@@ -10,6 +10,7 @@ namespace GameData
         ExternalPause,
         FullScreenQuestionPause,
         DebugPause,
+        PlayerPause,
         ClockTapSkip,
         Default
     }

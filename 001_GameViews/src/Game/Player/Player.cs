@@ -603,10 +603,12 @@ namespace Game.Player
 
 		public void SetClockPaused(bool paused)
 		{
+			// Stops the game's clock only: unlike a full-screen pause, the engine's time goes on (the
+			// overview plays the trail on the globe behind it).
 			if (paused)
-				clock.PauseTime(ClockLayer.ExternalPause);
+				clock.PauseTime(ClockLayer.PlayerPause);
 			else
-				clock.CancelTimeCommandForLayer(ClockLayer.ExternalPause);
+				clock.CancelTimeCommandForLayer(ClockLayer.PlayerPause);
 		}
 
 		public bool won { get { return completedRunthrough && dayNumberAdjustedForDateLine <= 80; } }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Game.Player;
 using GameData;
@@ -81,7 +82,8 @@ namespace GameViews.Cloud
 					break;
 				case "beg":
 					player.GainMoney(MoneyValue.ForPounds(player.ValueOfInkCounter("begging_pounds")));
-					DynamicEvent.Raise("PlayerWentBegging");
+					// The incident recorded for it takes its text from the story.
+					DynamicEvent.Raise("PlayerWentBegging", new Dictionary<string, object> { { "text", game.story.state.GetVariable("begging_text") } });
 					PassTime(Time.ForHours(3L));
 					break;
 				case "explore":

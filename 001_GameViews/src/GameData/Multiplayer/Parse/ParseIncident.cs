@@ -2,6 +2,7 @@ using UnityEngine;
 using GameData.Multiplayer.Parse;
 using GameData.Multiplayer.Model;
 using Parse;
+using Newtonsoft.Json;
 
 
 namespace GameData.Multiplayer.Parse
@@ -49,8 +50,17 @@ namespace GameData.Multiplayer.Parse
 		}
 
 		/// <summary>
-		/// Factory method; the constructor stays private so incidents are only built from server
-		/// objects.
+		/// For a saved ghost's incidents, read back through their properties without their server
+		/// object.
+		/// </summary>
+		[JsonConstructor]
+		ParseIncident()
+		{
+		}
+
+		/// <summary>
+		/// Factory method; the constructors stay private so incidents are only built from server
+		/// objects, or read back from a save.
 		/// </summary>
 		public static IIncident IncidentWithParseObject( ParseObject parseObject )
 		{
