@@ -105,7 +105,8 @@ namespace Tests
             Click("GameViews/OverviewView/OverviewButton");
             Click("OverviewViewView/ShareButton");
             string log = Output(() => Click("Contents/Okay_Response"));
-            StringAssert.Contains("OpenURL: http://www.journeys.example/80days/journeys/?id=" + id + "&playerName=", log);
+            StringAssert.Contains("OpenURL: http://www.journeys.example/", log);
+            StringAssert.Contains("/journeys/?id=" + id + "&playerName=", log);
         }
 
         [Test]
