@@ -81,7 +81,7 @@ namespace Game.Player
 
 			_eventHelper.AddListener("MarketRequestedClose", (source, args) => _firstMarketVisit = true);
 			// A clock tap or a menu choice has passed its time: the menu follows the new hour.
-			_eventHelper.AddListener("ClockFinishedTimeCommandOnLayer", (source, args) =>
+			_eventHelper.AddListener(GameData.Constants.kEvent_ClockFinishedTimeCommandOnLayer, (source, args) =>
 			{
 				if ((ClockLayer)args.data["layer"] == ClockLayer.ClockTapSkip)
 					DynamicEvent.Raise("PlayerSkippedClock");
