@@ -71,7 +71,7 @@ namespace Game.Conversation {
 		/// Items round-trip by name: saving writes each item's name, loading looks it up in
 		/// itemData.items, so a name absent there fails the load.
 		/// </summary>
-		[JsonProperty] HashSet<string> usedItemNames {
+		[JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)] HashSet<string> usedItemNames {
 			get {
 				var output = new HashSet<string>();
 				foreach (var item in _usedItems)
