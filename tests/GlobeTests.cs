@@ -78,6 +78,12 @@ namespace Tests
         [Test]
         public void TheJourneysFromTheCurrentCityShowWithTheirCost()
         {
+            // The mouse over Paris shows the route there at once.
+            IJourneyInfo toParis = player.CurrentAvailableJourneyFor(City("Paris").cityInfo);
+            Input.SimulateMouse(Camera.main.WorldToScreenPoint(City("Paris").GetGameObject().transform.position), 0, false);
+            EngineLoop.RunFrames(2);
+            Assert.IsTrue(globeView.journeyManager.mutableJourneys[toParis].isPartOfProjectedJourney);
+
             game.globeController.SelectCity(City("Paris").cityInfo);
             EngineLoop.RunFor(0.5f);
 
@@ -88,7 +94,6 @@ namespace Tests
                 Assert.AreEqual(journey.surfaceDistance, line.discoveredDistance, 1e-4);
             }
             var cost = GameObject.Find("GameViews/GlobeView/UICanvas/SelectedJourneyCostIcon/CostText");
-            IJourneyInfo toParis = player.CurrentAvailableJourneyFor(City("Paris").cityInfo);
             Assert.AreEqual("£" + GameData.Static.journeyData.CostOfTicketForJourney(toParis).pounds, cost.GetComponent<Text>().text);
         }
 

@@ -91,15 +91,17 @@ namespace Game
 		private GameViews.Globe.IMutableCity  _hoverCity   = null;
 		public GameViews.Globe.IMutableCity  hoverCity   { get {return _hoverCity;}   private set
 		{
-			// Same change guard as selectedCity. Unlike that setter, this one touches the player
-			// before checking it for null.
+			// Same change guard as selectedCity. Like that setter, this one checks the player
+			// for null before touching it.
 			if (value != _hoverCity)
 			{
 				if (_hoverCity != null) {
 					_hoverCity.isHovered      = false;
 					// Clears the hover route so the journey highlight drops any route to the
 					// previous hover city.
-					player.hoverRouteFinder   = null;
+					if (player != null) {
+						player.hoverRouteFinder   = null;
+					}
 				}
 				if (value != null) {
 					value.isHovered = true;
@@ -132,9 +134,10 @@ namespace Game
 					}
 				}
 				
-				// Hover changes refresh the cursor but do not mark journeys dirty. Hover route
-				// lines therefore appear only on the next journey refresh.
+				// Hover changes refresh the cursor and mark journeys dirty so hover route
+				// lines update on the next frame.
 				RefreshCursor();
+				MarkJourneyAppearanceDirty();
 			}
 		} }
 		
