@@ -485,19 +485,19 @@ namespace GameData.Journeys
             // Determine the points to be in our new route.
             //
             float distScannedThroughOrigRoute = divertAtDistance - distanceToJoinRoute;
-            // Past the last route there's nothing to cut, and the next line then uses null, so a
-            // divert point past the journey's end throws.
+            // Past the last route there's nothing to cut, so the join route then starts at the
+            // initial journey's destination.
             InterCityRoute currOrigRoute = numInitialInterCityRoutesUsed < origRoutes.Count ? origRoutes[numInitialInterCityRoutesUsed] : null;
 
             ICityInfo      cityAtStartOfOrigRoute = (currOrigRoute != null) ? currOrigRoute.startCity : initialJourney.destinationCity;
             joinRoute = new InterCityRoute( cityAtStartOfOrigRoute );
 
-            var origRoutePoints = currOrigRoute.routePoints;
-            UnityEngine.Vector2 currPoint = origRoutePoints[0];
+            var origRoutePoints = (currOrigRoute != null) ? currOrigRoute.routePoints : null;
+            UnityEngine.Vector2 currPoint = (origRoutePoints != null) ? origRoutePoints[0] : cityAtStartOfOrigRoute.location;
             joinRoute.AddRoutePoint( currPoint );
 
             float distTillEndOfCurrOrigRouteSection = 0f;
-            for ( int i = 1; i < origRoutePoints.Count; ++i )
+            for ( int i = 1; origRoutePoints != null && i < origRoutePoints.Count; ++i )
             {
                 UnityEngine.Vector2 nextPoint       = origRoutePoints[i];
 
