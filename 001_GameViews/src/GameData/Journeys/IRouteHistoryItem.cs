@@ -309,9 +309,9 @@ namespace GameData.Journeys
 
                 data["routeWithTiming"] = _journeyWithTiming.parseData;
                 // These times are written for the loader, which rebuilds the journey's timing from
-                // them; they are the progress-adjusted times, not the raw departure and arrival.
-                data["_startTime"] = startTime.minutes;
-                data["_endTime"]   = endTime.minutes;
+                // them; they are the raw departure and arrival, not the progress-adjusted times.
+                data["_startTime"] = _journeyWithTiming.departureTime.minutes;
+                data["_endTime"]   = _journeyWithTiming.arrivalTime.minutes;
                 data["_initialProgress"] = _initialProgress;
                 data["_partialProgress"] = _partialProgress;
                 data["transportType"] = transportType;
