@@ -85,13 +85,14 @@ namespace GameData
 
         public override string ToString()
         {
-            // The sign shows only on the pounds; e.g. 1000 pence prints as £4/40d.
-            return "£" + pounds.ToString() + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
+            // The sign shows on the pounds, or before a zero pound part; e.g. 1000 pence prints as
+            // £4/40d and -50 pence as £-0/50d.
+            return "£" + (pence < 0 && pounds == 0 ? "-" : "") + pounds.ToString() + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
         }
 
         public string ToStringWithCommas()
         {
-            return "£" + string.Format("{0:N0}", pounds).ToString() + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
+            return "£" + (pence < 0 && pounds == 0 ? "-" : "") + string.Format("{0:N0}", pounds).ToString() + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
         }
 
         /// <summary>
