@@ -477,7 +477,7 @@ namespace GameData.Multiplayer
 					return otherItem.parsePlaythroughId == parsePlaythroughId;
 				}
 
-				if (otherItem.isLocalPlayer && this.isLocalPlayer) {
+				if (otherItem.isLocalPlayer && this.isLocalPlayer && String.IsNullOrEmpty(otherItem.parsePlaythroughId) && String.IsNullOrEmpty(parsePlaythroughId)) {
 					return otherItem.completionIndex == this.completionIndex;
 				}
 			}
