@@ -119,7 +119,7 @@ namespace GameData.Multiplayer
 		public IList<IIncident> localIncidents
 		{
 			get {
-				return _localIncidents.AsReadOnly();
+				return new System.Collections.ObjectModel.ReadOnlyCollection<IIncident>(_localIncidents);
 			}
 		}
 
