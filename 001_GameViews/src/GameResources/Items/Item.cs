@@ -170,6 +170,9 @@ namespace GameResources.Items
     /// </summary>
     public bool DoesItemWorkOnCharacterWithCharacteristics( ReadOnlyCollection<string> tags )
     {
+      if( npcTypes == null )
+        return false;
+
       var intersection = new HashSet<string>(npcTypes);
       intersection.IntersectWith(tags);
 
