@@ -223,14 +223,14 @@ namespace GameResources.MapData
         }
 
         /// <summary>
-        /// Uses the first via city scheduled on that day; days with no via city fall back to the
-        /// default story time.
+        /// Uses the first via city scheduled on that day with an hour set; days with no such via
+        /// city fall back to the default story time.
         /// </summary>
         public Utils.Time TimeOfContentOnDay(int dayNumber)
         {
             foreach (var viaCity in viaCities)
             {
-                if (viaCity.onDay == dayNumber)
+                if (viaCity.onDay == dayNumber && viaCity.hourOfDay != kInvalidHourOfDay)
                     return Utils.Time.ForHours(viaCity.hourOfDay);
             }
 
