@@ -158,7 +158,7 @@ namespace GameViews.Globe
                 
                 // This is polled every frame because a story can finish without raising any of the
                 // events listened for. The highlight tracks storySectionWaitingToStart.
-                if(storySectionWaitingToStart)
+                if(storySectionWaitingToStart || highlighted)
                 {
                     UpdateVisualState();
                 }
