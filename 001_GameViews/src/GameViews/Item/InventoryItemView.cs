@@ -211,7 +211,6 @@ namespace GameViews.Item
         }
 
         void ConvertToMarketItemView() {
-            player.DropInventoryItem ( InventoryItem, InventoryItem.quantity );
             GameData.MarketItem marketItem = GetMarketItemFromItem ( item );
             MarketItemView newItemView = marketAndLuggageView.marketView.CreateItemView ( marketItem );
             marketAndLuggageView.marketView.marketItemGrid.AddItem ( newItemView );
