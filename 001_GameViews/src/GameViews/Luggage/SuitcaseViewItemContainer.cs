@@ -75,7 +75,7 @@ namespace GameViews.Luggage
         public Vector2 SuitcasePositionToScreenPosition(Game.Luggage.SuitcasePosition suitcasePosition)
         {
             Vector2 result = new Vector2(rectTransform.position.x, rectTransform.position.y);
-            result -= new Vector2(rectTransform.GetWidth() * rectTransform.lossyScale.x * 0.5f, rectTransform.GetHeight() * rectTransform.lossyScale.y);
+            result -= new Vector2(rectTransform.GetWidth() * rectTransform.lossyScale.x * 0.5f, rectTransform.GetHeight() * rectTransform.lossyScale.y * 0.5f);
             result += Vector2.Scale(suitcasePosition, itemBlockSize);
 
             return result;
