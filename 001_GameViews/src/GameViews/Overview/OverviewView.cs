@@ -273,12 +273,11 @@ namespace GameViews.Overview
 
 				string urlStr = "http://" + 
 					(domain != null ? domain : PARSE_ORG_STR) + 
-						"/80days/journeys/?id=" + playthroughID;
-				if (playerName != null) urlStr += "&playerName=" + playerName;
+						"/80days/journeys/?id=" + Utils.WWW.EscapeURL(playthroughID);
+				if (playerName != null) urlStr += "&playerName=" + Utils.WWW.EscapeURL(playerName);
 				urlStr += "&platform=desktop";
 				
-				// The whole URL, scheme included, is escaped after assembly.
-				urlStr = Utils.WWW.EscapeURL(urlStr);
+				// Query values are escaped as they are appended; the scheme and separators stay as they are.
 				Utils.Log("Generated share URL is: " + urlStr);
 
 				QuestionData shareQuestionData = new QuestionData();
