@@ -20,6 +20,9 @@ namespace GameViews.Settings
 			}
 			
 			// Acts as a toggle based on the settings view's current state.
+			if (gameController == null) {
+				return;
+			}
 			if (settingsView.isShown) {
 				gameController.HideSettingsView();
 			} else {
