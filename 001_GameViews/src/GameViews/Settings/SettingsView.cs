@@ -431,14 +431,13 @@ namespace GameViews.Settings
 
                 String to = "80days-feedback-desktop@studio.example";
 
-                string mailto = "mailto:" + to + "?subject=" + body;
+                string mailto = "mailto:" + to + "?subject=" + Utils.WWW.EscapeURL(body).Replace("+", "%20");
                 if (miscInfo != null)
                 {
-                    mailto += "&body=" + miscInfo;
+                    mailto += "&body=" + Utils.WWW.EscapeURL(miscInfo).Replace("+", "%20");
                 }
-                // The whole mailto string is escaped, so the subject and body survive spaces and
-                // line breaks.
-                mailto = Utils.WWW.EscapeURL(mailto);
+                // The subject and body are escaped separately, so they survive spaces and line
+                // breaks.
                 Utils.Log("Using URL to send email: " + mailto);
                 Application.OpenURL(mailto);
             };
