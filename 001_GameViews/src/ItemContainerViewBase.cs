@@ -73,14 +73,14 @@ public abstract class ItemContainerViewBase : MarketLuggageViewRectTransformUIBa
 	}
 
 	/// <summary>
-	/// Goes backwards through the list. DestroyItemView is given the slot's item without checking
-	/// whether the slot is empty.
+	/// Goes backwards through the list. DestroyItemView is given the slot's item only when
+	/// the slot is not empty.
 	/// </summary>
 	protected void ClearItemSlotItems()
 	{
 		for (int i=itemSlots.Count-1; i>=0; i--)
 		{
-			DestroyItemView(itemSlots[i].item);
+			if (!itemSlots[i].IsEmpty) {DestroyItemView(itemSlots[i].item);}
 		}
 	}
 
