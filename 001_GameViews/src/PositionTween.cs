@@ -7,8 +7,9 @@ public class PositionTween : MonoBehaviour
 
 	void Start()
 	{
-		// Replaces whatever tween was set in the Inspector with a fresh default one.
-		tween = new Vector2Tween ();	
+		// Keeps the tween set in the Inspector; creates a fresh default one only if none was set.
+		if (tween == null)
+			tween = new Vector2Tween ();	
 	}
 
 	void Update()
