@@ -25,7 +25,7 @@ public class SentenceLayoutController : MonoBehaviour, ILayoutGroup {
 	[HideInInspector]
 	public bool confirmed = false;
 
-	private bool _animatablesDirty = false;
+	private bool _animatablesDirty = true;
 	private List<AnimatableRect> _animatableChildren;
 
 	private float _measuredHeight = 0f;
