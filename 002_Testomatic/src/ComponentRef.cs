@@ -9,9 +9,20 @@ namespace Testomatic
 		[SerializeField] string m_typeName;
 		[SerializeField] GameObjectRef m_gameObjectRef;
 		#region public properties
-		public System.Type type { get { return System.Type.GetType(m_typeName); } 
+		public System.Type type { get { return FindType(m_typeName); } 
 			private set { m_typeName = value.FullName; }
 		}		
+		static System.Type FindType(string typeName)
+		{
+			var t = System.Type.GetType(typeName);
+			if (t != null) { return t; }
+			foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				t = assembly.GetType(typeName);
+				if (t != null) { return t; }
+			}
+			return null;
+		}
 		/// <summary>
 		/// simple name of object that will be used to print object to user
 		/// </summary>
