@@ -107,6 +107,7 @@ public class TestRunner : ScriptableObject
 
 	public void ClearResults()
 	{
+		m_isRunningTests = false;
 		m_testResult = null;
 	}
 
