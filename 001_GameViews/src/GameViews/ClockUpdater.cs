@@ -137,8 +137,8 @@ public class ClockUpdater : MonoBehaviour
 			if (iClock != null)
 			{
 				Utils.Time time = iClock.currentTime;
-				long minutes = (long)(time.minutesPart.minutes);
-				long hours = (long)(time.hoursPart.hours);
+				long minutes = time.minutesPart.minutes;
+				long hours = time.hoursPart.hours;
 				// 12-hour display: hour 0 shows as 12 AM, 12 as 12 PM, 13 as 1 PM; minutes are
 				// zero-padded, so 9:05 shows "9:05 AM".
 				string meridiem = (hours < 12) ? "AM" : "PM";

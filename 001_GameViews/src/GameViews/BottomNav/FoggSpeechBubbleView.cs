@@ -112,7 +112,7 @@ namespace GameViews.BottomNav
 
         public void AddButton(string text)
         {
-            var buttonView = (FoggSpeechBubbleButtonView)Instantiate(buttonPrefab);
+            var buttonView = Instantiate(buttonPrefab);
             buttonView.transform.SetParent(extraContents, false);
 
             buttonView.SetText(text);
@@ -125,7 +125,7 @@ namespace GameViews.BottomNav
 
         public void AddBribeButton(Game.BribeChoice bribe)
         {
-			var buttonView = (FoggSpeechBubbleBribeButtonView)Instantiate(bribeButtonPrefab);
+			var buttonView = Instantiate(bribeButtonPrefab);
             buttonView.transform.SetParent(extraContents, false);
 
 			// buttons.Count+1 makes the first bribe button mean one day, the second two, and so

@@ -88,7 +88,7 @@ namespace GameViews.Converse
 		
 		public void AddItemButton(IItem item)
 		{
-			ItemConversationOptionButton itemButton = (ItemConversationOptionButton)GameObject.Instantiate(itemConversationOptionButtonPrefab);
+			ItemConversationOptionButton itemButton = GameObject.Instantiate(itemConversationOptionButtonPrefab);
 			itemButton.optionsView = this;
 			itemButton.item = item;
 			itemButton.OnClick += HandleOnClickButton;
@@ -100,7 +100,7 @@ namespace GameViews.Converse
 		
 		public void AddTopicStarter(ConversationTopic conversationTopic)
 		{
-			TopicStarterConversationOptionButton topicStarterButton = (TopicStarterConversationOptionButton)GameObject.Instantiate(topicStarterConversationOptionButtonPrefab);
+			TopicStarterConversationOptionButton topicStarterButton = GameObject.Instantiate(topicStarterConversationOptionButtonPrefab);
 			topicStarterButton.optionsView = this;
 			topicStarterButton.conversationTopic = conversationTopic;
 			topicStarterButton.OnClick += HandleOnClickButton;
@@ -110,7 +110,7 @@ namespace GameViews.Converse
 		
 		public void AddLink(ConverseLink link)
 		{
-			LinkConversationOptionButton linkButton = (LinkConversationOptionButton)GameObject.Instantiate(linkConversationOptionButtonPrefab);
+			LinkConversationOptionButton linkButton = GameObject.Instantiate(linkConversationOptionButtonPrefab);
 			linkButton.optionsView = this;
 			linkButton.link = link;
 			linkButton.OnClick += HandleOnClickButton;

@@ -345,7 +345,7 @@ namespace GameViews.InfoCard
 		
 		InfoCardView CreateClueCardSubview(ClueInfoCard clueCard)
 		{
-			ClueCardView clueCardView	= Object.Instantiate(clueCardPrefab) as ClueCardView;
+			ClueCardView clueCardView	= Object.Instantiate(clueCardPrefab);
 			clueCardView.infoCard		= clueCard;
 			
 			return clueCardView;
@@ -357,20 +357,20 @@ namespace GameViews.InfoCard
 			// departure prefab.
 			if(departureCard.hasEmbarkButton)
 			{
-				EmbarkCardView embarkCardView 	= Object.Instantiate(embarkCardPrefab) as global::GameViews.InfoCard.EmbarkCardView;
+				EmbarkCardView embarkCardView 	= Object.Instantiate(embarkCardPrefab);
 				embarkCardView.infoCard 		= departureCard;
 				
 				return embarkCardView;
 			}
 			
-			DepartureCardView infoCardView 	= Object.Instantiate(departureCardPrefab) as global::GameViews.InfoCard.DepartureCardView;
+			DepartureCardView infoCardView 	= Object.Instantiate(departureCardPrefab);
 			infoCardView.infoCard 			= departureCard;
 			return infoCardView;
 		}
 
 		InfoCardView CreateGhostCardSubviewAs(GhostInfoCard ghostCard)
 		{
-			GhostCardView ghostCardView	= Object.Instantiate(ghostCardPrefab) as GhostCardView;
+			GhostCardView ghostCardView	= Object.Instantiate(ghostCardPrefab);
 			ghostCardView.infoCard		= ghostCard;
 			
 			return ghostCardView;

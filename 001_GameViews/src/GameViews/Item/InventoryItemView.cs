@@ -268,11 +268,11 @@ namespace GameViews.Item
         }
 
         protected override ItemDescriptionView InstantiateItemDescription() {
-            return (ItemDescriptionView)GameObject.Instantiate( marketAndLuggageView.assetDatabase.inventoryItemDescriptionView );
+            return GameObject.Instantiate( marketAndLuggageView.assetDatabase.inventoryItemDescriptionView );
         }
 
         protected override ItemSaleLabelView InstantiateItemSaleLabel() {
-            return (ItemSaleLabelView)GameObject.Instantiate( marketAndLuggageView.assetDatabase.inventoryItemSaleLabelView );
+            return GameObject.Instantiate( marketAndLuggageView.assetDatabase.inventoryItemSaleLabelView );
         }
 
         static GameData.IGameData gameData {

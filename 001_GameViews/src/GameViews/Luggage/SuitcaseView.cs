@@ -304,7 +304,7 @@ namespace GameViews.Luggage
 
         InventoryItemView InstantiateItemView(Game.Luggage.InventoryItem inventoryItem)
         {
-            return (InventoryItemView)Instantiate(marketAndLuggageView.assetDatabase.inventoryItemView);
+            return Instantiate(marketAndLuggageView.assetDatabase.inventoryItemView);
         }
 
         protected ItemView InitItemView(InventoryItemView newItemView, Game.Luggage.InventoryItem inventoryItem)

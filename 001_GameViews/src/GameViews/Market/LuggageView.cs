@@ -134,7 +134,7 @@ namespace GameViews.Market
 
         private SuitcaseView CreateSuitcaseView(Game.Luggage.Suitcase suitcase)
         {
-            SuitcaseView newSuitcaseView = (SuitcaseView)Instantiate(marketAndLuggageView.assetDatabase.suitcaseView);
+            SuitcaseView newSuitcaseView = Instantiate(marketAndLuggageView.assetDatabase.suitcaseView);
 			newSuitcaseView.Init(this.marketAndLuggageView);
             newSuitcaseView.luggageView = this;
             newSuitcaseView.transform.SetParent(suitcaseContainer, false);

@@ -97,13 +97,13 @@ namespace GameViews.Market
 
         MarketItemView InstantiateItemView()
         {
-            return (MarketItemView)Instantiate(marketAndLuggageView.assetDatabase.marketItemView);
+            return Instantiate(marketAndLuggageView.assetDatabase.marketItemView);
         }
 
         ItemView InitItemView(MarketItemView itemView, GameData.MarketItem marketItem)
         {
             itemView.MarketItem = marketItem;
-            itemViews.Add((ItemView)itemView);
+            itemViews.Add(itemView);
             return InitItemView(itemView);
         }
 

@@ -499,7 +499,7 @@ namespace GameViews.Overview
 			{
 				int finishingBalance = player.ValueOfInkCounter("final_finances");
 				string finishingBalanceString =
-					string.Format("{0:N0}", Mathf.Abs(finishingBalance)).ToString();
+					string.Format("{0:N0}", Mathf.Abs(finishingBalance));
 
 				string finishingBalanceStatement =
 					string.Format("FINISHING BALANCE: £{0} {1}",

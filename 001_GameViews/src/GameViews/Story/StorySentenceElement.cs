@@ -166,7 +166,7 @@ namespace GameViews.Story {
 			for (int i = 0; i < wordElements.Length; i++) {
 				var wordElement = wordElements [i];
 				
-				var wordGo = GameObject.Instantiate (wordPrefab) as GameObject;
+				var wordGo = GameObject.Instantiate (wordPrefab);
 				wordGo.name = wordElement;
 				var wordText = wordGo.GetComponent<Text> ();
 				wordText.color = color;

@@ -295,7 +295,7 @@ namespace GameViews.Globe.Impl
 		{
 			// The label is a separate object under the UI canvas, so it must be destroyed
 			// explicitly in OnDestroy.
-			m_textTrans = (RectTransform)(Instantiate( cityTextPrefab));
+			m_textTrans = Instantiate( cityTextPrefab);
 			GameObject text = m_textTrans.gameObject;
 			
 			// give the thing an appropriate name for the inspector

@@ -126,7 +126,7 @@ public class CityManager : MonoBehaviour, ICityManager
         {
             ICityInfo cityInfo = cityEntry.Value;
             
-            Transform cityTrans = (Transform)Instantiate(cityPrefab);
+            Transform cityTrans = Instantiate(cityPrefab);
             City city = cityTrans.GetComponent<City>();
             
             city.transform.SetParentKeepingLocalTransform( transform);
