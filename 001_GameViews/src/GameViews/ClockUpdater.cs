@@ -53,7 +53,7 @@ public class ClockUpdater : MonoBehaviour
 			IMutableClock iMutableClock = mutableClock;
 			if (iMutableClock != null)
 			{
-				iMutableClock.PassTimeForPeriod(Utils.Time.ForHours(1L), 0.15f, ClockLayer.ClockTapSkip);
+				iMutableClock.PassTimeForPeriod(Utils.Time.ForHours(1L), GameData.Constants.Time.kTimeSkipClockTapSecondsPerGameHour, ClockLayer.ClockTapSkip);
 			}
 		}
 	}
