@@ -35,10 +35,10 @@ public class CameraControlsView : ShowHideViewUsingAnimatorBase, ICameraControls
 	}
 	void Awake()
 	{
-		GameObject clockCanvas = gameObject.FindChildWithName ("CameraControlsViewCanvas");
-		GameObject clock = clockCanvas.FindChildWithName ("CameraControlsView");
-		this.showHideAnimator = clock.GetComponent<Animator>();
-		GameObject cameraControlsPanelContainer = clock.FindChildWithName ("CameraControlsPanelContainer");
+		GameObject cameraControlsCanvas = gameObject.FindChildWithName ("CameraControlsViewCanvas");
+		GameObject cameraControlsViewObj = cameraControlsCanvas.FindChildWithName ("CameraControlsView");
+		this.showHideAnimator = cameraControlsViewObj.GetComponent<Animator>();
+		GameObject cameraControlsPanelContainer = cameraControlsViewObj.FindChildWithName ("CameraControlsPanelContainer");
 		GameObject cameraControlsPanel = cameraControlsPanelContainer.FindChildWithName ("CameraControlsPanel");
 		this.zoomInButton = cameraControlsPanel.FindChildWithName ("Zoom In Button").GetComponent<Button>();
 		this.zoomOutButton = cameraControlsPanel.FindChildWithName ("Zoom Out Button").GetComponent<Button>();

@@ -80,11 +80,11 @@ namespace GameViews.Departure
 				var timeOfDay = hours >= 12 ? "PM" : "AM";
 
 				hours = hours % 12;
-				var isBefore = journey.info.isFlexiblyTimed ? "Before " : string.Empty;
+				var beforePrefix = journey.info.isFlexiblyTimed ? "Before " : string.Empty;
 				var hourStr = hours > 0 ? hours.ToString() : "12";
 				var minuteStr = string.Format("{0:00}", minutes);
 
-				return isBefore + hourStr + ":" + minuteStr + " " + timeOfDay;
+				return beforePrefix + hourStr + ":" + minuteStr + " " + timeOfDay;
 			}
 		}
 
@@ -443,7 +443,7 @@ namespace GameViews.Departure
 
 			// The handlers are kept so that OnDestroy can remove exactly these delegates.
 			_playerJourneyAvailabilityChangedHandler = DynamicEvent.AddListener("PlayerJourneyAvailabilityChanged", (src, args) => OnPlayerJourneyAvailabilityChanged());
-			_userInteractedWithGlobeCameraHandler = DynamicEvent.AddListener("UserInteractedWithGlobeCamera", (src, ars) => OnUserInteractedWithGlobe());
+			_userInteractedWithGlobeCameraHandler = DynamicEvent.AddListener("UserInteractedWithGlobeCamera", (src, args) => OnUserInteractedWithGlobe());
 		}
 
 		public void PressEnterKey()
@@ -619,18 +619,18 @@ namespace GameViews.Departure
 				}
 			}
 
-			var showingGo = false;
+			var showingChevron = false;
 			if (canAffordTicket && ((!luggageReport.tooMuchLuggage && !healthReport.dontTravel) || !shouldShowHealthInfo) && availableForDepartureNow)
 				AddGoButton();
 			else if (!foundReasonToPreventDeparture)
 			{
 				AddDoubleChevron();
-				showingGo = true;
+				showingChevron = true;
 			}
 
 			// The chevron closes the view itself, so the close button is hidden exactly when the
 			// chevron is added.
-			_closeButtonObj.SetActive(!showingGo);
+			_closeButtonObj.SetActive(!showingChevron);
 		}
 	}
 }

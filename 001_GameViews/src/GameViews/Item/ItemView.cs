@@ -305,7 +305,7 @@ namespace GameViews.Item
 			return itemSaleLabel;
 		}
 
-		private void InitItemSaleLabel(ItemSaleLabelView newItemDescriptionView)
+		private void InitItemSaleLabel(ItemSaleLabelView newItemSaleLabelView)
 		{
 			itemSaleLabel.SetItemView(this);
 			itemSaleLabel.transform.SetParent(transform.parent, false);

@@ -403,7 +403,7 @@ namespace GameViews.Settings
 
             Action<string> openEmailAction = (saveDataRef) =>
             {
-                string body = "80 Days Feedback";
+                string subject = "80 Days Feedback";
 
                 string miscInfo = " Version Number: " + GameData.Static.appVersionNumber.versionNumberString + "\n";
                 // Null means no upload took place; on failure the reference holds the failure
@@ -431,7 +431,7 @@ namespace GameViews.Settings
 
                 String to = "80days-feedback-desktop@studio.example";
 
-                string mailto = "mailto:" + to + "?subject=" + Utils.WWW.EscapeURL(body).Replace("+", "%20");
+                string mailto = "mailto:" + to + "?subject=" + Utils.WWW.EscapeURL(subject).Replace("+", "%20");
                 if (miscInfo != null)
                 {
                     mailto += "&body=" + Utils.WWW.EscapeURL(miscInfo).Replace("+", "%20");
@@ -451,13 +451,13 @@ namespace GameViews.Settings
                     Utils.Log("Uploading latest save data (" + data.Length + " bytes) to parse");
 
                     // put up temporary question while we upload
-                    var data2 = new FullScreenQuestion.QuestionData
+                    var uploadingQuestion = new FullScreenQuestion.QuestionData
                     {
                         titleText = "Uploading Save",
                         contentText = "Please wait while we upload your current save...",
                     };
 
-                    fullScreenQuestionView.ShowWithQuestion(data2);
+                    fullScreenQuestionView.ShowWithQuestion(uploadingQuestion);
 
                     // Every branch below sets a result on this source, so the email step always
                     // runs, whether the upload worked or not.

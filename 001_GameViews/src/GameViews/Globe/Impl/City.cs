@@ -492,12 +492,12 @@ namespace GameViews.Globe.Impl
 				
 				if( dist01 > 0.0f && globeController != null && player != null)
 				{
-					ICityInfo hoverCity = globeController.selectedCity != null ? globeController.selectedCity.cityInfo : null;
+					ICityInfo selectedCity = globeController.selectedCity != null ? globeController.selectedCity.cityInfo : null;
 					
 					// want only names of cities on the player's routes to show up
 					if( dist01 > 0.0f 
-					    && hoverCity != null
-					    && hoverCity != player.currentCity
+					    && selectedCity != null
+					    && selectedCity != player.currentCity
 					    && !selectedOrHovered
 					    && cityInfo != player.currentCity)
 					{

@@ -31,15 +31,15 @@ namespace GameViews.Globe.Impl
 				else
 				{
 					// Add to a nearby group if near enough to an existing group
-					foreach (var key in positionMap)
+					foreach (var entry in positionMap)
 					{
-						var otherCoords = key.Key;
+						var otherCoords = entry.Key;
 						float dist = GlobeMaths.SurfaceDistanceBetweenCoordinates(currPos, otherCoords);
 						// Distance is measured to the group's anchor, not its nearest member, so a
 						// chain of close ghosts can still split into several groups.
 						if (dist < kMaxGroupJoinDistance)
 						{
-							key.Value.Add(ghost);
+							entry.Value.Add(ghost);
 							added = true;
 							break;
 						}

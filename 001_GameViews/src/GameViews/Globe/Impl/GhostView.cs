@@ -209,10 +209,10 @@ namespace GameViews.Globe.Impl
 					// Compares squared distances to avoid a square root, e.g. the 30 default
 					// allows up to 900.
 					bool shouldRenderDist = (cameraWorldPos - ghostWorldPos).sqrMagnitude <= maxGhostDrawDistance.Square();
-					bool shouldRenderInCurrMode = GameData.Static.game.globeCameraControls.mode == Game.GlobeCameraControls.Mode.Zoomed;
+					bool isZoomedMode = GameData.Static.game.globeCameraControls.mode == Game.GlobeCameraControls.Mode.Zoomed;
 
 					// Markers are hidden in Zoomed camera mode and during the epilogue.
-					return globeView.showMultiplayerLayer && isFrontFacingEarth && shouldRenderFromNormal && !shouldRenderInCurrMode && !GameData.Static.game.epilogueActive && shouldRenderDist;
+					return globeView.showMultiplayerLayer && isFrontFacingEarth && shouldRenderFromNormal && !isZoomedMode && !GameData.Static.game.epilogueActive && shouldRenderDist;
 				}
 				else
 				{

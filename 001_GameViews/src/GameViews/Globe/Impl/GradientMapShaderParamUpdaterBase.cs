@@ -109,10 +109,10 @@ namespace GameViews.Globe.Impl
                 var P = earthHorizon;
                 var d = Vector3.Dot(P - O, camDir);
                 var W = O + d * camDir;
-                var worldPos = currCamera.WorldToScreenPoint(W);
+                var screenPos = currCamera.WorldToScreenPoint(W);
                 // Subtracting the viewport origin makes the position relative to the camera's own
                 // pixel rect.
-                return worldPos - cameraViewportOffset;
+                return screenPos - cameraViewportOffset;
             }
         }
 

@@ -151,8 +151,8 @@ namespace GameViews.Globe.Impl
 				{
 					// Anchors the label halfway along the route's surface distance, e.g. a 0.8
 					// distance route puts it at 0.4 from the start.
-					var worldPos = (Vector3)journeyInfo.GetCoordinatesAtDistance(.5f * journeyInfo.surfaceDistance);
-					var worldDir = GlobeMaths.CoordinatesToWorld(worldPos);
+					var coordinates = journeyInfo.GetCoordinatesAtDistance(.5f * journeyInfo.surfaceDistance);
+					var worldDir = GlobeMaths.CoordinatesToWorld(coordinates);
 					// Coordinates map to the globe's local space; this transform turns them into
 					// world space before projecting to the UI.
 					worldDir = transform.TransformPoint(worldDir);
