@@ -118,11 +118,10 @@ namespace GameViews.Globe {
             var orbitOffsetPos = (orbitOffset.x * camRight + 
                 orbitOffset.y * camUp);
 
-            var diff = currTimeOfDayProportion;
             // Rotates camera-up about the view axis by one full turn per in-game day, which makes
             // the sprite circle the globe on screen.
             var rotatedEarthToPosDir = Quaternion.AngleAxis(
-                (diff + timeOfDayProportionOffset) * 360f, 
+                (currTimeOfDayProportion + timeOfDayProportionOffset) * 360f, 
                 camForward) * camUp;
 
             var orbitPos = orbitRadius * rotatedEarthToPosDir;
