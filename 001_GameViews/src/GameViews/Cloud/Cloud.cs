@@ -52,7 +52,7 @@ public class Cloud : ShowHideViewBase
 	float _driftingEase = 1f;
 	const float kFadeSpeed = 4f;
 	
-	float _pauseTimeMulitplier = 1f;
+	float _pauseTimeMultiplier = 1f;
 	float _shownFade = 0f;
 	
 	public override float GetShownAlpha ()
@@ -84,8 +84,8 @@ public class Cloud : ShowHideViewBase
 		bool isPaused = settingsView.isShown;
 		// When settings open, time eases to a stop over half a second instead of freezing
 		// instantly.
-		_pauseTimeMulitplier = Utils.Maths.MoveTowards(_pauseTimeMulitplier, isPaused ? 0f : 1f, 2f*t);
-		t *= _pauseTimeMulitplier;
+		_pauseTimeMultiplier = Utils.Maths.MoveTowards(_pauseTimeMultiplier, isPaused ? 0f : 1f, 2f*t);
+		t *= _pauseTimeMultiplier;
 		
 		float driftSpeedRange = 0.1f;
 		// driftSpeed 0 to 0.1 maps to ease 0 to 1, so any speed at or above 0.1 counts as full

@@ -26,7 +26,7 @@ namespace GameViews.Globe
 		
 		// User state
 		private bool _show;
-		private bool _hightlight;
+		private bool _highlight;
 		private string _transportName;
 		
 		// Children
@@ -50,8 +50,8 @@ namespace GameViews.Globe
 
         public bool highlight
         {
-            get { return _hightlight; }
-            set { _hightlight = value; UpdateIsActive(); }
+            get { return _highlight; }
+            set { _highlight = value; UpdateIsActive(); }
         }
 		
 		public string transportName

@@ -159,10 +159,10 @@ namespace GameViews.Market
             UnityEngine.UI.HorizontalLayoutGroup suitcaseContainerLayoutGroup = suitcaseView.transform.parent.GetComponent<UnityEngine.UI.HorizontalLayoutGroup>();
 
             // Width of one layout block: the suitcase plus one spacing.
-            float compsation = suitcaseView.GetComponent<UnityEngine.UI.LayoutElement>().preferredWidth + suitcaseContainerLayoutGroup.spacing;
+            float compensation = suitcaseView.GetComponent<UnityEngine.UI.LayoutElement>().preferredWidth + suitcaseContainerLayoutGroup.spacing;
 
             RectTransform contentRectTransform = scrollRect.content;
-            contentRectTransform.localPosition += new Vector3(compsation * 0.5f, 0, 0); //blocks have a larger area than the suitcase; halve the width to get to the center of the block.
+            contentRectTransform.localPosition += new Vector3(compensation * 0.5f, 0, 0); //blocks have a larger area than the suitcase; halve the width to get to the center of the block.
 
             // Forces the layout to rebuild now so positions read in the same frame include the new
             // case.

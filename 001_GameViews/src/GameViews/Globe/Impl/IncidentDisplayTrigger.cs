@@ -42,7 +42,7 @@ namespace GameViews.Globe.Impl
 		static readonly IList<Time> kLongIntervalRange = new List<Time> { Time.ForSeconds(3), Time.ForSeconds(7) }.AsReadOnly();
 
         static readonly Time kBreadcrumbTrailBurstRate = Time.ForMilliseconds(250);
-        static readonly Time kBreadcrumtTrailLongInterval = Time.ForSeconds(7);
+        static readonly Time kBreadcrumbTrailLongInterval = Time.ForSeconds(7);
 		
 		private IList<GlobeIncidentView> _currentIncidentViews = new List<GlobeIncidentView>();
 
@@ -199,7 +199,7 @@ namespace GameViews.Globe.Impl
                     }
                     else
                     {
-                        time = kBreadcrumtTrailLongInterval;
+                        time = kBreadcrumbTrailLongInterval;
                     }
                 }
                 else if (Random.RandomFloat() < kProbabilityOfContinuingBurst)
