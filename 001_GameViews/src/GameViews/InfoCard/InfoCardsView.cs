@@ -337,7 +337,7 @@ namespace GameViews.InfoCard
 			}
 			else if(ghostInfoCard != null)
 			{
-				return CreateGhostCardSubviewAs(ghostInfoCard);
+				return CreateGhostCardSubview(ghostInfoCard);
 			}
 			
 			return null;
@@ -368,7 +368,7 @@ namespace GameViews.InfoCard
 			return infoCardView;
 		}
 
-		InfoCardView CreateGhostCardSubviewAs(GhostInfoCard ghostCard)
+		InfoCardView CreateGhostCardSubview(GhostInfoCard ghostCard)
 		{
 			GhostCardView ghostCardView	= Object.Instantiate(ghostCardPrefab);
 			ghostCardView.infoCard		= ghostCard;
