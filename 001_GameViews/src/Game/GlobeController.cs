@@ -300,11 +300,11 @@ namespace Game
 			// True when the object under the mouse has a GhostView parent, so the pointer is over
 			// a ghost rather than a city. In that case no city is returned, letting ghost clicks
 			// pass through without changing the city selection.
-			bool isMouseOnCity = mouseTargetObject != null 
+			bool isMouseOnGhost = mouseTargetObject != null 
 				&& mouseTargetObject.transform.parent != null
 				&& mouseTargetObject.transform.parent.GetComponent<GameViews.Globe.Impl.GhostView>() != null;
 			
-			if (obj != null && ! isMouseOnCity) {
+			if (obj != null && ! isMouseOnGhost) {
 				return obj.GetComponentWhichImplements<GameViews.Globe.IMutableCity>();
 			}
 			return null;
@@ -963,9 +963,9 @@ namespace Game
 		} }
 		
 		private ICollection<GameResources.MapData.IJourneyInfo>  selectedGhostJourneys  { get {
-			var tmp  = selectedGhost;
-			return tmp != null 
-					? new HashSet<GameResources.MapData.IJourneyInfo>(tmp.journeysOnRoute) 
+			var ghost  = selectedGhost;
+			return ghost != null 
+					? new HashSet<GameResources.MapData.IJourneyInfo>(ghost.journeysOnRoute) 
 					: new HashSet<GameResources.MapData.IJourneyInfo>();
 		} }
 		

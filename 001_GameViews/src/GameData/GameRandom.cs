@@ -192,9 +192,9 @@ namespace GameData
 
         public float TweakValueForString(string sourceString)
         {
-            float aFloat = Hasher (sourceString);
+            float stringHash = Hasher (sourceString);
             // The sum is at most about 2.479 and is reduced modulo 1 to land in [0, 1).
-            float result = (aFloat + tweakSeed + kJonsMagicNumber) % 1.0f;
+            float result = (stringHash + tweakSeed + kJonsMagicNumber) % 1.0f;
             return result;
         }
 

@@ -202,11 +202,11 @@ namespace GameData.Journeys
                 // Every item but the last drops its final city, because the next item's first city
                 // is the same stop; with legs A-B-C and C-D the result is A, B, C, D rather than
                 // A, B, C, C, D. With no items the loop never runs and the list is empty.
-                for (int issueIndex = (historyItemCount - 1), i = 0; i <= issueIndex; i++) {
+                for (int lastIndex = (historyItemCount - 1), i = 0; i <= lastIndex; i++) {
                     var item = items[i];
                     System.Collections.ObjectModel.ReadOnlyCollection<ICityInfo> itemCitiesOnRoute = item.citiesOnRoute;
                     cities.AddRange(itemCitiesOnRoute);
-                    if (i < issueIndex) {
+                    if (i < lastIndex) {
                         cities.RemoveAt(cities.Count - 1);
                     }
                 }
@@ -223,7 +223,7 @@ namespace GameData.Journeys
                 var journeys = new List<IJourneyInfo>();
                 var items = _historyItems;
                 int historyItemCount = items.Count;
-                for (int i = 0, issueIndex = (historyItemCount - 1); i <= issueIndex; i++) {
+                for (int i = 0, lastIndex = (historyItemCount - 1); i <= lastIndex; i++) {
                     var item = items[i];
                     journeys.Add(item.journey);
                 }

@@ -87,11 +87,11 @@ namespace GameResources.Items
           _dialogueToUseWithNPC = npcUsageData.ChildAsObject<string>("dialogue") ?? "Can I offer you something, {0}?";
         }
         
-        var happerUsageData = usageData["fogg"];
+        var foggUsageData = usageData["fogg"];
 
-        if( happerUsageData != null )
+        if( foggUsageData != null )
         {
-          _healthBoostInConversationWithFogg = happerUsageData.ChildAsObject<int>( "healthBoost" );
+          _healthBoostInConversationWithFogg = foggUsageData.ChildAsObject<int>( "healthBoost" );
         }
       }
     }

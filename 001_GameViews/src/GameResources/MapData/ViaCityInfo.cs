@@ -15,8 +15,8 @@ namespace GameResources.MapData
         {
             _owner = owner;
 
-            var viaCity = viaCityData["viaCity"].ToObject<string>();
-            _viaCity = cities[viaCity];
+            var viaCityName = viaCityData["viaCity"].ToObject<string>();
+            _viaCity = cities[viaCityName];
 
             var onDay = viaCityData["onDay"];
             // -1 marks a via city with no scheduled day; an hour of -1 matches

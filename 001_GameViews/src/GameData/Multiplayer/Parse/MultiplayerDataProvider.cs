@@ -72,8 +72,8 @@ namespace GameData.Multiplayer.Parse
             //Adding a custom journey to the journey manager  has to be done in the main thread, but we don't want to block 
             //the main thread waiting for the playthrough and incident data to fetch.
 
-            var clock = gameData.clock.currentTime;
-            int clockTime = (int)clock.minutes;
+            var currentTime = gameData.clock.currentTime;
+            int clockTime = (int)currentTime.minutes;
 
             var random = Static.random;
             // The seed index is sent as gameSeed so the feed can be matched to the player's

@@ -212,7 +212,7 @@ namespace GameResources.MapData.RouteFinder
             _bestRouteToCity[startCity] = ComputedRoute.CreateWithStartingCityOnDay(startCity, startDayNumber);
             // Holds the best arrival day at the end city found so far. Any city reached on or
             // after that day cannot improve the answer, which prunes the search.
-            int earliestDepartureTimeFound = int.MaxValue;  // Can't just use _bestRouteToCity[_endCity] != null, because we want to find the best route to endCity, search every city down that time
+            int earliestArrivalDayFound = int.MaxValue;  // Can't just use _bestRouteToCity[_endCity] != null, because we want to find the best route to endCity, search every city down that time
 
             // Repeatedly search lists of cities...
             List<ICityInfo> newCitiesToVisit;
@@ -236,7 +236,7 @@ namespace GameResources.MapData.RouteFinder
                     int considerStartDepartTime = bestRouteToConsideredCity.arrivalDayNumber;
                     // A frontier city's best route may be beaten by the end city's arrival time
                     // after the city was queued.
-                    if (considerStartDepartTime < earliestDepartureTimeFound) {
+                    if (considerStartDepartTime < earliestArrivalDayFound) {
 						RouteFinderLog("Looking at routes from " + considerCity.name + " on day " + considerStartDepartTime + "...");
 
                         // For all these journeys, calculate the time to the other city (and therefore if it's an improvement)...
@@ -260,7 +260,7 @@ namespace GameResources.MapData.RouteFinder
                                 RouteFinderLog("Journey to " + cityArrivingAt.name + " is too slow (arriving on day " + arrivalTime + ")");
                                 continue;
                             }
-                            if (arrivalTime >= earliestDepartureTimeFound
+                            if (arrivalTime >= earliestArrivalDayFound
                                 || (workingData.avoidVisitedCities && workingData.haveVisitedCityCallback(cityArrivingAt)))
                             {
                                 // No point in considering any journey that ends up back in a city visited in a previous playthrough
@@ -299,8 +299,8 @@ namespace GameResources.MapData.RouteFinder
                                     if (!newCitiesToVisit.Contains(cityArrivingAt) && !cityArrivingAt.isLondon) {
                                         newCitiesToVisit.Add(cityArrivingAt);   // We can play the game "fast forward" so it doesn't matter how quickly it is to get to London, it won't warrant a deeper search
                                     }
-								} else if (arrivalTime < earliestDepartureTimeFound) {
-									earliestDepartureTimeFound = arrivalTime;
+								} else if (arrivalTime < earliestArrivalDayFound) {
+									earliestArrivalDayFound = arrivalTime;
 									RouteFinderLog("Made it! New best time found, arriving on day " + arrivalTime);
 								}
                             }
