@@ -422,7 +422,7 @@ namespace Game {
         public double nextStorySectionProgress {
             // Is double.MaxValue when the next section falls after arrival, including when no
             // sections remain.
-            get { return ProgressRequriedToHitTime(timeOfNextStoryChunk); }
+            get { return ProgressRequiredToHitTime(timeOfNextStoryChunk); }
         }
 
         [System.Runtime.Serialization.OnDeserialized]
@@ -436,7 +436,7 @@ namespace Game {
             return journeyWithTiming.TimeAtProgress(progress);
         }
 
-        private double ProgressRequriedToHitTime(Time time) {
+        private double ProgressRequiredToHitTime(Time time) {
             if (time <= arrivalTime) {
                 return journeyWithTiming.ProgressAtTime(time);
             }

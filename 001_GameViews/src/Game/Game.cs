@@ -118,7 +118,7 @@ namespace Game
         StoreWrapper _storeWrapper = null;
         bool _multiplayerUploadsDisabled = false;
 
-        int _lasestSaveIndex = -1;
+        int _latestSaveIndex = -1;
         bool _needsSave = false;
         bool _applicationHasFocus = true;
         bool _backendApplicationHasFocus = true;
@@ -648,15 +648,15 @@ namespace Game
                 // -1 means not yet scanned; the scan runs once and the value is then maintained by
                 // Save, RevertSave and DeleteSave. If no saves exist it stays -1 and is rescanned
                 // next time.
-                if (_lasestSaveIndex == -1)
+                if (_latestSaveIndex == -1)
                 {
                     foreach (var index in saveGameIndices)
                     {
-                        _lasestSaveIndex = Mathf.Max(index, _lasestSaveIndex);
+                        _latestSaveIndex = Mathf.Max(index, _latestSaveIndex);
                     }
                 }
 
-                return _lasestSaveIndex;
+                return _latestSaveIndex;
             }
         }
 
@@ -724,7 +724,7 @@ namespace Game
                     Utils.Save.DoSaveToUserData(currSaveLocation, this);
                     // Advance the cached index only after the write succeeded, so a failed save
                     // does not leave a gap that nextSaveLocation would skip.
-                    _lasestSaveIndex++;
+                    _latestSaveIndex++;
 					Utils.Log("Saved: " + GetSaveDescription(currSaveLocation));
                 }
 				catch
@@ -922,7 +922,7 @@ namespace Game
 
             Utils.UserData.ResumeAutoFlush();
 
-            _lasestSaveIndex = -1;
+            _latestSaveIndex = -1;
             _needsSave = false;
         }
 
@@ -942,9 +942,9 @@ namespace Game
                 // The loop stops at index 0 even if no earlier save exists, so after reverting the
                 // last save the index can point at a missing entry; Load then finds no file and
                 // returns false instead of looping.
-                while(_lasestSaveIndex > 0 && !Utils.UserData.Exists(latestSaveLocation))
+                while(_latestSaveIndex > 0 && !Utils.UserData.Exists(latestSaveLocation))
                 {
-                    _lasestSaveIndex--;
+                    _latestSaveIndex--;
                 }
             }
             else
