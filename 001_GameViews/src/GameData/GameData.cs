@@ -44,7 +44,7 @@ namespace GameData
         public Constants.Weekday DayOfWeekFromDayNumber( int dayNumber )
         {
             // firstDayWeekday is Tuesday
-            return ( Constants.Weekday )( ( dayNumber + 1 ) % 7 );
+            return ( Constants.Weekday )( ( dayNumber + 1 ) % Constants.daysPerWeek );
         }
 
         /// <summary>

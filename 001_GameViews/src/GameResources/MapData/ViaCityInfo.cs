@@ -24,7 +24,7 @@ namespace GameResources.MapData
             _onDay = onDay == null ? -1 : onDay.ToObject<int>();
 
             var hourOfDay = viaCityData["hour"];
-            _hourOfDay = hourOfDay == null ? -1 : hourOfDay.ToObject<int>();
+            _hourOfDay = hourOfDay == null ? JourneyInfo.kInvalidHourOfDay : hourOfDay.ToObject<int>();
         }
 
         /*

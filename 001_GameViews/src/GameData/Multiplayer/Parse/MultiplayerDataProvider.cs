@@ -86,8 +86,8 @@ namespace GameData.Multiplayer.Parse
                 { "incidentLimit", incidentCount },
                 { "playthroughLimit", playthroughCount },
                 { "clockTime", clockTime },
-                { "minVersion", 3 },
-                { "maxVersion", 5 },
+                { "minVersion", Constants.kParseMinimumSaveVersionToGetFromServer },
+                { "maxVersion", Constants.kParseCurrentSaveVersion },
                 { "gameSeed", seed }
             };
 

@@ -146,7 +146,7 @@ namespace GameData.Multiplayer.Parse
             var parseUser = ParseUser.CurrentUser;
             // These user fields are set but not saved here; they reach the server only when the
             // user object is next saved.
-            parseUser["version"] = 5;
+            parseUser["version"] = Constants.kParseCurrentSaveVersion;
             
             if (UnityEngine.Debug.isDebugBuild)
             {
@@ -164,7 +164,7 @@ namespace GameData.Multiplayer.Parse
                 { "completedTrip", ghost.completedTrip },
                 { "crossedDateLine", routeHistory.crossesDateLine },
                 { "gameSeed", Constants.kDebugGetParsePlayersWithZeroSeed ? 0 : random.seedIndex },
-                { "version", 5 }
+                { "version", Constants.kParseCurrentSaveVersion }
             };
             
             if (UnityEngine.Debug.isDebugBuild)
@@ -194,7 +194,7 @@ namespace GameData.Multiplayer.Parse
             {
                 Log("ParseSaveUploader: Uploading Incident (Async): " + incident.text);
                 ParseObject incidentParseObj = incident.parseObject;
-                incidentParseObj["version"] = 5;
+                incidentParseObj["version"] = Constants.kParseCurrentSaveVersion;
                 incidentParseObj["playthrough"] = playthrough;
                 
                 incidentParseObj.SaveAsync().ContinueWith((Task parseResponse) =>
