@@ -444,7 +444,7 @@ namespace Game
 				if (_cursor == null) {
 					// The cursor is created lazily on the first selection and reused until the
 					// selection becomes null.
-					_cursor = (CursorRing) Instantiate(cursorPrefab);
+					_cursor = Instantiate(cursorPrefab);
 				}
 				
 				// Update cursor data

@@ -404,7 +404,7 @@ namespace Game.Player
 			}
 
 			var departureTime = NextDepartureTimeOf(journey);
-			var arrivalTime = Time.ForDays((long)departureTime.days + journey.info.numberOfDays - 1) + journey.info.arrivalTime;
+			var arrivalTime = Time.ForDays(departureTime.days + journey.info.numberOfDays - 1) + journey.info.arrivalTime;
 			arrivalTime = Time.Max(arrivalTime, departureTime + Time.ForHours(1L));
 
 			_activeJourney = new ActiveJourney(journey, departureTime, arrivalTime);

@@ -346,7 +346,7 @@ namespace GameData.Multiplayer
 			ambientIncidents.Clear();
 			// Relies on an AddRange extension for IList; the list is cleared and filled in place,
 			// so any reader holding a reference sees the new contents.
-			ambientIncidents.AddRange(incidents.Cast<IIncident>().ToList());
+			ambientIncidents.AddRange(incidents.ToList());
 
 			DynamicEvent.Raise("MultiplayerCollectionIncidentsUpdated");
 		}

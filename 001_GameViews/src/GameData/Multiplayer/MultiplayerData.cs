@@ -189,8 +189,7 @@ namespace GameData.Multiplayer
 				m.AsyncFetchIncidentsForGhost(ghost, (IList<IIncident> mutableIncidents) =>
 				{
 					// Copies the list, so the handler can never mutate the collection's own list.
-					IList<IIncident> i = mutableIncidents.Cast<IIncident>().ToList();
-					resultHandler(i);
+					resultHandler(mutableIncidents.ToList());
 				});
 			else
 				resultHandler(new List<IIncident>());
