@@ -141,11 +141,7 @@ namespace Game {
 
         public Vector2 coordinates {
             get {
-                var coordinates = Vector2.zero;
-
-                coordinates = journeyWithTiming.CoordinatesAtProgress(overallProgress);
-
-                return coordinates;
+                return journeyWithTiming.CoordinatesAtProgress(overallProgress);
             }
         }
 

@@ -92,7 +92,7 @@ namespace GameData
 
         public string ToStringWithCommas()
         {
-            return "£" + (pence < 0 && pounds == 0 ? "-" : "") + string.Format("{0:N0}", pounds).ToString() + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
+            return "£" + (pence < 0 && pounds == 0 ? "-" : "") + string.Format("{0:N0}", pounds) + "/" + UnityEngine.Mathf.Abs(pencePart).ToString() + "d";
         }
 
         /// <summary>

@@ -717,7 +717,7 @@ namespace GameData.Clues
 						alludedToPrice = "worth an incalculable ammount";
 					}
 					string[] profitNotes = { ", valuable", 
-						" worth " + alludedToPrice.ToString(), 
+						" worth " + alludedToPrice, 
 						" you can sell for profit", 
 						": extremely valuable", 
 						" worth a huge amount", 
