@@ -8,7 +8,7 @@ public class DebugConsoleCreator : MonoBehaviour
         // non-debug builds destroy their whole GameObject.
         if(Debug.isDebugBuild && !_debugConsoleCreated)
         {
-	        GameObject console = GameObject.Instantiate(debugConsolePrefab) as GameObject;
+	        GameObject console = GameObject.Instantiate(debugConsolePrefab);
             GameObject.DontDestroyOnLoad(gameObject);
             console.transform.SetParentKeepingLocalTransform(gameObject.transform);
             _debugConsoleCreated = true;

@@ -56,7 +56,7 @@ public class DepartureViewAutoResizer : MonoBehaviour {
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			// Every direct child must have a RectTransform.
-			RectTransform child = (RectTransform) transform.GetChild(i).GetComponent<RectTransform>();
+			RectTransform child = transform.GetChild(i).GetComponent<RectTransform>();
 			desiredHeight += child.GetHeight();
 		}
 		return desiredHeight;

@@ -224,7 +224,7 @@ namespace Teltedor
 				// With no context to inherit, variables start from the defaults declared along the
 				// entry stitch's scope chain. This needs a valid stitch name and a non-null
 				// parent, both of which are only checked further down.
-				Stitch stitch = parent.FindStitch(stitchFullName, null).FirstStitch as Stitch;
+				Stitch stitch = parent.FindStitch(stitchFullName, null).FirstStitch;
 				this.logicContext.MergeWithVariablesFromDictionary( stitch.AllVariableDeclarations );
 			}
 			
@@ -418,14 +418,14 @@ namespace Teltedor
 		public Stitch ExitStitch
 		{
 			get {
-				return parent.FindStitch( exitStitchFullName, null ).FirstStitch as Stitch;
+				return parent.FindStitch( exitStitchFullName, null ).FirstStitch;
 			}
 		}
 
 		public Stitch EntryStitch
 		{
 			get {
-				return parent.FindStitch( entryStitchFullName, null ).FirstStitch as Stitch;
+				return parent.FindStitch( entryStitchFullName, null ).FirstStitch;
 			}
 		}
 
@@ -577,7 +577,7 @@ namespace Teltedor
 			{
 				// A knot path counts reads of its first stitch, since entering a knot enters
 				// there.
-				foundStitchObject = foundStitchObject.FirstStitch as Stitch;
+				foundStitchObject = foundStitchObject.FirstStitch;
 				int count = 0;
 				if( logicContext.ReadCounts.TryGetValue( foundStitchObject.fullName, out count ))
 				{
