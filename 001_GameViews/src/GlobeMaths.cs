@@ -239,8 +239,7 @@ public static class GlobeMaths
 
     public static Transform3 WorldToTransform(Vector3 worldPos)
     {
-        Vector3 worldPosition = worldPos;
-        Quaternion localRot = Quaternion.LookRotation(worldPosition, Vector3.up) * Quaternion.AngleAxis(90.0f, Vector3.right) * Quaternion.AngleAxis(180.0f, Vector3.up);
+        Quaternion localRot = Quaternion.LookRotation(worldPos, Vector3.up) * Quaternion.AngleAxis(90.0f, Vector3.right) * Quaternion.AngleAxis(180.0f, Vector3.up);
         return Transform3.TR(worldPos, localRot);
     }
 }

@@ -61,8 +61,7 @@ public class SentenceLayoutController : MonoBehaviour, ILayoutGroup {
 		var x = indent;
 		var y = 0f;
 
-		foreach (var wordj in _animatableChildren) { // we use foreach here because using an index and doing [index] directly calls property get every time, which is relatively slow
-			AnimatableRect word = wordj;
+		foreach (AnimatableRect word in _animatableChildren) { // we use foreach here because using an index and doing [index] directly calls property get every time, which is relatively slow
 			{
 				var wordRect = word.rectTransform;
 				var childWidth = LayoutUtility.GetPreferredWidth (wordRect);

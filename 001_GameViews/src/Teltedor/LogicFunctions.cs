@@ -202,9 +202,7 @@ namespace Teltedor
 
 			// For 0, Log10 is negative infinity and for negative input it is NaN; FloorToInt of
 			// these does not give a meaningful magnitude. A missing argument lands here as 0.
-			int sigFig = Mathf.FloorToInt(Mathf.Log10(theValue));
-			
-			return sigFig;
+			return Mathf.FloorToInt(Mathf.Log10(theValue));
 		}
 	}
 
