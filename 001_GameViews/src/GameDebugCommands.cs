@@ -260,7 +260,7 @@ public class GameDebugCommands : MonoBehaviour
                 {   
                     Utils.Log("Debug Console: EXPLORING CITY \"" + cityName + "\"");
             
-                    DisaleMultiplayerUploads();
+                    DisableMultiplayerUploads();
 
                     // The list is read, changed and assigned back, so the player's setter sees the
                     // change. Adding to the returned list alone might not be stored.
@@ -376,7 +376,7 @@ public class GameDebugCommands : MonoBehaviour
                 {
                     Utils.Log("Debug Console: Teleporting player to " + cityName);
             
-                    DisaleMultiplayerUploads();
+                    DisableMultiplayerUploads();
 
                     game.player.TeleportPlayerTo(cityToTeleportTo);
                 }
@@ -478,7 +478,7 @@ public class GameDebugCommands : MonoBehaviour
         {
             Utils.Log("Debug Console: Setting Fogg's Health to " + health);
 
-            DisaleMultiplayerUploads();
+            DisableMultiplayerUploads();
             player.health = health;
         }
     }
@@ -535,7 +535,7 @@ public class GameDebugCommands : MonoBehaviour
                 {
                     Utils.Log(Utils.LogType.Warning, "Debug Console: SetStoryVariable: Set story variable " + variableName + " to (" + typedValue.GetType().Name + "): " + typedValue);
 
-                    DisaleMultiplayerUploads();
+                    DisableMultiplayerUploads();
                     // No check is made that the variable exists in the story. The call depends on
                     // what story.state accepts.
                     story.state.SetVariable(variableName, typedValue);
@@ -833,7 +833,7 @@ public class GameDebugCommands : MonoBehaviour
     /// Any command that changes progress calls this before making the change, so a debug-altered
     /// game is never uploaded to Parse. Game must be non-null here.
     /// </summary>
-    private void DisaleMultiplayerUploads()
+    private void DisableMultiplayerUploads()
     {
         Utils.Log ("Disabling upload to Parse as debug features have been used.");
         game.DisableMultiplayerUploads();

@@ -209,7 +209,7 @@ public static class GlobeMaths
 		public float maxRadius;
 	}
 	
-	public static PointsSeparation SeparationOfCoordintes(Vector2[] points)
+	public static PointsSeparation SeparationOfCoordinates(Vector2[] points)
 	{
 		PointsSeparation sep;
 		Vector3 meanPos3d = Vector3.zero;

@@ -49,10 +49,10 @@ namespace Teltedor
 		public void TriggerAction( string inkActionName, Dictionary<string, object> userInfo )
 		{
 			// An action with no registered handlers is ignored silently.
-			HashSet<ActionDelegate> deletageSet = actionDelegates.GetOrDefault( inkActionName );
-			if( deletageSet != null )
+			HashSet<ActionDelegate> delegateSet = actionDelegates.GetOrDefault( inkActionName );
+			if( delegateSet != null )
 			{
-				foreach( ActionDelegate del in deletageSet )
+				foreach( ActionDelegate del in delegateSet )
 				{
 					del.Invoke( userInfo ); 
 				}
