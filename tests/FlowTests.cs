@@ -142,8 +142,8 @@ namespace Tests
             int trips;
             Assert.IsTrue(game.store.GetStat("num_trips_completed", out trips));
             Assert.AreEqual(1, trips);
-            Assert.IsTrue(game.store.GetStat("min_number_of_days_for_trip", out trips));
-            Assert.AreEqual(game.player.dayNumber, trips);
+            Assert.IsTrue(game.store.GetStat("min_number_of_days_for_trip", out int days));
+            Assert.AreEqual(game.player.dayNumber, days);
             Assert.IsTrue(game.store.GetAchievement("completed_trip"));
             Assert.IsTrue(game.epilogueActive);
             Assert.IsTrue(GameViews.Static.overviewView.isShown);

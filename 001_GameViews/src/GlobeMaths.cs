@@ -47,9 +47,9 @@ public static class GlobeMaths
 		float horizontal01 = theta / (2.0f * Mathf.PI);
 		
 		// Undoes the negation in CoordinatesToWorld; (-1,0,0) comes back as (0.25,0.5).
-		float tmpHorizonral = Utils.Maths.Wrap(-horizontal01, 0.0f, 1.0f);
+		float horizontal = Utils.Maths.Wrap(-horizontal01, 0.0f, 1.0f);
 		
-		return new Vector2(tmpHorizonral, phi / Mathf.PI);
+		return new Vector2(horizontal, phi / Mathf.PI);
 	}
 
     public static Transform3 WorldPosToTransform(Vector3 worldPos)

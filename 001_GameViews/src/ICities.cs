@@ -14,5 +14,5 @@ public interface ICities
     /// <summary>
     /// Filters the journeys to those east of startCity and orders them.
     /// </summary>
-    List<IJourneyInfo> JourneyNamesFromListOrderedAndEastOf(IList<IJourneyInfo> journeyList, ICityInfo startCity);
+    List<IJourneyInfo> JourneysFromListOrderedAndEastOf(IList<IJourneyInfo> journeyList, ICityInfo startCity);
 }

@@ -15,8 +15,8 @@ public interface IConversation
     /// <summary>
     /// Each of these advances the conversation, after which the UI lists are read again.
     /// </summary>
-    void UseItemInConversation(IItem itemName);
-    void ContinueWithTopic(Game.Conversation.ConversationTopic playersLink);
+    void UseItemInConversation(IItem item);
+    void ContinueWithTopic(Game.Conversation.ConversationTopic topic);
     void ContinueWithLink(Game.Conversation.ConverseLink playersLink);
     IList<IItem> itemButtonsForUI { get; }
     IList<Game.Conversation.ConversationTopic> topicsForUI { get; }

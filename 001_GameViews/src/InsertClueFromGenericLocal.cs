@@ -15,10 +15,10 @@ public class InsertClueFromGenericLocal : Teltedor.IStoryCustomContent {
 	public InsertClueFromGenericLocal (Dictionary<string, object> userDictionary) {
 		bool isNewspaper = false;
 		
-		object itemOfInterest = false;
+		object isNewspaperValue = false;
 		// Throws if isNewspaper is present but not a bool.
-		if (userDictionary.TryGetValue ("isNewspaper", out itemOfInterest)) {
-			isNewspaper = (bool)itemOfInterest;
+		if (userDictionary.TryGetValue ("isNewspaper", out isNewspaperValue)) {
+			isNewspaper = (bool)isNewspaperValue;
 		}
 
 		if (isNewspaper) {

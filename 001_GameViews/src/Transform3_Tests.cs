@@ -163,16 +163,16 @@ public class Transform3_Tests : Testomatic.Test
                 bool actualEquals = transforms[i] == transforms[j];
                 Assert.AreEqual(expectedEquals, actualEquals);
 
-                bool expectedNotEquals = transforms[i] != transforms[j];
+                bool actualNotEquals = transforms[i] != transforms[j];
                 // == and != must disagree for every pair.
-                Assert.AreNotEqual(actualEquals, expectedNotEquals);
+                Assert.AreNotEqual(actualEquals, actualNotEquals);
 
                 int actualHashCode1 = transforms[i].GetHashCode();
                 int actualHashCode2 = transforms[j].GetHashCode();
-                bool expectedHashCodesMatch = actualHashCode1 == actualHashCode2;
+                bool actualHashCodesMatch = actualHashCode1 == actualHashCode2;
                 // This requires the eight hash codes to be pairwise distinct, which is stronger
                 // than the equal-values-give-equal-hashes rule.
-                Assert.AreEqual(expectedHashCodesMatch, actualEquals);
+                Assert.AreEqual(actualHashCodesMatch, actualEquals);
             }
         }
     }

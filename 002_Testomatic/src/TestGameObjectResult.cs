@@ -212,11 +212,11 @@ namespace Testomatic
 					bRetVal = bRetVal && testComponentResult != null;
 					bRetVal = bRetVal && testComponentResult.GetIsValid();
 				}
-				foreach (var TestGameObjectResult in m_testGameObjectResults) {
+				foreach (var testGameObjectResult in m_testGameObjectResults) {
 					// Uses Unity's implicit bool conversion, which is also false for a destroyed
 					// object.
-					bRetVal = bRetVal && TestGameObjectResult;
-					bRetVal = bRetVal && TestGameObjectResult.GetIsValid();
+					bRetVal = bRetVal && testGameObjectResult;
+					bRetVal = bRetVal && testGameObjectResult.GetIsValid();
 				}
 			}		
 

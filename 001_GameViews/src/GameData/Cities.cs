@@ -26,7 +26,7 @@ namespace GameData
         /// Keeps the journeys to cities east of the start city, in the order of those cities (by
         /// days of travel, then distance).
         /// </summary>
-        public List<IJourneyInfo> JourneyNamesFromListOrderedAndEastOf(IList<IJourneyInfo> journeyList, ICityInfo startCity)
+        public List<IJourneyInfo> JourneysFromListOrderedAndEastOf(IList<IJourneyInfo> journeyList, ICityInfo startCity)
         {
             var destinations = journeyList.Select(journey => journey.destinationCity).Distinct().ToList();
             var citiesEast = MapUtils.OrderedCitiesFromListEastOfStartCity(destinations, startCity);
