@@ -37,7 +37,7 @@ public class ClockDebugView : DebugViewTextBase
 			}
 			else
 			{
-				float minutesPerSecond = hoursPerSecond * 60;
+				float minutesPerSecond = hoursPerSecond * Constants.Time.minutesPerHour;
 				debugText += "Game Mins Per Real Sec: " + minutesPerSecond.ToString("0.00") + "\n";
 			}
 			debugText += "Current Dominant Layer: " + currentLayer.ToString() + "\n";

@@ -76,7 +76,7 @@ public static partial class TextGen
                 return "just over a week";
             if (days <= 13)
                 return "almost two weeks";
-            return "about " + Numbers.WordFromValue((int)System.Math.Round(days / 7.0)) + " weeks";
+            return "about " + Numbers.WordFromValue((int)System.Math.Round((double)days / GameData.Constants.daysPerWeek)) + " weeks";
         }
 
         /// <summary>
