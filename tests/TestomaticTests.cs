@@ -1,4 +1,4 @@
-// Runs the first-commit in-game tests (Testomatic components) of the unit-test and game-test scenes through Host's test driver.
+// Runs the in-game tests (Testomatic components) of the unit-test and game-test scenes through Host's test driver.
 using System;
 using System.IO;
 using System.Linq;

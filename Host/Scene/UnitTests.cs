@@ -1,4 +1,4 @@
-// Host: the unit-test scene: one object per first-commit test component that needs nothing of the game.
+// Host: the unit-test scene: one object per test component that needs nothing of the game.
 using System;
 using UnityEngine;
 
