@@ -431,10 +431,10 @@ namespace GameViews.Settings
 
                 String to = "80days-feedback-desktop@studio.example";
 
-                string mailto = "mailto:" + to + "?subject=" + Utils.WWW.EscapeURL(subject).Replace("+", "%20");
+                string mailto = "mailto:" + to + "?subject=" + Utils.WWW.EscapeURL(subject);
                 if (miscInfo != null)
                 {
-                    mailto += "&body=" + Utils.WWW.EscapeURL(miscInfo).Replace("+", "%20");
+                    mailto += "&body=" + Utils.WWW.EscapeURL(miscInfo);
                 }
                 // The subject and body are escaped separately, so they survive spaces and line
                 // breaks.
