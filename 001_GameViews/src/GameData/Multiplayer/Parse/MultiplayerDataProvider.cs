@@ -4,6 +4,7 @@ using Parse;
 using GameData.Journeys;
 using GameResources.MapData;
 using static Utils;
+using static System.Threading.Tasks.TaskExtensions;
 using U3D.Threading.Tasks;
 using System;
 
@@ -224,7 +225,7 @@ namespace GameData.Multiplayer.Parse
         /// <summary>
         /// Returns a completed task when the ghost has no playthrough ID, and resultHandler is then
         /// never called. An exception inside the continuation is swallowed and also leaves
-        /// resultHandler uncalled.
+        /// resultHandler uncalled. Otherwise the returned task ends once resultHandler has run.
         /// </summary>
         public System.Threading.Tasks.Task AsyncFetchIncidentsForGhost(Ghost ghost, Action<IList<IIncident>> resultHandler)
         {
@@ -237,6 +238,7 @@ namespace GameData.Multiplayer.Parse
                 
                 return ParseCloud.CallFunctionAsync<IList<ParseObject>>("incidentsForPlaythrough", dictPara).ContinueWith((System.Threading.Tasks.Task<IList<ParseObject>> parseResponse) =>
                     {
+                        var incidentsHandled = new System.Threading.Tasks.TaskCompletionSource<bool>();
                         try
                         {
                             if (parseResponse.IsFaulted || parseResponse.Result == null)
@@ -244,7 +246,7 @@ namespace GameData.Multiplayer.Parse
                                 ParseHelpers.LogParseResponseErrors(parseResponse);
                                 Log(Utils.LogType.Warning, "Parsee errror retrieving incidents for Ghost with ID " + ghost.parsePlaythroughId);
                                 resultHandler.Invoke(null);
-                                return;
+                                return System.Threading.Tasks.Task.CompletedTask;
                             }
                             
                             var results = parseResponse.Result;
@@ -252,13 +254,16 @@ namespace GameData.Multiplayer.Parse
                             AsyncIncidentArrayFromParseObjects(results, retrievedIncidents =>
                             {
                                 resultHandler.Invoke(retrievedIncidents);
+                                incidentsHandled.SetResult(true);
                             });
+                            return incidentsHandled.Task;
                         }
                         catch (Exception)
                         {
+                            return System.Threading.Tasks.Task.CompletedTask;
                         }
                         
-                    });
+                    }).Unwrap();
             }
             return System.Threading.Tasks.Task.CompletedTask;
         }
@@ -266,11 +271,10 @@ namespace GameData.Multiplayer.Parse
         public void AsyncFetchGhostForPlaythroughId(string playthroughId, Action<Ghost> resultHandler)
         {
             ParseObject ghostObj = ParseObject.CreateWithoutData("Playthrough", playthroughId);
-            // A faulted fetch throws when Result is read here, so the error-logging branch below
-            // runs only for a null result, and resultHandler is not called on failure.
+            // A failed fetch, like a null result, logs its errors and hands on a null ghost.
             ghostObj.FetchAsync().ContinueWith((System.Threading.Tasks.Task<ParseObject> parseResponse) =>
             {
-                ParseObject ghostObject = parseResponse.Result;
+                ParseObject ghostObject = parseResponse.IsFaulted ? null : parseResponse.Result;
                 
                 if (ghostObject != null)
                 { 
@@ -280,6 +284,7 @@ namespace GameData.Multiplayer.Parse
                 else
                 {
                     ParseHelpers.LogParseResponseErrors(parseResponse);
+                    resultHandler.Invoke(null);
                 }
             });
         }

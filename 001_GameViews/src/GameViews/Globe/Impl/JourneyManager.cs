@@ -143,7 +143,7 @@ namespace GameViews.Globe.Impl
 		/// </summary>
 		void UpdateJourneyCostIcon(JourneyCostIcon costIcon, ICityInfo targetCity)
 		{
-			IJourneyInfo journeyInfo = targetCity != null ? player.CurrentAvailableJourneyFor(targetCity) : null;
+			IJourneyInfo journeyInfo = targetCity != null && player != null ? player.CurrentAvailableJourneyFor(targetCity) : null;
 			if (journeyInfo != null)
 			{
 				var cost = journeyData != null ? journeyData.CostOfTicketForJourney(journeyInfo) : MoneyValue.zero;
