@@ -238,7 +238,6 @@ namespace GameData.Multiplayer.Parse
                 
                 return ParseCloud.CallFunctionAsync<IList<ParseObject>>("incidentsForPlaythrough", dictPara).ContinueWith((System.Threading.Tasks.Task<IList<ParseObject>> parseResponse) =>
                     {
-                        var incidentsHandled = new System.Threading.Tasks.TaskCompletionSource<bool>();
                         try
                         {
                             if (parseResponse.IsFaulted || parseResponse.Result == null)
@@ -250,6 +249,7 @@ namespace GameData.Multiplayer.Parse
                             }
                             
                             var results = parseResponse.Result;
+                            var incidentsHandled = new System.Threading.Tasks.TaskCompletionSource<bool>();
                             
                             AsyncIncidentArrayFromParseObjects(results, retrievedIncidents =>
                             {
